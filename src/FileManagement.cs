@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.Events;
+using LorriFen.Galdano;
+
+/// <summary>
+/// Holds no members.
+/// </summary>
+public class FileManagement {
+	
+}

@@ -1,0 +1,7 @@
+namespace LorriFen.Galdano
+{
+    /// <summary>
+    /// Raised when an asynchronous setup step is done.
+    /// </summary>
+    public delegate void FinishedInitialized();
+}

@@ -1,0 +1,19 @@
+using System;
+
+namespace SimpleJSON
+{
+    /// <summary>
+    /// These tag numbers are part of the binary format, so changing them breaks reading existing
+    /// data.
+    /// </summary>
+    public enum JSONBinaryTag
+    {
+        Array = 1,
+        Class = 2,
+        Value = 3,
+        IntValue = 4,
+        DoubleValue = 5,
+        BoolValue = 6,
+        FloatValue = 7
+    }
+}

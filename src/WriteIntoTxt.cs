@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// Static entry points that GeneralInformation calls with a line of text and a path.
+/// </summary>
+public class WriteIntoTxt{
+
+
+	static bool loaded = false;
+
+	public WriteIntoTxt(){	}
+
+	public static void writeFile(string content, string fileName){
+	}
+	public static void AddLineToTxt(string content, string fileName){
+	}
+
+}
