@@ -1,4 +1,5 @@
 using UnityEngine;
+using LorriFen.Galdano;
 
 public class ControllerWitterMadeleineLines : ScrollableLevelController
 {

@@ -1,4 +1,5 @@
 using UnityEngine;
+using LorriFen.Galdano;
 using System;
 using System.Collections;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using LorriFen.Utilities;
 
 /// <summary>
 /// Keeps this object on the first entity spot of the summon's word every frame.

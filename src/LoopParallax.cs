@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using LorriFen.Galdano;
 
 /// <summary>
 /// Endless side-scrolling planes for the runner level, driven by the level controller's timeSpeed.

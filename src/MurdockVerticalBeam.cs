@@ -1,4 +1,5 @@
 using UnityEngine;
+using LorriFen.Galdano;
 
 /// <summary>
 /// Plays a two-part beam; when the second animator fires trigger 1 an iceberg spawns, and an

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using LorriFen.Galdano;
 
 /// <summary>
 /// Wraps image tiles around the limits. Each tile is moved by its leftPos, and rightPos is expected

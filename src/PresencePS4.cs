@@ -1,5 +1,4 @@
 using Sony.NP;
-using Sony.NP.Core;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using LorriFen.Galdano;
-using LorriFen.Scene;
 
 public class ScenePositionIndicator : MonoBehaviour
 {

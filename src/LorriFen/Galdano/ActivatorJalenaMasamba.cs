@@ -1,8 +1,5 @@
-using BELVILOR.Conversation;
-using NodeCanvas.Tasks.Actions;
 using System.Collections;
 using UnityEngine;
-using BELVILOR.Logged;
 
 namespace LorriFen.Galdano
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using CreativeSpore.SkinnedSpriteSocket;
 
 namespace LorriFen.Galdano
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using LorriFen.SourceCode;
 using System.Collections.Generic;
 
 namespace LorriFen.Galdano

@@ -82,10 +82,10 @@ namespace LorriFen.Galdano
             if (_summongWaves == null) _summongWaves = _archers.GetComponent<SummoningWaveController>();
 
             // Logro matar solo un arquero
-            if (!GameController.instance.achievementsManager.isAchievementUnlocked(Achievements.GaldanoDead) &&
+            if (!GameController.instance.achievementsManager.isAchievementUnlocked(AchievementsId.GaldanoDead) &&
                 !_summongWaves.wasKillingOne)
             {
-                GameController.instance.achievementsManager.unlockAchievement(Achievements.GaldanoDead);
+                GameController.instance.achievementsManager.unlockAchievement(AchievementsId.GaldanoDead);
             }
 
             // Unsubscribing here covers the case where the crossbow never ran out of ammunition.

@@ -3,7 +3,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using Rewired.Integration.UnityUI;
-using GameTelegram;
 
 namespace LorriFen.Galdano
 {

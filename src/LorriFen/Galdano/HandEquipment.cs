@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using LorriFen.Utilities;
 
 namespace LorriFen.Galdano
 {

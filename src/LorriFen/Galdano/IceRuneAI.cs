@@ -1,5 +1,4 @@
 using UnityEngine;
-using LorriFen.Localization;
 
 namespace LorriFen.Galdano
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SonyNP;
 using Rewired;
 
 namespace LorriFen.Galdano

@@ -2,15 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using LorriFen.Galdano;
-using LorriFen.Bgspsdk;
-using LorriFen.Cutscene;
-using LorriFen.Main;
-using LorriFen.Core;
-using LorriFen.Loader;
-using SmartLocalization;
 using UnityEngine.SceneManagement;
-using LorriFen.Town;
-using LorriFen.Items;
 
 namespace LorriFen.Galdano {
 	/// <summary>

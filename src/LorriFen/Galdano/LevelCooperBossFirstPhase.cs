@@ -151,7 +151,7 @@ namespace LorriFen.Galdano
             Invoke("seePuffChangePhase", 2f);
             if (!_playerDamaged)
             {
-                GameController.instance.achievementsManager.unlockAchievement(AchievementsEnum.LEVEL3_2);
+                GameController.instance.achievementsManager.unlockAchievement(AchievementsId.LEVEL3_2);
             }
                 
         }

@@ -443,7 +443,7 @@ namespace LorriFen.Galdano
 
 		IEnumerator endLevelsecuence()
 		{
-			GameController.instance.achievementsManager.unlockAchievement(AchievementKeys.SHUTER);
+			GameController.instance.achievementsManager.unlockAchievement(AchievementsId.SHUTER);
 			yield return new WaitForSeconds(4.0f);
 			_level.levelsManager.activeNextLevel();
 			yield return new WaitForSeconds(1);

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using System;
 using LorriFen.Galdano;
-using LorriFen.Utils;
 
 namespace LorriFen.Galdano
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using LorriFen.Utilities;
 
 namespace LorriFen.Galdano
 {

@@ -3,8 +3,6 @@ using System.Collections;
 using Rewired;
 using System.Collections.Generic;
 using LorriFen;
-using LorriFen.Controller;
-using LorriFen.Controller.Quest;
 namespace LorriFen.Galdano
 {
     public class ObjectBook : MonoBehaviour

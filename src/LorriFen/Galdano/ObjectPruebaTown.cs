@@ -1,9 +1,5 @@
 using UnityEngine;
-using LorriFen.QuestsSystem;
 using LorriFen;
-using LorriFen.Controller;
-using LorriFen.Controller.Quest;
-using LorriFen.Domain;
 
 namespace LorriFen.Galdano
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using BELVILOR.Conversation;
 
 namespace LorriFen.Galdano
 {

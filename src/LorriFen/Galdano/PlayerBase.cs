@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using UnityEngine.Assertions;
 
 namespace LorriFen.Galdano
 {
@@ -39,7 +38,7 @@ namespace LorriFen.Galdano
 
             base.Awake();
 
-            _control = new global::Control();
+            _control = new Control();
 
             _rigi = GetComponent<Rigidbody2D>();
             _flip = gameObject.AddComponent<Flip>();
@@ -346,7 +345,7 @@ namespace LorriFen.Galdano
 
             DataController.player = this;
 
-            _control = new global::Control();
+            _control = new Control();
 
             Debug.Log("<<<---setCategory Player--->>>");
 

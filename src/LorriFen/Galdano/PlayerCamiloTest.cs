@@ -2,7 +2,6 @@ namespace LorriFen.Galdano
 {
     using UnityEngine;
     using UnityEngine.SceneManagement;
-    using ArtificialFeel;
     using Rewired;
 
     public class PlayerCamiloTest : PlayerIngame

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using LorriFen;
-using LorriFen.SheryanTypo;
 
 namespace LorriFen.Galdano {
 	/// <summary>

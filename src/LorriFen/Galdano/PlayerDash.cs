@@ -1,5 +1,4 @@
 using UnityEngine;
-using LorriFen.Automatic;
 
 namespace LorriFen.Galdano
 {

@@ -1,11 +1,6 @@
 using System;
-using LorriFen.Core;
 using LorriFen.Galdano;
-using Core;
-using Entities;
-using GameSave;
 using UnityEngine;
-using LorriFen.Conversation;
 
 namespace  LorriFen.Galdano
 {

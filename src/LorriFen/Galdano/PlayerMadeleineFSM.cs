@@ -1,8 +1,6 @@
 using System;
 using System.Xml.Serialization;
 using UnityEngine;
-using LorriFen.Galdano.Editor;
-using LorriFen.Classes;
 
 namespace LorriFen.Galdano
 {

@@ -1,7 +1,5 @@
 using System.Xml.Serialization;
 using UnityEngine;
-using LorriFen.Galdano.Editor;
-using LorriFen.Classes;
 
 namespace LorriFen.Galdano
 {

@@ -1,4 +1,3 @@
-using FenviBex;
 using UnityEngine;
 
 namespace LorriFen.Galdano{
@@ -17,7 +16,7 @@ namespace LorriFen.Galdano{
 			if ( _isLoadedAwake ) {
 				return;
 			} else {
-				_control			= new FenviBex.Control();
+				_control			= new Control();
 				_rigi				= GetComponent<Rigidbody2D>();
 				_flip				= gameObject.AddComponent<Flip>();;
 				_anim				= GetComponentInChildren<Animator>();

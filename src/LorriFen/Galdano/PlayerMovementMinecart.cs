@@ -1,5 +1,4 @@
 using UnityEngine;
-using FenviBex;
 
 namespace LorriFen.Galdano{
 	/// <summary>

@@ -4,7 +4,6 @@ namespace LorriFen.Galdano
 	using System;
 	using System.Collections.Generic;
 	using UnityEngine.SceneManagement;
-	using LitJson;
 
 	[System.Serializable]
 	public class Objective

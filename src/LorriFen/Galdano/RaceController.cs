@@ -2,10 +2,8 @@ using UnityEngine;
 using System.Collections;
 
 
-using LorriFen.Database;
 using System.Collections.Generic;
 
-using LorriFen.HitboxEditor;
 
 namespace LorriFen.Galdano
 {

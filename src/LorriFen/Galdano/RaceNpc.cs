@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 
 
-using LorriFen.HitboxEditor;
-using LorriFen.Database;
 using System.Collections.Generic;
 
 namespace LorriFen.Galdano

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using LorriFen.Database;
 
 namespace LorriFen.Galdano
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using LorriFen.BackEnd;
 using LorriFen.Galdano;
 
 namespace LorriFen.Galdano

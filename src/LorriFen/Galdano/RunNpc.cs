@@ -1,8 +1,6 @@
 using UnityEngine;
 
 
-using LorriFen.HitboxEditor;
-using LorriFen.Database;
 
 namespace LorriFen.Galdano
 {

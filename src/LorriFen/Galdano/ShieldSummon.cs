@@ -2,7 +2,6 @@ using UnityEngine;
 using LorriFen.Galdano;
 
 namespace LorriFen.Galdano {
-	public delegate void shielSummonEventDelegate();
 
 	public class ShieldSummon : MonoBehaviour {
 		public event shielSummonEventDelegate shieldDestroyed;

@@ -32,7 +32,7 @@ namespace LorriFen.Galdano
 
 		public class SirensFSM : TrapFSM
 		{
-			public SirensFSM( WordEntity entity , WordEntityAI ai , WordEntityAnimations animations , EntityProps.WordEntitySounds soundController ) :base ( entity , ai , animations , soundController )
+			public SirensFSM( WordEntity entity , WordEntityAI ai , WordEntityAnimations animations , WordEntitySounds soundController ) :base ( entity , ai , animations , soundController )
 			{
 
 			}

@@ -163,7 +163,7 @@ namespace LorriFen.Galdano
 	
 	public class SlaughterFSM : TrapFSM
 	{
-		public SlaughterFSM( WordEntity entity , WordEntityAI ai , WordEntityAnimations animations , EntityProps.WordEntitySounds soundController ) : base ( entity, ai , animations , soundController )
+		public SlaughterFSM( WordEntity entity , WordEntityAI ai , WordEntityAnimations animations , WordEntitySounds soundController ) : base ( entity, ai , animations , soundController )
 		{
 			
 		}

@@ -166,7 +166,7 @@ namespace LorriFen.Galdano
 	}
 	public class SoilFSM : WallFSM
 	{		
-		public SoilFSM( WordEntity entity , WordEntityAI ai , WordEntityAnimations animations , EntityProps.WordEntitySounds soundController ) :base ( entity , ai , animations , soundController )
+		public SoilFSM( WordEntity entity , WordEntityAI ai , WordEntityAnimations animations , WordEntitySounds soundController ) :base ( entity , ai , animations , soundController )
 		{
 
 		}

@@ -178,7 +178,7 @@ namespace LorriFen.Galdano
 	
 	public class SoilFinalFSM : WallFSM
 	{		
-		public SoilFinalFSM( WordEntity entity , WordEntityAI ai , WordEntityAnimations animations , EntityProps.WordEntitySounds soundController ) :base ( entity , ai , animations , soundController )
+		public SoilFinalFSM( WordEntity entity , WordEntityAI ai , WordEntityAnimations animations , WordEntitySounds soundController ) :base ( entity , ai , animations , soundController )
 		{
 			
 		}

@@ -1,5 +1,4 @@
 using UnityEngine;
-using LorriFen.Scene;
 
 namespace LorriFen.Galdano
 {

@@ -9,9 +9,6 @@ using Rewired.Integration.UnityUI;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-using LorriFen.Core;
-using LorriFen.Views.Inventory;
-using LorriFen.Models.UI;
 
 namespace LorriFen.Galdano
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using LorriFen.Models;
 
 namespace LorriFen.Galdano
 {

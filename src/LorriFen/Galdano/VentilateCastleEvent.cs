@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using SonyNP;
 using System.Collections.Generic;
-using LorriFen.Controller.Audio;
 using Rewired;
 
 namespace LorriFen.Galdano

@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using LorriFen.Objects;
-using I2.Loc;
 using UnityEngine;
 
 namespace LorriFen.Galdano

@@ -1,5 +1,4 @@
 using LorriFen.Galdano;
-using LorriFen.Objects;
 using UnityEngine;
 
 namespace LorriFen.Galdano

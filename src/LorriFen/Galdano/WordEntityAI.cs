@@ -1,9 +1,6 @@
 namespace LorriFen.Galdano
 {
     using UnityEngine;
-using LorriFen.Galdano.Target;
-    using LorriFen.Galdano.Unleashable;
-    using LorriFen.Galdano.Unleashable.Obstacle;
 
     /// <summary>
     /// Base behaviour for word entities: hooks hit events on the owning entity and offers empty
@@ -67,7 +64,7 @@ using LorriFen.Galdano.Target;
             else if(_entity.type == WordEntity.Type.TARGET_SPELL)
             {
                 
-                WordEntityMagic magic = _entity.ToMagic();
+                Magic magic = _entity.ToMagic();
                 magic.initializeEventHandlers(hitByUsing, entityHitByElement);
             }
 
@@ -221,7 +218,7 @@ using LorriFen.Galdano.Target;
             }
             else if(_entity.type == WordEntity.Type.TARGET_SPELL)
             {
-                WordEntityMagic magic = _entity.ToMagic();
+                Magic magic = _entity.ToMagic();
                 magic.initializeEventHandlers(hitByUsing, entityHitByElement);
             }
         }

@@ -8,7 +8,7 @@ namespace LorriFen.Galdano
 	/// </summary>
 	public class shoeMakerFSM : WallFSM
 	{
-		public shoeMakerFSM( WordEntity entity , WordEntityAI ai , WordEntityAnimations animations , EntityProps.WordEntitySounds soundController ) : base( entity , ai , animations , soundController )
+		public shoeMakerFSM( WordEntity entity , WordEntityAI ai , WordEntityAnimations animations , WordEntitySounds soundController ) : base( entity , ai , animations , soundController )
 		{
 
 		}

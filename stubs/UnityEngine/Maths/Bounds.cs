@@ -1,0 +1,32 @@
+// Stand-in for the Unity engine: Bounds, an axis-aligned box (center and extents).
+namespace UnityEngine
+{
+	public struct Bounds
+	{
+		Vector3 _center, _extents;
+
+		public Bounds(Vector3 center, Vector3 size) { _center = center; _extents = size * 0.5f; }
+
+		public Vector3 center { get { return _center; } set { _center = value; } }
+		public Vector3 extents { get { return _extents; } set { _extents = value; } }
+		public Vector3 size { get { return _extents * 2f; } set { _extents = value * 0.5f; } }
+		public Vector3 min { get { return _center - _extents; } }
+		public Vector3 max { get { return _center + _extents; } }
+
+		public void SetMinMax(Vector3 min, Vector3 max) { _extents = (max - min) * 0.5f; _center = min + _extents; }
+		public void Encapsulate(Vector3 point) { SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point)); }
+		public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
+
+		public bool Contains(Vector3 p)
+		{
+			Vector3 lo = min, hi = max;
+			return p.x >= lo.x && p.x <= hi.x && p.y >= lo.y && p.y <= hi.y && p.z >= lo.z && p.z <= hi.z;
+		}
+
+		public bool Intersects(Bounds b)
+		{
+			Vector3 lo = min, hi = max, blo = b.min, bhi = b.max;
+			return lo.x <= bhi.x && hi.x >= blo.x && lo.y <= bhi.y && hi.y >= blo.y && lo.z <= bhi.z && hi.z >= blo.z;
+		}
+	}
+}
