@@ -13,7 +13,7 @@ public class AnimationEventsController : MonoBehaviour
 	private Action< WordEntityState > _soundTriggerHandler;
 
 	// ****************************************************************
-	public void initialize (Action<string> animationCompletedHandler, Action<string, int> animationTriggerHandler)
+	public void initialize (Action<string> animationCompletedHandler, Action<string, int> animationTriggerHandler = null)
 	{
 		_animationCompletedHandler = animationCompletedHandler;
 		_animationTriggerHandler = animationTriggerHandler;

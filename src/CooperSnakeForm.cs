@@ -68,11 +68,11 @@ public class CooperSnakeForm : MonoBehaviour {
 
         // Both the root and the parts are backed up in world space so initialize can put them back
         // after a run moved them.
-        _backupParent = new TransformBackup(transform, worldValues: true);
+        _backupParent = new TransformBackup(transform, false);
 
         _backupParts = new TransformBackup[_parts.Length];
         for (int i = 0; i < _parts.Length; i++) {
-            _backupParts[i] = new TransformBackup(_parts[i], worldValues: true);
+            _backupParts[i] = new TransformBackup(_parts[i], false);
         }
 
         _animator = GetComponentInChildren<Animator>();

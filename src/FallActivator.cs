@@ -28,7 +28,7 @@ public class FallActivator : MonoBehaviour {
 				collider.GetComponentInParent<CircleCollider2D> ().enabled = false;
 			}
 		}
-		else if (collider.tag == TagsAndLayers.WORDENTITY) {
+		else if (collider.tag == TagsAndLayers.WORD_ENTITY) {
 			Rigidbody2D rigidBody = collider.GetComponent<Rigidbody2D> ();
 			rigidBody.isKinematic = false;
 			rigidBody.velocity = Vector2.zero;

@@ -42,6 +42,8 @@ public class LevelCooperFinalPhase : RunnerLevelController {
 
     private bool _goalReached;
 
+    private TransformBackup[] _floorsBackup;
+
     public GameObject firstClouds;
 
     public GameObject actualClouds;
@@ -60,8 +62,8 @@ public class LevelCooperFinalPhase : RunnerLevelController {
 		// This assumes there are exactly two floors. Fewer throws an exception, and any extra
 		// floors get no backup.
 		_floorsBackup = new TransformBackup[_floors.Length];
-		_floorsBackup [0] = new TransformBackup (_floors[0], worldValues: false);
-		_floorsBackup [1] = new TransformBackup (_floors[1], worldValues: false);
+		_floorsBackup [0] = new TransformBackup (_floors[0], true);
+		_floorsBackup [1] = new TransformBackup (_floors[1], true);
 
 
         for (int i = 0; i < _firstFloorDetectors.Length; i++) {

@@ -140,7 +140,7 @@ public class LevelWitterMadeleineTheWall : ScrollableLevelController {
 		// reports it is ready.
 		if(_witterSoilWord.entitiesData[0].entity.GetComponent<SoilMadeleineWitterAI>().readyForMorphing){
 			_witterSoilWord.entitiesData[0].entity.finalize();
-			_witterSoilWord.summonEntity();
+			_witterSoilWord.summonEntity(0);
 		}
 	}
 

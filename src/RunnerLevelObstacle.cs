@@ -31,7 +31,7 @@ public class RunnerLevelObstacle : MonoBehaviour {
         _baseBackup = new TransformBackup[_baseBodies.Length];
 
         for (int i = 0; i < _baseBackup.Length; i++) {
-            _baseBackup[i] = new TransformBackup(_baseBodies[i].transform, worldValues: true);
+            _baseBackup[i] = new TransformBackup(_baseBodies[i].transform, false);
         }
 
         _attackColliders = GetComponentsInChildren<ColliderEventsController>();
@@ -40,7 +40,7 @@ public class RunnerLevelObstacle : MonoBehaviour {
         for (int i = 0; i < _attackBackup.Length; i++) {
             _attackColliders[i].triggerEventHandler = attackTriggered;
 
-            _attackBackup[i] = new TransformBackup(_attackColliders[i].transform, worldValues: true);
+            _attackBackup[i] = new TransformBackup(_attackColliders[i].transform, false);
         }
 
         stopAllParticles();

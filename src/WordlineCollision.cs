@@ -208,7 +208,7 @@ public class WordlineCollision : MonoBehaviour
 		// The impact sound plays once per fall, and startFalling clears the flag again.
 		if(!this._collisionSoundPlayed)
 		{
-			this._audio.playSound(GenericAudioController.ESounds.SECOND);
+			this._audio.playSound(1);
 			this._collisionSoundPlayed = true;
 		}
 	}

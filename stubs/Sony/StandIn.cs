@@ -10,7 +10,6 @@ namespace Sony
 		/// <summary>The one local user, signed in.</summary>
 		public const int UserId = 1;
 		public const ulong AccountId = 1000000001UL;
-		public const string OnlineId = "Player";
 
 		public static bool TrophyPackRegistered;
 		/// <summary>Trophy ids unlocked, in unlock order.</summary>

@@ -172,8 +172,8 @@ namespace LorriFen.Galdano
 			{
 				if(torch.wasCatch && !_wasAttack)
 				{
-					_control.detectButtonDown((int)ButtonControl.SQUARE, holdButton, false);
-					_control.detectButtonUp((int)ButtonControl.SQUARE, cancelButton);
+					_control.detectButtonDown(RewiredActions.Actions, holdButton, false);
+					_control.detectButtonUp(RewiredActions.Actions, cancelButton);
 				}
 			}
 		}

@@ -32,7 +32,7 @@ namespace LorriFen.Galdano
 				break;
 				
 			case WordEntityState.CHASE:
-				pn.stop();
+				_movement.stop();
 				break;
 				
 			case WordEntityState.TURN:
@@ -48,7 +48,7 @@ namespace LorriFen.Galdano
 				break;
 				
 			case WordEntityState.BACK_TO_BASE:
-				pn.stop();
+				_movement.stop();
 				break;
 				
 			case WordEntityState.TELEPORT:

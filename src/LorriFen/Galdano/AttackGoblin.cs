@@ -84,7 +84,7 @@ namespace LorriFen.Galdano
             _cameraTown.isHorizontal = false;
             iTween.MoveTo(Camera.main.gameObject, new Vector3(Camera.main.transform.position.x + 400f, Camera.main.transform.position.y, Camera.main.transform.position.z), 1f);
             conversationGoblin.canShowConversationEvent = true;
-            conversationGoblin.showConversation();
+            conversationGoblin.showConversation(string.Empty);
             while (!_playerComponent.canMove) yield return new WaitForEndOfFrame();
             _playerComponent.setCanMove(false);
             _playerComponent.animationManager.play("Haimrik_reactionLamp");
@@ -117,7 +117,7 @@ namespace LorriFen.Galdano
             _baldwinFollow.enabled = false;
             _bookRigi.constraints = RigidbodyConstraints2D.FreezePositionX | RigidbodyConstraints2D.FreezePositionY | RigidbodyConstraints2D.FreezeRotation;
             _conversationController.canShowConversationEvent = true;
-            _conversationController.showConversation();
+            _conversationController.showConversation(string.Empty);
             while (!_playerComponent.canMove) yield return new WaitForEndOfFrame();
             _playerComponent.setCanMove(false);
             // Movement is given back only at the end of moveBaldwin.

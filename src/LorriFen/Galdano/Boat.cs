@@ -206,7 +206,7 @@ namespace LorriFen.Galdano
             _finished = true;
             _isDestroyed = true;
             // The thunder object shows for 0.5 s only.
-            _entitySound.play(WordEntityState.HURT, true);
+            _entitySound.play(WordEntityState.HURT, 1);
             _explosionEffect.gameObject.SetActive(true);
             _explosionEffect.Play("BoatRayExplotion");
             Invoke("restart", 5);

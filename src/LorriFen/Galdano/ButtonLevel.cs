@@ -34,7 +34,7 @@ namespace LorriFen.Galdano
 		void Update () {
 			// Start submits only while this button is interactable and currently selected.
 			if (_button.interactable && EventSystem.current.currentSelectedGameObject.Equals (this.gameObject)) {
-				_control.detectButtonDown (ButtonType._START, (name) => OnSubmit (name), false);
+				_control.detectButtonDown (RewiredActions.Start, (name) => OnSubmit (name), false);
 			}
 		}
 

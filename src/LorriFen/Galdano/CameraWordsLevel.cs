@@ -427,7 +427,7 @@ namespace LorriFen.Galdano
         /// </summary>
         private void viewVerticalMovement()
         {
-            _inputVertical = -_control.detectAxisRaw(Control.AXIS_LEFT_THUMBSTICK_UP_DOWN);
+            _inputVertical = -_control.detectAxisRaw(RewiredActions.Vertical);
             if (_inputVertical > 0.2f)
             {
                 if (Vector3.SqrMagnitude(_wordlinesTargets[0] - transform.position) > 10f)
@@ -555,14 +555,14 @@ namespace LorriFen.Galdano
                     }
                 }
 
-                _inputHorizontal = -_control.detectAxisRaw(Control.AXIS_THUMBSTICK_CAMERA_HORIZONTAL);
-                _inputVertical = -_control.detectAxisRaw(Control.AXIS_THUMBSTICK_CAMERA_VERTICAL, GameController.instance.axisInverted);
+                _inputHorizontal = -_control.detectAxisRaw(RewiredActions.AimH);
+                _inputVertical = -_control.detectAxisRaw(RewiredActions.AimV, GameController.instance.axisInverted);
                 // Camera-stick input wins. The left stick is read only when both camera axes are
                 // exactly zero.
                 if (_inputHorizontal == 0f && _inputVertical == 0f)
                 {
-                    _inputHorizontal = -_control.detectAxisRaw(Control.AXIS_LEFT_THUMBSTICK_LEFT_RIGHT);
-                    _inputVertical = -_control.detectAxisRaw(Control.AXIS_LEFT_THUMBSTICK_UP_DOWN, GameController.instance.axisInverted);
+                    _inputHorizontal = -_control.detectAxisRaw(RewiredActions.Horizontal);
+                    _inputVertical = -_control.detectAxisRaw(RewiredActions.Vertical, GameController.instance.axisInverted);
                 }
 
                 if (_inputVertical > 0.5f)

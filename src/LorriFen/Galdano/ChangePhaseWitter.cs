@@ -111,7 +111,7 @@ namespace LorriFen.Galdano
                         Vector2 appear = (Vector2)tempEnt.word.getAppearPositionFromEntity(tempEnt);
                         tempEnt.initialize(appear); 
                     }
-                    tempEnt.destroyWithUsing();
+                    tempEnt.destroyWithUsing(null);
                 }
             }
             platformWitter.SetActive(false);

@@ -145,7 +145,7 @@ public class ControllerIntroSnakePreJelena : MonoBehaviour {
 				_tempPlayer.activeDash (false);
 				_tempPlayer.activeDown (false);
 				_tempPlayer.activeAttack (false);
-				_tempPlayer.animationManager.play(PlayerAnimation.IDLE);
+				_tempPlayer.animationManager.play(States.IDLE);
 				_conversation.canShowConversationEvent=true;
 				StartCoroutine("eventConversation");
 			}
@@ -170,7 +170,7 @@ public class ControllerIntroSnakePreJelena : MonoBehaviour {
 		_playerAttack = _tempPlayer.GetComponent<PlayerAttack> ();
 		wordChange.effects.showGlowingEffect (true, 0f);
 		Debug.Log("<color=blue> ---->Entro a llamar el init del ControllerIntroSnakePreJelena <---- </color>");
-		StartCoroutine(_conversation.init());
+		StartCoroutine(_conversation.init(null));
 		// The light follows the player; finalice re-parents it to its original parent.
 		lightHaimrik.transform.parent=_tempPlayer.transform;
 		lightHaimrik.transform.localPosition=new Vector3(0.5f,0.5f,-1f);
@@ -214,7 +214,7 @@ public class ControllerIntroSnakePreJelena : MonoBehaviour {
 		// If a conversation is still open, pushing the index past the last message makes
 		// showNextMessage close it.
 		if (_conversation.conversationUI.currentConversation != null && !_conversation.finaliceConversation) {
-			_conversation.conversationUI.currentConversation.indexConversation = _conversation.conversationUI.currentConversation.messages.Length +1;
+			_conversation.conversationUI.currentConversation.indexConversation = _conversation.conversationUI.currentConversation.dialogList.Count +1;
 			_conversation.conversationUI.showNextMessage (false);
 			Debug.Log("Entrara a eliminar la conversacion!!");
 
@@ -266,7 +266,7 @@ public class ControllerIntroSnakePreJelena : MonoBehaviour {
 		}
 		_tempPlayer.activeMovement (false);
 		_tempPlayer.activeAttack (false);
-		_tempPlayer.animationManager.play(PlayerAnimation.IDLE);
+		_tempPlayer.animationManager.play(States.IDLE);
 		yield return new WaitForSeconds (1f);
 
 		// Three short white flashes about 0.05 s apart, with the normal words and full light
@@ -288,7 +288,7 @@ public class ControllerIntroSnakePreJelena : MonoBehaviour {
 		float _initPos=_tempPlayer.transform.position.x;
 		float _distHaimrik=0f;
 
-		_tempPlayer.animationManager.play(PlayerAnimation.WALK);
+		_tempPlayer.animationManager.play(States.WALK);
 		if(_tempPlayer.isLeft)
 		{
 			_tempPlayer.transform.localScale = new Vector3(120f,120f,120f);
@@ -305,7 +305,7 @@ public class ControllerIntroSnakePreJelena : MonoBehaviour {
 		}
 		_tempPlayer.discardHandItem();
 		
-		_tempPlayer.animationManager.play(PlayerAnimation.IDLE);
+		_tempPlayer.animationManager.play(States.IDLE);
 		lockItem.isKinematic = true;
 		// Fades out over the given duration and calls inFade when done.
 		_fade.startFade (false, 5f, 0.1f, inFade);
@@ -318,7 +318,7 @@ public class ControllerIntroSnakePreJelena : MonoBehaviour {
 	private void inFade()
 	{
 		_tempPlayer.activeThrow(false);
-		_tempPlayer.animationManager.play(PlayerAnimation.IDLE);
+		_tempPlayer.animationManager.play(States.IDLE);
 		_tempPlayer.transform.localScale= new Vector3(-120f,120f,120f);
 		_tempPlayer.transform.position=pointToAppearHaimrik.position;
 		Camera.main.GetComponent<CameraWordsLevel>().movementEnabled=false;
@@ -329,7 +329,7 @@ public class ControllerIntroSnakePreJelena : MonoBehaviour {
 
 	private void finalFade()
 	{
-		_tempPlayer.animationManager.play(PlayerAnimation.IDLE);
+		_tempPlayer.animationManager.play(States.IDLE);
 		_tempPlayer.canFlip=true;
 		_tempPlayer.activeMovement(true);
 		_tempPlayer.activeFlip(true);
@@ -360,7 +360,7 @@ public class ControllerIntroSnakePreJelena : MonoBehaviour {
 		PlayerMovement _playerMovement = _tempPlayer.GetComponent<PlayerMovement>();
 		_tempPlayer.activeMovement (false);
 		_tempPlayer.activeAttack (false);
-		_tempPlayer.animationManager.play(PlayerAnimation.IDLE);
+		_tempPlayer.animationManager.play(States.IDLE);
 		lockItem.isKinematic = true;
 		yield return new WaitForSeconds (1f);
 
@@ -378,7 +378,7 @@ public class ControllerIntroSnakePreJelena : MonoBehaviour {
 		float _initPos=_tempPlayer.transform.position.x;
 		float _distHaimrik=0f;
 
-		_tempPlayer.animationManager.play(PlayerAnimation.WALK);
+		_tempPlayer.animationManager.play(States.WALK);
 		while(_tempPlayer.transform.position.x < _initPos+200f)
 		{
 			_distHaimrik = _tempPlayer.transform.position.x + 67.5f * Time.deltaTime;
@@ -403,7 +403,7 @@ public class ControllerIntroSnakePreJelena : MonoBehaviour {
 		// attacks.
 		GlobalValues.set(ConstValues.CAN_RESTART, false);
 		_conversation.canShowConversationEvent=true;
-		_conversation.showConversation();
+		_conversation.showConversation(string.Empty);
 		while(!_conversation.finaliceConversation)
 		{
 			_tempPlayer.activeJump (false);
@@ -415,7 +415,7 @@ public class ControllerIntroSnakePreJelena : MonoBehaviour {
 				_tempPlayer.activeDash (false);
 				_tempPlayer.activeDown (false);
 				_tempPlayer.activeThrow(false);
-				_tempPlayer.animationManager.play(PlayerAnimation.IDLE);
+				_tempPlayer.animationManager.play(States.IDLE);
 				_tempPlayer.transform.localScale = new Vector3(-120f,120f,120f);
 			}
 			if(_playerFlip.enabled){

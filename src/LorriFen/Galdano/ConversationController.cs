@@ -328,10 +328,10 @@ namespace LorriFen.Galdano
             // completed right away and a later talk skips it.
             if (_currentConverInfo._optionalQuestOk.infoQuest != null)
             {
-                if (_currentConverInfo._optionalQuestOk.infoQuest.state == QUEST_STATE.QS_NOT_STARTED.ToString())
+                if (_currentConverInfo._optionalQuestOk.infoQuest.state == ((int)Quest.QuestState.ACTIVED).ToString())
                 {
                     _questController.setQuestPlayer(_currentConverInfo._optionalQuestOk);
-                    _currentConverInfo._optionalQuestOk.infoQuest.state = QUEST_STATE.QS_COMPLETED.ToString();
+                    _currentConverInfo._optionalQuestOk.infoQuest.state = ((int)Quest.QuestState.CLEARED).ToString();
                 }
             }
             _questController.checkObjetiveNPC(_npc);

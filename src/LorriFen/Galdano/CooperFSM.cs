@@ -8,7 +8,7 @@ namespace LorriFen.Galdano
 	public class CooperFSM : MobFSM {
 
 		public CooperFSM(WordEntity entity, WordEntityAI ai, WordEntityAnimations animations, MobMovement movement, WordEntitySounds soundController) : base(entity, ai, animations, movement, soundController) {
-			pn = movement;
+			_movement = movement;
 		}
 
 		protected override void enterStateProcessing(){
@@ -23,7 +23,7 @@ namespace LorriFen.Galdano
 					_animations.showTeleport (currentSubStateId);
 					return;
 				case 1:
-					pn.stop ();
+					_movement.stop ();
 					_animations.animator.Play ("Cooper_exitPortal");
 					currentSubStateId = 0;
 					return;

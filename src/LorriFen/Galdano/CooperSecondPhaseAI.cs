@@ -343,7 +343,7 @@ namespace LorriFen.Galdano
                 sparkle.Play();
             }
             _animator.Play("Copper_shotAttack", 0, 0);
-            _sounds.play(LorriFen.WordEntityState.ATTACK, 0);
+            _sounds.play(WordEntityState.ATTACK, 0);
         }
 
 
@@ -455,7 +455,7 @@ namespace LorriFen.Galdano
             blood.gameObject.SetActive(true);
             blood.Play("BloodSplash", 0, 0);
             _animator.Play("Hurt", 0, 0);
-            _sounds.play(LorriFen.WordEntityState.HURT, 0);
+            _sounds.play(WordEntityState.HURT, 0);
             // After the hurt animation the "damage" completion plays the blur; the portal
             // callbacks set here then pick where Cooper reappears, and he always plays the down
             // animation there.

@@ -252,7 +252,7 @@ public class DataController : MonoBehaviour {
 						{
 							// Quests already saved as complete are handed back to the quest
 							// controller so the player keeps them.
-							if(questJson.state == Quest.QuestState.COMPLETO.ToString())
+							if(questJson.state == ((int)Quest.QuestState.CLEARED).ToString())
 							{
 								_questController= QuestController.instance();
 								_questController.setQuestPlayer(townNPCs[j].conversationController._listConversation[k]._optionalQuestOk);
@@ -272,7 +272,7 @@ public class DataController : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Attaches saved quest data to each NPC quest, but only while that quest is still DESBLOQUEADO
+	/// Attaches saved quest data to each NPC quest, but only while that quest is still ACTIVED
 	/// and the ids match.
 	/// </summary>
 	public void associateQuestWithNPC(bool useInfo) {
@@ -306,7 +306,7 @@ public class DataController : MonoBehaviour {
 						QuestJson questJson = questJsonList != null ? questJsonList.Find(x => x.id == quest.id.ToString()) : null;
 
 						if (questJson != null &&
-							quest.state == Quest.QuestState.DESBLOQUEADO &&
+							quest.state == Quest.QuestState.ACTIVED &&
 							quest.id.ToString() == questJson.id) {
 							townNPCs[j].conversationController._listConversation[k]._optionalQuestOk.infoQuest = questJson;
 						}

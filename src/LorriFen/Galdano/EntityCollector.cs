@@ -100,7 +100,7 @@ namespace LorriFen.Galdano
             _player = hitObject.GetComponentInParent<Player>();
             if (_player)
             {
-                _player.setActionZone(ActionZones.ENTITY_PICKER_COLLECTOR, activateCollector);
+                _player.setActionZone(ActionZones.ENTITY_PICKER_COLLECTOR, activateCollector, null);
             }
         }
         void OnTriggerExit2D(Collider2D hitObject)

@@ -127,7 +127,7 @@ namespace LorriFen.Galdano
             _player = hitObject.GetComponentInParent<Player>();
             if (_player)
             {
-                _player.setActionZone(ActionZones.ENTITY_PICKER_COLLECTOR, activatePicker);
+                _player.setActionZone(ActionZones.ENTITY_PICKER_COLLECTOR, activatePicker, null);
             }
         }
         void OnTriggerExit2D(Collider2D hitObject)
@@ -170,7 +170,7 @@ namespace LorriFen.Galdano
             {
                 // The level reference must be set before initialize, which runs before the item
                 // goes into the player's hand.
-                _entityInstance.setLevelReferences(_level);
+                _entityInstance.setLevelReferences(_level, null);
                 _entityInstance.initialize();
                 _player.putItemInHand(_entityInstance.ToHandEquipment());
                 // Picking the prefab named "Leather" also calls activateSniper(false) on the

@@ -24,7 +24,7 @@ namespace LorriFen.Galdano
 			_animations	=	GetComponent<WordEntityAnimations>();
 			// Animation completions drive the lifecycle: appear, then idle, then dying, then
 			// finalize.
-			_animations.setAnimationEventsHandlers(completedEventHandler);
+			_animations.setAnimationEventsHandlers(completedEventHandler, null);
 			_sounds		=	GetComponent<WordEntitySounds>();
 		}
 

@@ -87,7 +87,7 @@ namespace LorriFen.Galdano {
 
         void eventSecondCamera() {
             secondCamera.changeCamera(false);
-            eventJester.startAnim(this);
+            eventJester.startAnim(this, null);
 
         }
 

@@ -377,8 +377,8 @@ namespace LorriFen.Galdano
 
                 if (_control != null)
                 {
-                    _control.detectButtonDown(ButtonXbox360.BUTTON_A, selectButtonMenu);
-                    _control.detectButtonDown(ButtonXbox360.PS4, homeButton);
+                    _control.detectButtonDown(RewiredActions.Select, selectButtonMenu);
+                    _control.detectButtonDown(RewiredActions.HomeMenu, homeButton);
                 }
             }
         }

@@ -209,7 +209,7 @@ public class EventWordThirdTown:EventsWordsTown{
 		}
 		yield return new WaitForSeconds(1.2f);
 		// The 5 second fade is cut short by the level load one second later.
-		_fade.startFade(false,5.0f);
+		_fade.startFade(false,5.0f,0f);
 
 		yield return new WaitForSeconds(1.0f);
 		Application.LoadLevel("WordStage_X_CooperBossFight_2");

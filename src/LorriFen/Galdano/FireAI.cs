@@ -65,8 +65,7 @@ namespace LorriFen.Galdano
             base.registerDamageToTargets();
             if (_playerMadeleine != null)
             {
-                // hitFromFire is passed as false, even though this damage comes from a fire trap.
-                _playerMadeleine.registerDamage((int)_entity.ToAutonomousEntity().damage, hitFromFire: false);
+                _playerMadeleine.registerDamage((int)_entity.ToAutonomousEntity().damage, false);
             }
         }
     }

@@ -16,13 +16,13 @@ namespace LorriFen.Galdano
 		
 		private void Update () 
 		{
-			_inputX=_player.control.detectAxisRaw(BlockType.HorMove, false);
+			_inputX=_player.control.detectAxisRaw(RewiredActions.Horizontal, false);
 
 			// With mixed input, vertical movement also turns the character when there is no
 			// horizontal input; horizontal input wins when both are held.
 			if(_player.mixInputMovement)
 			{
-				_inputY=_player.control.detectAxisRaw(BlockType.VerMove, false);
+				_inputY=_player.control.detectAxisRaw(RewiredActions.Vertical, false);
 				if(_inputX==0)
 				{
 					_inputX=_inputY;

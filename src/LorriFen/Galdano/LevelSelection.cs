@@ -71,7 +71,7 @@ namespace LorriFen.Galdano
 		/// </summary>
 		void Update(){
 			if (_isInit) {
-				_control.detectButtonDown (ButtonType._BACK, selectButtonMenu, true);
+				_control.detectButtonDown (RewiredActions.BackFromMenu, selectButtonMenu, true);
 			}
 		}
 

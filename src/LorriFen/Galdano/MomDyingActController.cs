@@ -142,7 +142,7 @@ namespace LorriFen.Galdano
             jelena.transform.localScale = new Vector3(jelena.transform.localScale.x * -1, jelena.transform.localScale.y, jelena.transform.localScale.z);            
             // Zoom arguments are passed positionally. This loop then waits until the zoom or
             // dialogue gives movement back.
-            _moveCameraTown.zoomToPointEffect(targetPosition, endPosition,1.5f, 3f, 1.5f, true);
+            _moveCameraTown.zoomToPointEffect(targetPosition, endPosition,1.5f, 3f, 1.5f, true, false, false);
             while (_playerComponent.canMove == false)
             {
                 _stopCoroutine = true;

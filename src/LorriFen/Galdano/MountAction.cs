@@ -190,11 +190,11 @@ namespace LorriFen.Galdano
 
 		protected virtual void getInput()
 		{
-			_inputX = _control.detectAxisRaw(ControlAction.HORIZONTAL);
-			_inputY = _control.detectAxisRaw(ControlAction.VERTICAL);
+			_inputX = _control.detectAxisRaw(RewiredActions.Horizontal);
+			_inputY = _control.detectAxisRaw(RewiredActions.Vertical);
 			// The jump is delivered as a callback, so it can change state in the middle of this
 			// frame's processing.
-			_control.detectButtonDown(ControlAction.JUMP,processJumpInput);
+			_control.detectButtonDown(RewiredActions.Jump,processJumpInput);
 		}
 
 		protected virtual void processJumpInput(string param) 

@@ -32,7 +32,7 @@ public class PlanJester : MonoBehaviour
         _playerComponet.setCanMove(false);
         var WaitFUpdate = new WaitForFixedUpdate();
         firstConversation.canShowConversationEvent = true;
-        firstConversation.showConversation();
+        firstConversation.showConversation(string.Empty);
 
         while (!_playerComponet.canMove)
         {
@@ -53,7 +53,7 @@ public class PlanJester : MonoBehaviour
         Debug.Log("afterInitConversation2");
         afterPlanConv.canShowConversationEvent = true;
         hoursesEvent.initialize();
-        afterPlanConv.showConversation();
+        afterPlanConv.showConversation(string.Empty);
 
     }
 }

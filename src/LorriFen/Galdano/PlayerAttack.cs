@@ -438,7 +438,7 @@ public class PlayerAttack : MonoBehaviour
 	/// On release, ends any hold process and gives back throw, dash, flip and jump; movement
 	/// returns only if nothing else holds it off.
 	/// </summary>
-	public virtual void cancelUseOrAttack( string parameter)
+	public virtual void cancelUseOrAttack( string parameter = "")
 	{
 		if(_player.showingProcessButton)
 		{

@@ -464,7 +464,7 @@ namespace LorriFen.Galdano
             // off.
             if (PlayerMachine.instace.currentState != PlayerMachine.PlayerMachineState.APPEAR)
             {
-                _playerMovement.showAnimIdle();
+                _playerMovement.showAnimIdle(string.Empty);
             }
         }
 
@@ -854,7 +854,7 @@ namespace LorriFen.Galdano
 
         public override void showIdle()
         {
-            _playerMovement.showAnimIdle();
+            _playerMovement.showAnimIdle(string.Empty);
         }
 
         /// <summary>
@@ -880,13 +880,13 @@ namespace LorriFen.Galdano
             // enable movement also get an idle pose.
             if (_playerMovement.enabled)
             {
-                _playerMovement.showAnimIdle();
+                _playerMovement.showAnimIdle(string.Empty);
             }
         }
 
         public override void forceStopMovementAfterCompleteSquareProcess(bool enable)
         {
-            _playerMovement.showAnimIdle();
+            _playerMovement.showAnimIdle(string.Empty);
             // The flag holds the opposite of enable, so it is true while movement is stopped for
             // the square process.
             _stopMovementSquareProcess = !enable;
@@ -896,13 +896,13 @@ namespace LorriFen.Galdano
 
         public void activeMovementAndIdle(bool active)
         {
-            _playerMovement.showAnimIdle();
+            _playerMovement.showAnimIdle(string.Empty);
             _playerMovement.enabled = active;
         }
 
         public void showIdleAfterCameraZoom()
         {
-            _playerMovement.showAnimIdle();
+            _playerMovement.showAnimIdle(string.Empty);
         }
 
         public override void activeFlip(bool active)

@@ -32,7 +32,7 @@ namespace LorriFen.Galdano {
 					_player.activeFlip(true);
 				}
 
-				_player.playerDown.cancelDown();
+				_player.playerDown.cancelDown(string.Empty);
 				_player.showIdleWaiting();
 			}
 

@@ -48,7 +48,7 @@ namespace LorriFen.Galdano
 			{
 				for (int i = 0; i < equipment.Length; ++i)
 				{
-					equipment[i].setLevelReferences(_level);
+					equipment[i].setLevelReferences(_level, null);
 					equipment[i].initialize();
 					_level.levelsManager.player.setInitialEntity(equipment[i]);
 				}

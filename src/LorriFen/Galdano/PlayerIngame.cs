@@ -79,7 +79,7 @@ namespace  LorriFen.Galdano
 
             _physicCollider = GetComponent<CircleCollider2D>();
 			_rigi = GetComponent<Rigidbody2D>();
-			_animationChar = GetComponentInChildren<Animator>();
+			oi = GetComponentInChildren<Animator>();
 			_handCollision = GetComponentInChildren<HandCollision>();
 			_detectCollision = GetComponentInChildren<DetectCollision>();
 			_processButtons = GetComponentInChildren<ProcessButtons>();
@@ -88,7 +88,7 @@ namespace  LorriFen.Galdano
             transform.FindChild("TargetViewPivots").GetChild(0).GetChild(1).gameObject.SetActive(false);
 
 			//cachea los componentes para animacion y movimiento			
-			_animationManager = _animationChar.gameObject.AddComponent<StateManager> ();
+			_animationManager = oi.gameObject.AddComponent<StateManager> ();
 
 			//agrega el movimiento
 			_movement = gameObject.GetComponent<Movement> ();
@@ -99,10 +99,10 @@ namespace  LorriFen.Galdano
             _animationItem = GetComponentInChildren<AnimationTakeItem>();
 
             // Walk sounds fire from animation events, which route back into enterToPlaySoundWalk.
-            _animationChar.GetComponent<AnimationEventsController>().initializeSoundEvents(enterToPlaySoundWalk);
+            oi.GetComponent<AnimationEventsController>().initializeSoundEvents(enterToPlaySoundWalk);
 
             _isAwaken = true;
-            _animationChar.gameObject.AddComponent<PlayerCountSteps>();
+            oi.gameObject.AddComponent<PlayerCountSteps>();
 
             if (_soundControllerEntity == null)
             {
@@ -946,7 +946,7 @@ namespace  LorriFen.Galdano
 			}
             _animationManager.play("Rebirth");
             Invoke("soundRebirth", 0.5f);
-            Camera.main.GetComponent<Fade>().startFade(true, 1);
+            Camera.main.GetComponent<Fade>().startFade(true, 1, 0);
         }
         
         private void soundRebirth()
@@ -1843,7 +1843,7 @@ namespace  LorriFen.Galdano
             }
             Debug.Log("<color=yellow> paso al showFallingByObstacle </color>");
             _isFallingObstacle = _isDashing = true;
-            _animationChar.Play("Galdano_dashF");
+            oi.Play("Galdano_dashF");
             _soundControllerEntity.play(WordEntityState.HURT, 0);
 			_isRun  = _isIdleUp  = _isIdle  =  false;
             _rigi.AddForce(new Vector2((_isLeft ? -500 : 500), 500), ForceMode2D.Impulse);
@@ -1860,7 +1860,7 @@ namespace  LorriFen.Galdano
                 return;
             }
             _isFallingObstacle = _isDashing = true;
-            _animationChar.Play("Galdano_dashF");
+            oi.Play("Galdano_dashF");
             _isRun = _isIdleUp = _isIdle = false;
             _rigi.AddForce(fallingForce, ForceMode2D.Impulse);
             _newSpeed = 0;
@@ -2280,9 +2280,9 @@ namespace  LorriFen.Galdano
             {
                 _soundControllerEntity.play(WordEntityState.CHASE, (int)currentTypeOfStep);
             }
-            else if (_animationChar.GetComponent<WordEntitySounds>() != null)
+            else if (oi.GetComponent<WordEntitySounds>() != null)
             {
-                _animationChar.GetComponent<WordEntitySounds>().play(stateSound, 0);
+                oi.GetComponent<WordEntitySounds>().play(stateSound, 0);
             }
         }
 

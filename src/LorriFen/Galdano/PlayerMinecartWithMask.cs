@@ -15,7 +15,7 @@ namespace LorriFen.Galdano{
 				_control			= new Control();
 				_rigi				= GetComponent<Rigidbody2D>();
 				_flip				= gameObject.AddComponent<Flip>();;
-				_anim				= GetComponentInChildren<Animator>();
+				oi				= GetComponentInChildren<Animator>();
 				_playerDash			= gameObject.AddComponent<PlayerDash>();
 				_playerAppear		= gameObject.AddComponent<PlayerAppearMask>();
 				_playerThrow		= gameObject.AddComponent<PlayerThrow>();
@@ -29,7 +29,7 @@ namespace LorriFen.Galdano{
 				_playerDying		= gameObject.AddComponent<PlayerDying>();
 				_sniperMode			= gameObject.AddComponent<PlayerSniperMode>();
 				_detectCollision	= GetComponentInChildren<DetectCollision>();
-				_animationManager	= _anim.gameObject.AddComponent<StateManager>();
+				_animationManager	= oi.gameObject.AddComponent<StateManager>();
 				_handCollision		= GetComponentInChildren<HandCollision>();
 				_physicCollider		= GetComponent<CircleCollider2D>();
 				_soundControllerEntity		= GetComponent<WordEntitySounds>();
@@ -39,8 +39,8 @@ namespace LorriFen.Galdano{
 				_sniperMode.enabled	= false;
 				// Walk sounds from animation events are routed to this class's
 				// enterToPlaySoundWalk override.
-				_anim.GetComponent<AnimationEventsController>().initializeSoundEvents( enterToPlaySoundWalk );
-				_anim.gameObject.AddComponent<PlayerCountSteps>();
+				oi.GetComponent<AnimationEventsController>().initializeSoundEvents( enterToPlaySoundWalk );
+				oi.gameObject.AddComponent<PlayerCountSteps>();
 				LorriFen.Galdano.MenuActions.PauseEvent += pauseActivated;
 
 			}
@@ -189,7 +189,7 @@ namespace LorriFen.Galdano{
 			if ( stateSound == WordEntityState.CHASE ){
 				_soundControllerEntity.play( WordEntityState.CHASE, (int)currentTypeOfStep );
 			} else {
-				_anim.GetComponent<WordEntitySounds>().play( stateSound, 0 );
+				oi.GetComponent<WordEntitySounds>().play( stateSound, 0 );
 			}
 		}
 	}

@@ -102,13 +102,13 @@ public class PlayerMovement : MonoBehaviour{
         // fall into the walk threshold below.
         if (_onlyRun || _onlyWalk)
         {
-            _inputX = _player.control.detectAxisRaw(Action.LEFT_RIGHT);
+            _inputX = _player.control.detectAxisRaw(RewiredActions.Horizontal);
         }
         else
         {
-            _inputX = _player.control.detectAxis(Action.LEFT_RIGHT);
+            _inputX = _player.control.detectAxis(RewiredActions.Horizontal);
         }        
-        _inputY = _player.control.detectAxisRaw(Action.UP_DOWN);      
+        _inputY = _player.control.detectAxisRaw(RewiredActions.Vertical);      
         // Direction is checked before movement so _isColliding is current when movementAxisX
         // decides between idle and moving.
         checkDirection();       

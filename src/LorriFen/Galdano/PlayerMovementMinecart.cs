@@ -21,13 +21,13 @@ namespace LorriFen.Galdano{
 			if ( _canMoveMinecart ) {
 				// Cart movement runs at 250, half the normal speed of 500.
 				_speed				= 250.0f;
-				_inputX				= _player.control.detectAxisRaw( Axis.HORIZONTAL );
+				_inputX				= _player.control.detectAxisRaw( RewiredActions.Horizontal );
 				movementAxisXMinecart();
 			} else {
 				_speed				= 500.0f;
 				if( _onlyRun || _onlyWalk ) {
-					_inputX			= _player.control.detectAxisRaw( Axis.HORIZONTAL );
-					_inputY			= _player.control.detectAxisRaw( Axis.VERTICAL );
+					_inputX			= _player.control.detectAxisRaw( RewiredActions.Horizontal );
+					_inputY			= _player.control.detectAxisRaw( RewiredActions.Vertical );
 					// Mixed input maps vertical input onto X when X is zero, so stairs can be
 					// climbed with up and down.
 					if ( _player.mixInputMovement ){
@@ -38,8 +38,8 @@ namespace LorriFen.Galdano{
 						}
 					}
 				} else {
-					_inputX			= _player.control.detectAxis( Axis.HORIZONTAL );
-					_inputY			= _player.control.detectAxis( Axis.VERTICAL );
+					_inputX			= _player.control.detectAxis( RewiredActions.Horizontal );
+					_inputY			= _player.control.detectAxis( RewiredActions.Vertical );
 					if ( _player.mixInputMovement ){
 						if( _inputX == 0 ) {
 							_inputX		= _inputY;

@@ -118,7 +118,7 @@ namespace LorriFen.Galdano
 
 			_initialized = true;
 
-			Camera.main.GetComponent<Fade> ().startFade (true, 1f);
+			Camera.main.GetComponent<Fade> ().startFade (true, 1f, 0f);
 		}
 	
 		public void finalize()
@@ -136,22 +136,22 @@ namespace LorriFen.Galdano
 				return;
 			}
 
-			float verticalMovement = _control.detectAxisRaw ((int)ConstValues.CONTROL.VERTICAL_LEFT_ANALOG);
-			float verticalMovement2 = _control.detectAxisRaw ((int)ConstValues.CONTROL.VERTICAL_RIGHT_ANALOG);
+			float verticalMovement = _control.detectAxisRaw (RewiredActions.Vertical);
+			float verticalMovement2 = _control.detectAxisRaw (RewiredActions.AimV);
 			if (verticalMovement == 0)
 			{
-				verticalMovement = _control.detectAxisRaw ((int)ConstValues.CONTROL.VERTICAL);
+				verticalMovement = _control.detectAxisRaw (RewiredActions.Vertical);
 			}
 			if (verticalMovement2 == 0)
 			{
-				verticalMovement2 = _control.detectAxisRaw ((int)ConstValues.CONTROL.VERTICAL_RIGHT_ANALOG_DPAD);
+				verticalMovement2 = _control.detectAxisRaw (RewiredActions.AimV);
 			}
 		
 			// A word below turns the dodge input into a pick-up; _downAndGetEntity blocks a second
 			// pick-up from the same word until the detector reports it leaving.
-			if (_wordBelow != null && !_downAndGetEntity && (_control.detectButtonDown ((int)ConstValues.CONTROL.DODGE) || (!Control.iskeyboard && verticalMovement2 < -0.5f))) {
+			if (_wordBelow != null && !_downAndGetEntity && (_control.detectButtonDown (RewiredActions.Dash) || (!Control.iskeyboard && verticalMovement2 < -0.5f))) {
 				startDown ();
-			} else if (Control.iskeyboard && _control.detectButtonDown ((int)ConstValues.CONTROL.DODGE) || (!Control.iskeyboard && verticalMovement2 < -0.5f) ) {
+			} else if (Control.iskeyboard && _control.detectButtonDown (RewiredActions.Dash) || (!Control.iskeyboard && verticalMovement2 < -0.5f) ) {
 				startDodge ();
 			} else if ( verticalMovement < -0.5f) {
 				startAimBack ();
@@ -160,7 +160,7 @@ namespace LorriFen.Galdano
 			}
 			// On a pad, releasing the right stick to exactly zero ends the dodge, the same as
 			// releasing the dodge button on a keyboard.
-			if (_control.detectButtonUp ((int)ConstValues.CONTROL.DODGE) || (!Control.iskeyboard && verticalMovement2 == 0) ) {
+			if (_control.detectButtonUp (RewiredActions.Dash) || (!Control.iskeyboard && verticalMovement2 == 0) ) {
 				endDodge ();
 			}
 			// Only when both sticks are centred does the hero fall back to idle; DOWN and DODGE
@@ -170,9 +170,9 @@ namespace LorriFen.Galdano
 				startIdle ();
 			}
 
-			_control.detectButton ((int)ConstValues.CONTROL.ACTION, useHandItem);
-			_control.detectButtonDown ((int)ConstValues.CONTROL.SELECT, startSniperMode );
-			_control.detectButtonUp ((int)ConstValues.CONTROL.SELECT, endSniperMode );
+			_control.detectButton (RewiredActions.Attack, useHandItem);
+			_control.detectButtonDown (RewiredActions.Aim, startSniperMode );
+			_control.detectButtonUp (RewiredActions.Aim, endSniperMode );
 		}
 
 		void LateUpdate()

@@ -123,8 +123,8 @@ namespace LorriFen.Galdano
             _buttonList = new List<int>();
 
             // Seeded the same way in resetValues; keep both in step.
-            _buttonList.Add((int)ButtonsNames.CROSS);
-            _tempButton = (int)ButtonsNames.CROSS;
+            _buttonList.Add(RewiredActions.Jump);
+            _tempButton = RewiredActions.Jump;
 
         }
 
@@ -152,17 +152,17 @@ namespace LorriFen.Galdano
         private void animationCompletedHandler(string animationName) {
             switch(animationName)
             {
-                case AnimationClips.SLIDE_START_JUMP:
+                case States.SLIDE_START_JUMP:
                     showIdle();
                     break;
-                case AnimationClips.SLIDE_JUMP_1:
-                case AnimationClips.SLIDE_JUMP_2:
+                case States.SLIDE_JUMP_1:
+                case States.SLIDE_JUMP_2:
                     showIdle();
                     break;
-                case AnimationClips.SLIDE_DEAD:
+                case States.SLIDE_DEAD:
                     resetLevel();
                     break;
-                case AnimationClips.SLIDE_END_JUMP:
+                case States.SLIDE_END_JUMP:
                     _level.endOfFinalJump();
                     break;
             }
@@ -179,16 +179,16 @@ namespace LorriFen.Galdano
             if (collider.tag == "Obstacle") {
                 _isInCol = false;
                 showDead();
-            } else if (collider.tag == TagsColliders.TUTORIAL_JUMP) {
+            } else if (collider.tag == TagsAndLayers.TUTORIALJUMP) {
 
                 // A corpse sliding through a trigger must not bring the prompt back up.
                 if (_state == PlayerStates.DEAD)
                     return;
 
                 if( !Control.iskeyboard ){
-                    _tempButton = (int)ButtonsNames.CROSS;
+                    _tempButton = RewiredActions.Jump;
                 } else {
-                    _tempButton = (int)ButtonsNames.CROSS;
+                    _tempButton = RewiredActions.Jump;
                 }
 
                 _isInCol = true;
@@ -207,10 +207,10 @@ namespace LorriFen.Galdano
         Sprite selectImage(int button) {
             Debug.Log("<color=red>se intenta colocar imagen </color>"+ button);
             switch (button){
-                // These values are matched as raw ints against button ids; the CROSS case is the
+                // These values are matched as raw ints against button ids; the Jump case is the
                 // one this class actually produces.
                 case 13:
-                    return _atlasController.getKeySprite(AtlasKeys.BTN_ACTIVATE);
+                    return _atlasController.getKeySprite("Activate");
                 
                 case 2:
                     return _atlasController.getKeySprite("Throw");   
@@ -218,8 +218,8 @@ namespace LorriFen.Galdano
                 case 3:
                     return _atlasController.getKeySprite("Actions"); 
                 
-                case (int)ButtonsNames.CROSS:
-                    return _atlasController.getKeySprite(AtlasKeys.BTN_JUMP);
+                case RewiredActions.Jump:
+                    return _atlasController.getKeySprite("Jump");
                 
                 default: 
                     Debug.Log("<color=red>Error al intentar colocar imagen </color>" + button);
@@ -292,7 +292,7 @@ namespace LorriFen.Galdano
             if (_stateJump != null)
                 _stateJump.gameObject.SetActive(false);
 
-            _animation.play(AnimationClips.SLIDE_START_JUMP);
+            _animation.play(States.SLIDE_START_JUMP);
             _state = PlayerStates.APPEAR;
 
             StartCoroutine("appearSlowTime");
@@ -304,7 +304,7 @@ namespace LorriFen.Galdano
 
             _sound.play(WordEntityState.IDLE);
 
-            _animation.play(AnimationClips.SLIDE_LOOP);
+            _animation.play(States.SLIDE_LOOP);
             _state = PlayerStates.IDLE;
 
         }
@@ -330,7 +330,7 @@ namespace LorriFen.Galdano
                 // scripted ending.
                 GlobalValues.set(ConstValues.CAN_PAUSE, false);
 
-                _animation.play(AnimationClips.SLIDE_END_JUMP);
+                _animation.play(States.SLIDE_END_JUMP);
                 _state = PlayerStates.FINAL_JUMP;
 
                 // Physics is handed to the rigidbody only for the final launch; resetValues makes
@@ -361,9 +361,9 @@ namespace LorriFen.Galdano
 
                 // Range(0, 2) on ints gives 0 or 1, so both jump clips are equally likely.
                 if (UnityEngine.Random.Range(0, 2) == 0) {
-                    _animation.play(AnimationClips.SLIDE_JUMP_1);
+                    _animation.play(States.SLIDE_JUMP_1);
                 } else {
-                    _animation.play(AnimationClips.SLIDE_JUMP_2);
+                    _animation.play(States.SLIDE_JUMP_2);
                 }
             
                 _state = PlayerStates.JUMP;
@@ -426,7 +426,7 @@ namespace LorriFen.Galdano
             
             GameController.instance.gameStatsPlusValueDeath();
 
-            _animation.play(AnimationClips.SLIDE_DEAD);
+            _animation.play(States.SLIDE_DEAD);
             _state = PlayerStates.DEAD;
 
             _tutorialSpot.enabled = false;
@@ -537,7 +537,7 @@ namespace LorriFen.Galdano
             _buttonUsedList.Clear();
             _buttonList.Clear();
 
-            _buttonList.Add((int)ButtonsNames.CROSS);
+            _buttonList.Add(RewiredActions.Jump);
         }
     }
 }

@@ -25,7 +25,7 @@ namespace LorriFen.Galdano
 
             // A speed change forces the animation to be replayed even if already running.
             if (!_isChangedSpeed) {
-                if (_animationManager.currentAnimation == AnimationClips.RUN_LAMP || _isRun) {
+                if (_animationManager.currentAnimation == "Haimrik_runLamp" || _isRun) {
                     return;
                 }
             }
@@ -36,13 +36,13 @@ namespace LorriFen.Galdano
             if (_currentHandItem == null) {
                 // Below a speed of 251 the player walks; at 251 and above the lamp run is used.
                 if(_speed < 251f)
-                    _animationManager.play(AnimationClips.WALK);
+                    _animationManager.play(States.WALK);
                 else    
-                    _animationManager.play(AnimationClips.RUN_LAMP);
+                    _animationManager.play("Haimrik_runLamp");
             } else if (_currentHandItem.hasCustomPlayerAnimations && _currentHandItem.playerCustomAnimations.hasCustomRunAnimation) {
                 _animationManager.play(_currentHandItem.playerCustomAnimations.runAnimation);
             } else {
-                _animationManager.play(AnimationClips.RUN_LAMP);
+                _animationManager.play("Haimrik_runLamp");
             }
 
         }
@@ -56,7 +56,7 @@ namespace LorriFen.Galdano
 
             // Same guard list as the base idle, so a busy or blocked state never drops into the
             // lamp idle.
-            if (_animationManager.currentAnimation == AnimationClips.IDLE_LAMP || 
+            if (_animationManager.currentAnimation == "Haimrik_idleLamp" || 
                 _isDying || 
                 _doingAction || 
                 !_canIdle || 
@@ -72,11 +72,11 @@ namespace LorriFen.Galdano
             _isDashing = _isDamage = false;
 
             if (_currentHandItem == null) {
-                _animationManager.play(AnimationClips.IDLE_LAMP);
+                _animationManager.play("Haimrik_idleLamp");
             } else if (_currentHandItem.hasCustomPlayerAnimations && _currentHandItem.playerCustomAnimations.hasCustomIdleAnimation) {
                 _animationManager.play(_currentHandItem.playerCustomAnimations.idleAnimation);
             } else {
-                _animationManager.play(AnimationClips.IDLE_LAMP);
+                _animationManager.play("Haimrik_idleLamp");
             }
 
         }
@@ -112,7 +112,7 @@ namespace LorriFen.Galdano
             _isJump = true;
             _isGrounded = _isIdle = _isRun = false;
 
-            _animationManager.play(AnimationClips.JUMP_LAMP);
+            _animationManager.play("Haimrik_jumpLamp");
 
             _soundControllerEntity.play(WordEntityState.JUMPING);
 

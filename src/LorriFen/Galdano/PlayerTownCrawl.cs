@@ -75,7 +75,7 @@ namespace LorriFen.Galdano
                 _animationManager.currentAnimation = "Haimrik_idleKnife";
             }
 
-            if (_animationManager.currentAnimation == AnimationClips.IDLE_LAMP || 
+            if (_animationManager.currentAnimation == "Haimrik_idleLamp" || 
                _isDying ||
                _doingAction ||
                !_canIdle ||

@@ -8,6 +8,7 @@ namespace LorriFen.Galdano
     {
         public enum statePotion
         {
+            INITPOTION,
             PERFECT,
             EXCESSIVE,
             BADSEED,

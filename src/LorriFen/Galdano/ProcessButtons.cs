@@ -86,8 +86,8 @@ namespace LorriFen.Galdano
 
             gameObject.SetActive(true);
             _animator.speed = animationSpeed;
-            processButton.sprite = _atlasController.getKeySprite(AtlasKeys.PROCESS_BUTTON_USE);
-            _animator.Play(AnimationProcessButtons.PROCESS);
+            processButton.sprite = _atlasController.getKeySprite("ProcessButtonUse");
+            _animator.Play("S_Process");
             _actionHandlerArtifact = actionFunctionArtifact;
 
         }
@@ -105,7 +105,7 @@ namespace LorriFen.Galdano
             gameObject.SetActive(true);
             processButton.sprite = _atlasController.getKeySprite("ProcessButtonActivate");
             _animator.speed = animationSpeed;
-            _animator.Play(AnimationProcessButtons.PROCESS);
+            _animator.Play("S_Process");
             _actionHandlerArtifact = actionFunction;
         }
 
@@ -121,7 +121,7 @@ namespace LorriFen.Galdano
             }
 
             gameObject.SetActive(true);
-            _animator.Play(AnimationProcessButtons.F_PROCESS);
+            _animator.Play("F_Process");
             _actionHandlerArtifact = actionFunction;
         }
 

@@ -206,10 +206,10 @@ namespace LorriFen.Galdano
         // Update is called once per frame
         void Update()
         {
-            _control.detectButtonDown((int) InputControl.InputKey.Cancel, close, false);
-            _control.detectButtonDown((int) InputControl.InputKey.MenuDown, down, false);
-            _control.detectButtonDown((int) InputControl.InputKey.MenuUp, up, false);
-            _control.detectButtonDown((int) InputControl.InputKey.Accept, selectItem, false);
+            _control.detectButtonDown(RewiredActions.Back, close, false);
+            _control.detectButtonDown(RewiredActions.ItemDown, down, false);
+            _control.detectButtonDown(RewiredActions.ItemUp, up, false);
+            _control.detectButtonDown(RewiredActions.SelectItemQuest, selectItem, false);
         }
 
         /// <summary>

@@ -96,7 +96,7 @@ namespace LorriFen.Galdano
                 case Reward.TypeReward.NEW_QUEST: // recompensa de asignar o cancelar nuevas quest
                     ConversationController cc = reward.npc.conversationController;
                     QuestController.instance().setQuestPlayer(cc.currentConverInfo._optionalQuestOk);
-                    cc.currentConverInfo._optionalQuestOk.infoQuest.state = Quest.QuestState.PENDING.ToString();
+                    cc.currentConverInfo._optionalQuestOk.infoQuest.state = ((int)Quest.QuestState.INPROGRESS).ToString();
                     break;
 
                 case Reward.TypeReward.CALL_FUNCTION: // recompensa de llamar alguna funcion existente del NPC
@@ -112,7 +112,7 @@ namespace LorriFen.Galdano
                     Debug.Log("quest.state: " + quest.infoQuest.state);
                     if (quest.id == 21)
                     {
-                        if (quest.infoQuest.state == Quest.QuestState.AVAILABLE.ToString())
+                        if (quest.infoQuest.state == ((int)Quest.QuestState.ACTIVED).ToString())
                         {
                             Debug.Log("Reward specialConditionTown2_2");
                             GameController.instance.specialConditionTown2_2 = true;

@@ -74,7 +74,7 @@ namespace LorriFen.Galdano
 						break;
 
 					default:
-						showDefaultStateMessage();
+						showDefaultStateMessage<SirensFSM>();
 						break;
 				}
 
@@ -126,7 +126,7 @@ namespace LorriFen.Galdano
 						break;
 
 					default:
-						showDefaultStateMessage();
+						showDefaultStateMessage<SirensFSM>();
 						break;
 				}
 			}

@@ -214,7 +214,7 @@ namespace LorriFen.Galdano
 					break;
 
 				default:
-					showDefaultStateMessage();
+					showDefaultStateMessage<SlaughterFSM>();
 					break;
 			}
 			

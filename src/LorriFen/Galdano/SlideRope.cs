@@ -37,7 +37,7 @@ public class SlideRope : MonoBehaviour {
 			_player.transform.rotation = transform.rotation;
 			yield return new WaitForEndOfFrame ();
 		}
-		_player.GetComponent<PlayerGrab> ().fallPlatform ();
+		_player.GetComponent<PlayerGrab> ().fallPlatform (string.Empty);
 		_player.GetComponent<Rigidbody2D> ().gravityScale = 20;
 		_player.GetComponent<Player> ().setCanMove (false);
 		_player.transform.parent = bucketUpComponent.transform;

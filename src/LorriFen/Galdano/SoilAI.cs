@@ -207,7 +207,7 @@ namespace LorriFen.Galdano
 					break;
 
 				default:
-					showDefaultStateMessage();
+					showDefaultStateMessage<SoilFSM>();
 					break;
 			}
 			
@@ -253,7 +253,7 @@ namespace LorriFen.Galdano
 					break;
 
 				default:
-					showDefaultStateMessage();
+					showDefaultStateMessage<SoilFSM>();
 					break;
 			}
 		}

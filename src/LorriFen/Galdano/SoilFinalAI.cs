@@ -218,7 +218,7 @@ namespace LorriFen.Galdano
 					break;
 					
 				default:
-					showDefaultStateMessage();
+					showDefaultStateMessage<SoilFinalFSM>();
 					break;
 			}
 			
@@ -261,7 +261,7 @@ namespace LorriFen.Galdano
 				break;
 					
 				default:
-					showDefaultStateMessage();
+					showDefaultStateMessage<SoilFinalFSM>();
 				break;
 			}
 		}

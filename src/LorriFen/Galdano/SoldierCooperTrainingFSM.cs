@@ -28,7 +28,7 @@ namespace LorriFen.Galdano
 				case WordEntityState.CHASE:
 					// Pathfinding stops when leaving movement states so the mob does not keep
 					// sliding.
-					pathfinding.stop();
+					_movement.stop();
 					break;
 				case WordEntityState.TURN:
 					break;
@@ -38,7 +38,7 @@ namespace LorriFen.Galdano
 					(_ai as MobAI).setAttackRestTime();
 					break;
 				case WordEntityState.BACK_TO_BASE:
-					pathfinding.stop();
+					_movement.stop();
 					break;
 
 				case WordEntityState.TELEPORT:

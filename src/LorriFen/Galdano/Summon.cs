@@ -120,7 +120,7 @@ namespace LorriFen.Galdano
 			return false;
 		}
 
-		public bool hitWithElement(float points, Element element, WordEntity hitEntity)
+		public bool hitWithElement(float points, Element element, WordEntity hitEntity = null)
 		{
 			if (_elementalDefenseWeakness.Contains(element))
 			{

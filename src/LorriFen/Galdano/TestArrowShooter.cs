@@ -35,7 +35,7 @@ namespace LorriFen.Galdano
 
         void Update()
         {
-            _control.detectButton(Control.GameControls.INTERACT_BUTTON, checkShooting);
+            _control.detectButton(RewiredActions.Actions, checkShooting);
         }
 
         void checkShooting(string parameter)

@@ -3,7 +3,7 @@ using UnityEngine;
 namespace LorriFen.Galdano
 {
     /// <summary>
-    /// Viking state machine. It reuses MobFSM transitions, moves through pn while chasing or
+    /// Viking state machine. It reuses MobFSM transitions, moves through _movement while chasing or
     /// returning, and speeds up its attack animation.
     /// </summary>
     public class VikingFSM : MobFSM
@@ -31,10 +31,10 @@ namespace LorriFen.Galdano
                 case WordEntityState.CHASE:
                     _animations.showRun(currentSubStateId);
                     _sounds.play(currentState, currentSubStateId);
-                    pn.move();
+                    _movement.move();
                     break;
                 case WordEntityState.TURN:
-                    pn.turn();
+                    _movement.turn();
                     break;
                 case WordEntityState.HURT:
                     _animations.showHurt(currentSubStateId);
@@ -51,7 +51,7 @@ namespace LorriFen.Galdano
                 case WordEntityState.BACK_TO_BASE:
                     _animations.showRun(currentSubStateId);
                     _sounds.play(currentState, currentSubStateId);
-                    pn.move();
+                    _movement.move();
                     break;
                 case WordEntityState.TELEPORT:
                     _sounds.play(currentState, currentSubStateId);
@@ -106,7 +106,7 @@ namespace LorriFen.Galdano
                 case WordEntityState.CHASE:
                     // Movement started on entering CHASE or BACK_TO_BASE is stopped here, so a
                     // move never continues into another state.
-                    pn.stop();
+                    _movement.stop();
                     break;
                 case WordEntityState.TURN:
                     break;
@@ -117,7 +117,7 @@ namespace LorriFen.Galdano
                     _animations.animator.speed = 1f;
                     break;
                 case WordEntityState.BACK_TO_BASE:
-                    pn.stop();
+                    _movement.stop();
                     break;
                 case WordEntityState.TELEPORT:
                     break;

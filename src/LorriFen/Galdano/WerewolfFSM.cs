@@ -11,7 +11,7 @@ namespace LorriFen.Galdano
         public WerewolfFSM(WordEntity entity, WordEntityAI ai, WordEntityAnimations animations, MobMovement movement, WordEntitySounds soundController, WerewolfAI wolf)
                             : base(entity, ai, animations, movement, soundController)
         {
-            pn = movement;
+            _movement = movement;
             _werewolfAI = wolf;
         }
 
@@ -88,12 +88,12 @@ namespace LorriFen.Galdano
                 case WordEntityState.ATTACK:
                     // Movement stops before the attack animation so the wolf does not slide while
                     // striking.
-                    pn.stop();
+                    _movement.stop();
                     _animations.showAttack(0);
                     _sounds.play(WordEntityState.ATTACK, 0);
                     break;
                 case WordEntityState.TURN:
-                    pn.turn();
+                    _movement.turn();
                     break;
                 case WordEntityState.TELEPORT:
                     Debug.Log("<color=red>" + "TELEPORT IN" + "</color>");

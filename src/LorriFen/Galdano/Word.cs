@@ -556,7 +556,7 @@ namespace LorriFen.Galdano
 		/// Returns the entity handed to the player for PROVIDER words and null for every other
 		/// kind. indexEntityData only applies when the player holds nothing.
 		/// </summary>
-		public WordEntity activateWord(WordEntity equipedEntity, int indexEntityData = 0)
+		public WordEntity activateWord(WordEntity equipedEntity = null, int indexEntityData = 0)
 		{
 			if(_initialized == false)
 				Debug.Log("<color=red>El nivel no ha sido inicializado, esto puede producir varios erroes. Revisar si esta inactivo en la escena.</color>");

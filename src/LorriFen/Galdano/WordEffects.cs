@@ -29,7 +29,7 @@ namespace LorriFen.Galdano
 		private float _blinkClock;
 
 		/// <summary>
-		/// scale is the local scale of the effect sprites.
+		/// scale is the world scale of the effect sprites.
 		/// </summary>
 		public void setData(Word word, Vector2 scale)
 		{
@@ -55,9 +55,11 @@ namespace LorriFen.Galdano
 
 		private SpriteRenderer createSprite(string objectName, string spritePath, int orderBehind)
 		{
+			// Scaled before parenting, so the sprite keeps that scale in the world.
 			GameObject effect = new GameObject(objectName);
-			effect.transform.SetParent(transform, false);
+			effect.transform.position = transform.position;
 			effect.transform.localScale = new Vector3(_scale.x, _scale.y, 1f);
+			effect.transform.SetParent(transform, true);
 
 			SpriteRenderer sprite = effect.AddComponent<SpriteRenderer>();
 			sprite.sprite = Resources.Load<Sprite>(spritePath);
@@ -120,7 +122,7 @@ namespace LorriFen.Galdano
 
 			if(_glowValue != _glowTarget)
 			{
-				_glowValue = Mathf.MoveTowards(_glowValue, _glowTarget, _glowSpeed * Time.deltaTime);
+				_glowValue = moveTowards(_glowValue, _glowTarget, _glowSpeed * Time.deltaTime);
 				applyGlow();
 			}
 
@@ -128,9 +130,14 @@ namespace LorriFen.Galdano
 			if(_blinkValue > 0f || _blinkTarget > 0f)
 			{
 				_blinkClock += Time.deltaTime;
-				_blinkValue = Mathf.MoveTowards(_blinkValue, _blinkTarget, _blinkSpeed * Time.deltaTime);
+				_blinkValue = moveTowards(_blinkValue, _blinkTarget, _blinkSpeed * Time.deltaTime);
 				applyBlink();
 			}
+		}
+
+		private static float moveTowards(float value, float target, float step)
+		{
+			return value < target ? Mathf.Min(value + step, target) : Mathf.Max(value - step, target);
 		}
 
 		private void applyGlow()

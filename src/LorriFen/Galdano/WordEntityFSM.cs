@@ -71,7 +71,7 @@ namespace LorriFen.Galdano
 			return _ai.animationCompletedName == animationName;
 		}
 
-		public bool validateStateTransition(WordEntityState newState, int nextSubstateIndex)
+		public bool validateStateTransition(WordEntityState newState, int nextSubstateIndex = 0)
 		{
 			return validateNextState(newState, nextSubstateIndex);
 		}

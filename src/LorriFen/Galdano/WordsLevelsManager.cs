@@ -192,7 +192,7 @@ namespace LorriFen.Galdano
                 for (int wordId = 0;wordId < level.wordList.Count;wordId++) {
                     Word word = level.wordList[wordId];
                     switch (word.type) {
-                        case Word.Type.INDEPENDENT:
+                        case Word.Type.NONE:
                             //No contiene entidades que instanciar por esta vía.
                             break;
                         case Word.Type.PROVIDER:
@@ -219,7 +219,7 @@ namespace LorriFen.Galdano
                             }
                             yield return new WaitForSeconds(0.01666f);
                             break;
-                        case Word.Type.ENTITY:
+                        case Word.Type.ENTITY_INDICATOR:
                             //no contiene entidades que instanciar por esta vía.
                             break;
                     }
@@ -392,7 +392,7 @@ namespace LorriFen.Galdano
 
             // Transform artifacts resolve their result prefabs to instances and take no other new
             // references.
-            if(entity.isArtifact() && entity.ToArtifact().subtype == ArtifactNT.Subtype.TRANSFORM_ARTIFACT) {
+            if(entity.isArtifact() && entity.ToArtifact().subtype == Artifact.Subtype.USABLE) {
                 ArtifactUsingData[] usingData = entity.ToArtifact().usingData;
                 for (int i = 0;i < usingData.Length;i++) {
                     usingData[i].result = getEntityInstance(usingData[i].result);

@@ -72,7 +72,7 @@ namespace LorriFen.Galdano
 				if(!onlyOneLeech)
 				{
 					putLeeches();
-					_playerBase.playItemObtained(spriteCard, Color.white);
+					_playerBase.playItemObtained(spriteCard, Color.white, false);
 				}
 				
 			}
@@ -89,7 +89,7 @@ namespace LorriFen.Galdano
 			{
 				_level.levelsManager.player.discardHandItem();
 				putLeeches();
-				_playerBase.playItemObtained(spriteCard, Color.white);
+				_playerBase.playItemObtained(spriteCard, Color.white, false);
 				
 			}
 		}

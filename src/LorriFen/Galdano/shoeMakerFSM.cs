@@ -49,7 +49,7 @@ namespace LorriFen.Galdano
 					break;
 
 				default:
-					showDefaultStateMessage();
+					showDefaultStateMessage<shoeMakerFSM>();
 					break;
 			}
 

@@ -10,15 +10,12 @@ namespace UnityEngine.EventSystems
 
 	public class BaseEventData
 	{
-		readonly EventSystem _eventSystem;
-		public BaseEventData(EventSystem eventSystem) { _eventSystem = eventSystem; }
-		public GameObject selectedObject { get { return _eventSystem != null ? _eventSystem.currentSelectedGameObject : null; } }
+		public BaseEventData(EventSystem eventSystem) { }
 	}
 
 	/// <summary>Base of the UI components; the engine calls these messages by reflection.</summary>
 	public abstract class UIBehaviour : MonoBehaviour
 	{
-		protected virtual void Awake() { }
 		protected virtual void OnEnable() { }
 		protected virtual void OnDisable() { }
 		public virtual bool IsActive() { return isActiveAndEnabled; }
