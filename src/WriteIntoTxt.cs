@@ -11,8 +11,10 @@ public class WriteIntoTxt{
 	public WriteIntoTxt(){	}
 
 	public static void writeFile(string content, string fileName){
+		System.IO.File.WriteAllText(fileName, content);
 	}
 	public static void AddLineToTxt(string content, string fileName){
+		System.IO.File.AppendAllText(fileName, content + System.Environment.NewLine);
 	}
 
 }

@@ -8,7 +8,7 @@ public class WatermarkTests
 	[Fact]
 	public void TrialWatermarkMovesByBuildIndex()
 	{
-		Engine.Reset();
+		World.Fresh();
 		GameObject text = null;
 		Engine.Setup(() => {
 			GameObject mark = new GameObject("TrialVersion");

@@ -63,6 +63,25 @@ namespace LorriFen.Galdano
             _fade = Camera.main.GetComponent<Fade>();
         }
 
+        /// <summary>
+        /// Return opens the command line and submits it; while it is open, Backspace removes a
+        /// character and any other typed character is appended.
+        /// </summary>
+        void Update()
+        {
+            _frameText.text = getFPS().ToString();
+
+            if (Input.GetKeyDown(KeyCode.Return))
+                changeWriteMode();
+            else if (_isWriteCode)
+            {
+                if (Input.GetKeyDown(KeyCode.Backspace))
+                    deleteLastWord();
+                else
+                    _comandText.text += GetKeyboar();
+            }
+        }
+
         void setActiveConsole(bool state)
         {
             _principalCanvas.gameObject.SetActive(state);

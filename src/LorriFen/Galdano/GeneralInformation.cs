@@ -54,9 +54,7 @@ namespace LorriFen.Galdano
             if (_singleton == null)
             {
                 _singleton = this;
-                // No separator is added, so the name is joined directly onto the persistent data
-                // path string.
-                _pathBase = Application.persistentDataPath + "Analitics";//para que sepan donde puedo estar las analiticas
+                _pathBase = Application.persistentDataPath + "/Analitics";//para que sepan donde puedo estar las analiticas
                 _tempLevels = new List<string>();
                 DontDestroyOnLoad(this);
             }

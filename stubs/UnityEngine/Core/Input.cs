@@ -3,7 +3,7 @@ using UnityEngine.StandIn;
 
 namespace UnityEngine
 {
-	public enum KeyCode { A, D, J, K, L, S, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, LeftArrow, RightArrow, Mouse0, Mouse1, Mouse2 }
+	public enum KeyCode { A, D, J, K, L, S, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, LeftArrow, RightArrow, Mouse0, Mouse1, Mouse2, Return, Backspace }
 
 	public static class Input
 	{

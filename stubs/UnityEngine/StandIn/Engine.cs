@@ -58,7 +58,7 @@ namespace UnityEngine.StandIn
 			foreach (Component c in _comps) c._destroyed = true;
 			_objects.Clear(); _comps.Clear(); _coroutines.Clear(); _invokes.Clear(); _doomed.Clear(); _scenes.Clear();
 			_deferred = null; _deferDepth = _assetDepth = _fixed = 0; _inEnd = false;
-			Resources.Reset(); SceneManager.Reset(); Time.Reset(); InputState.Reset();
+			Resources.Reset(); SceneManager.Reset(); Time.Reset(); InputState.Reset(); Random.ResetSeed();
 			QuitRequested = false;
 			Exceptions.Clear();
 		}
