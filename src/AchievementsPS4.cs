@@ -8,6 +8,7 @@ public class AchievementsPS4 : AchievementsManager
 
     public AchievementsPS4()
     {
+        Sony.NP.Main.OnAsyncEvent += OnAsyncEvent;
     }
 
     /// <summary>

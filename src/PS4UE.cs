@@ -11,6 +11,12 @@ public class PS4UE : UserEventBase
     public Sony.NP.InitResult _initResult;
     private UserProfiles.NpProfilesResponse currentKnownProfiles;
 
+    public PS4UE()
+    {
+        Main.OnAsyncEvent += OnAsyncEvent;
+        RequestNpProfiles();
+    }
+
     public void GetLocalProfiles()
     {
         var localUsers = new UserProfiles.LocalUsers();
@@ -52,6 +58,18 @@ public class PS4UE : UserEventBase
 
     public void RequestNpProfiles()
     {
+        var localUsers = new UserProfiles.LocalUsers();
+        try
+        {
+            UserProfiles.GetLocalUsers(localUsers);
+            var request = new UserProfiles.GetNpProfilesRequest();
+            request.AccountIds = System.Array.ConvertAll(localUsers.LocalUsersIds, u => u.AccountId);
+            UserProfiles.GetNpProfiles(request, new UserProfiles.NpProfilesResponse());
+        }
+        catch (NpToolkitException e)
+        {
+            Debug.LogError("Ps4UE.RequestNpProfiles --> Exception : " + e.ExtendedMessage);
+        }
     }
 
     protected override void OnSignIn(int id)
@@ -192,6 +210,11 @@ public class PS4UE : UserEventBase
 
     private void OutputUserStateChange(NpUtils.UserStateChangeResponse userStateChangeResponse)
     {
+        if (userStateChangeResponse == null) return;
+        if (userStateChangeResponse.CurrentSignInState == NpUtils.SignInState.SignedIn)
+            OnSignIn(userStateChangeResponse.UserId.Id);
+        else
+            OnSignOut(userStateChangeResponse.UserId.Id);
     }
 
     private void OutputDeletePresence(Core.EmptyResponse response)
@@ -253,7 +276,19 @@ public class PS4UE : UserEventBase
         _presence.showPresence(key, language, currentUser.id);
     }
 
+    /// <summary>
+    /// The profile's account is matched to its local user, whose id the trophy and presence
+    /// requests are sent for.
+    /// </summary>
     protected override void setUser(object userData)
     {
+        var profile = (UserProfiles.NpProfile)userData;
+        var localUsers = new UserProfiles.LocalUsers();
+        UserProfiles.GetLocalUsers(localUsers);
+        _currentUser = new UserBase();
+        _currentUser.id = System.Array.Find(localUsers.LocalUsersIds, u => u.AccountId == profile.OnlineUser.AccountId).UserId.Id;
+        _currentUser.nombre = profile.OnlineUser.OnlineID.Name;
+        _userObj = profile;
+        _presence = PresencePS4.Instance;
     }
 }

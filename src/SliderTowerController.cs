@@ -199,6 +199,7 @@ public class SliderTowerController : MonoBehaviour
 	public void startBlocksFall()
 	{
 		this._camera.stopEarthquakeEffect();
+		base.StartCoroutine("blockFallingMovement");
 	}
 
 	private IEnumerator blockFallingMovement()

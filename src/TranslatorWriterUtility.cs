@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.IO;
 using System.Xml;
 using LorriFen.Galdano;
 
@@ -264,16 +265,43 @@ public class TranslatorWriterUtility : TranslatorUtility
 
     void readFromDirectoryXML()
     {
+        // Nothing was saved yet: the level starts without location text.
+        if (!File.Exists(directoryDocumentPath)) { return; }
+
         XmlDocument xml = new XmlDocument();
         // No external resolver, so the document's external references are not fetched while
         // loading.
         xml.XmlResolver = null;
-        xml.Load(_directoryDocumentPath);
+        xml.Load(directoryDocumentPath);
 
-        for (int i = 0; i < xml.ChildNodes.Count; i++)
+        // The level's last saved entry wins (a save moves its entry to the end).
+        XmlNodeList levels = xml.SelectNodes("/levels/level[@stage='" + _stageIndexSelected + "'][@level='" + _levelIndexSelected + "']");
+        if (levels.Count == 0) { return; }
+        XmlElement level = (XmlElement)levels[levels.Count - 1];
+
+        if (_textCreated) { deleteAllWords(); }
+        _languageIndexSelected = System.Array.IndexOf(_languageNames, level.GetAttribute("language"));
+        _wordSpacing = XmlConvert.ToSingle(level.GetAttribute("wordSpacing"));
+        _commentaryText = level["comment"].InnerText;
+        _localizationText = level["text"].InnerText;
+        createLevelTextByString(_localizationText);
+
+        foreach (XmlElement word in level.GetElementsByTagName("word"))
         {
-            
+            for (int i = 1; i < _interactiveWords.Length; i++)
+            {
+                if (_interactiveWords[i].originalText == word.GetAttribute("reference")) { _wordList[XmlConvert.ToInt32(word.GetAttribute("id"))].setTranslationData(_interactiveWords[i]); }
+            }
         }
+    }
+
+    /// <summary>
+    /// The document of every level's location text, under the persistent data folder unless the
+    /// path set in the inspector is absolute.
+    /// </summary>
+    string directoryDocumentPath
+    {
+        get { return Path.Combine(Application.persistentDataPath, _directoryDocumentPath); }
     }
 
     void showOriginalText()
@@ -767,8 +795,39 @@ public class TranslatorWriterUtility : TranslatorUtility
         if (_selectedWords.Contains(wordSelected)) { _selectedWords.Remove(wordSelected); }
     }
 
+    /// <summary>
+    /// Writes the selected level's location text in the selected language, with its comments,
+    /// spacing and the interactive term of each tagged word (by its index in the text), replacing
+    /// what was saved before for that level and language.
+    /// </summary>
     void saveLevelLocationInXML()
     {
-        Debug.Log("<color=red> +++ saveLevelLocationInXML +++ </color>");
+        XmlDocument xml = new XmlDocument();
+        xml.XmlResolver = null;
+        if (File.Exists(directoryDocumentPath)) { xml.Load(directoryDocumentPath); }
+        else { xml.AppendChild(xml.CreateElement("levels")); }
+
+        string language = _languageNames[_languageIndexSelected];
+        XmlNode previous = xml.SelectSingleNode("/levels/level[@stage='" + _stageIndexSelected + "'][@level='" + _levelIndexSelected + "'][@language='" + language + "']");
+        if (previous != null) { xml.DocumentElement.RemoveChild(previous); }
+
+        XmlElement level = xml.CreateElement("level");
+        level.SetAttribute("stage", _stageIndexSelected.ToString());
+        level.SetAttribute("level", _levelIndexSelected.ToString());
+        level.SetAttribute("language", language);
+        level.SetAttribute("wordSpacing", XmlConvert.ToString(_wordSpacing));
+        level.AppendChild(xml.CreateElement("text")).InnerText = _localizationText;
+        level.AppendChild(xml.CreateElement("comment")).InnerText = _commentaryText;
+        for (int i = 0; i < _wordList.Count; i++)
+        {
+            if (!_wordList[i].isInteractiveWord) { continue; }
+            XmlElement word = xml.CreateElement("word");
+            word.SetAttribute("id", i.ToString());
+            word.SetAttribute("reference", _wordList[i].originalText);
+            level.AppendChild(word);
+        }
+        xml.DocumentElement.AppendChild(level);
+
+        xml.Save(directoryDocumentPath);
     }
 }

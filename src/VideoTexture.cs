@@ -18,8 +18,14 @@ public class VideoTexture : MonoBehaviour
 		Invoke("showVideo", 3);
 	}
 
+	/// <summary>
+	/// Plays the video's sound; from then on the scene may change.
+	/// </summary>
 	void showVideo()
 	{
+		_audio = GetComponent<AudioSource>();
+		_audio.Play();
+		canChange();
 	}
 
 	void canChange()
@@ -27,8 +33,17 @@ public class VideoTexture : MonoBehaviour
 		_canChange = true;
 	}
 
+	/// <summary>
+	/// Once the sound has ended, it is stopped and the fade back to Start runs, only once.
+	/// </summary>
 	void Update ()
 	{
+		if (_canChange && !_changed && !_audio.isPlaying)
+		{
+			_changed = true;
+			changeScene();
+			fade();
+		}
 	}
 
 	/// <summary>

@@ -1,5 +1,6 @@
-// Stand-in for the Sony PS4 NP toolkit plug-in: local user, trophies and presence; requests complete at once.
+// Stand-in for the Sony PS4 NP toolkit plug-in: local user, profiles, trophies and presence; requests complete at once.
 using System;
+using System.Collections.Generic;
 
 namespace Sony.NP
 {
@@ -36,9 +37,33 @@ namespace Sony.NP
 
 	public class NpCallbackEvent
 	{
-		public ServiceTypes Service { get; }
-		public FunctionTypes ApiCalled { get; }
-		public ResponseBase Response { get; }
+		public ServiceTypes Service { get; internal set; }
+		public FunctionTypes ApiCalled { get; internal set; }
+		public ResponseBase Response { get; internal set; }
+	}
+
+	/// <summary>The toolkit answers on its own thread, never inside the call: here profile answers and user state
+	/// changes are raised through OnAsyncEvent at the end of the frame.</summary>
+	public static class Main
+	{
+		public static event Action<NpCallbackEvent> OnAsyncEvent;
+		static readonly List<NpCallbackEvent> s_Pending = new List<NpCallbackEvent>();
+
+		static Main() { UnityEngine.StandIn.Engine.FrameEnd += Raise; }
+
+		internal static void Post(ServiceTypes service, FunctionTypes api, ResponseBase response)
+		{
+			s_Pending.Add(new NpCallbackEvent { Service = service, ApiCalled = api, Response = response });
+		}
+
+		static void Raise()
+		{
+			NpCallbackEvent[] pending = s_Pending.ToArray();
+			s_Pending.Clear();
+			foreach (NpCallbackEvent e in pending) if (OnAsyncEvent != null) OnAsyncEvent(e);
+		}
+
+		internal static void Reset() { OnAsyncEvent = null; s_Pending.Clear(); }
 	}
 
 	public class InitResult { }
@@ -58,7 +83,7 @@ namespace Sony.NP
 	}
 
 	public class OnlineID { public string Name; }
-	public class OnlineUser { public OnlineID OnlineID; }
+	public class OnlineUser { public ulong AccountId; public OnlineID OnlineID; }
 
 	public static class UserProfiles
 	{
@@ -73,17 +98,27 @@ namespace Sony.NP
 
 		public class NpProfile { public OnlineUser OnlineUser; }
 		public class NpProfilesResponse : ResponseBase { public NpProfile[] Profiles; }
+		public class GetNpProfilesRequest { public ulong[] AccountIds; }
 
 		/// <summary>Fills in the signed-in local users: here the one user.</summary>
 		public static void GetLocalUsers(LocalUsers localUsers)
 		{
 			localUsers.LocalUsersIds = new[] { new LocalUserId { UserId = StandIn.UserId, AccountId = StandIn.AccountId } };
 		}
+
+		/// <summary>Answers through Main.OnAsyncEvent with a profile for each account asked: here the one user's name.</summary>
+		public static int GetNpProfiles(GetNpProfilesRequest request, NpProfilesResponse response)
+		{
+			response.Profiles = Array.ConvertAll(request.AccountIds, id => new NpProfile { OnlineUser = new OnlineUser { AccountId = id, OnlineID = new OnlineID { Name = StandIn.OnlineName } } });
+			Main.Post(ServiceTypes.USER_PROFILE, FunctionTypes.GET_NP_PROFILES, response);
+			return StandIn.NextRequestId();
+		}
 	}
 
 	public static class NpUtils
 	{
-		public class UserStateChangeResponse : ResponseBase { }
+		public enum SignInState { SignedOut, SignedIn }
+		public class UserStateChangeResponse : ResponseBase { public UserServiceUserId UserId; public SignInState CurrentSignInState; }
 	}
 
 	public static class Trophies

@@ -10,6 +10,7 @@ namespace Sony
 		/// <summary>The one local user, signed in.</summary>
 		public const int UserId = 1;
 		public const ulong AccountId = 1000000001UL;
+		public const string OnlineName = "Player";
 
 		public static bool TrophyPackRegistered;
 		/// <summary>Trophy ids unlocked, in unlock order.</summary>
@@ -28,6 +29,13 @@ namespace Sony
 			return Path.Combine(Application.persistentDataPath, "PS4SavedGames", dirName, fileName);
 		}
 
+		/// <summary>Test control: the user signs in to or out of the network; the change reaches NP.Main.OnAsyncEvent at the frame's end.</summary>
+		public static void SignIn(bool signedIn)
+		{
+			var change = new NP.NpUtils.UserStateChangeResponse { UserId = UserId, CurrentSignInState = signedIn ? NP.NpUtils.SignInState.SignedIn : NP.NpUtils.SignInState.SignedOut };
+			NP.Main.Post(NP.ServiceTypes.USER_SERVICES_UTILS, NP.FunctionTypes.USER_SERVICES_EVENT, change);
+		}
+
 		/// <summary>Forgets recorded state and every plug-in event handler (saved games stay on disk).</summary>
 		public static void Reset()
 		{
@@ -37,6 +45,7 @@ namespace Sony
 			LastDialogMessage = null;
 			PS4.SavedGame.SaveLoad.ClearEvents();
 			PS4.Dialog.Common.ClearEvents();
+			NP.Main.Reset();
 		}
 	}
 }

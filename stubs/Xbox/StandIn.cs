@@ -31,13 +31,22 @@ namespace Xbox
 			return Path.Combine(ContainerPath(UserId, containerName), Uri.EscapeDataString(key));
 		}
 
-		/// <summary>Forgets recorded state and every plug-in event handler (stored blobs stay on disk).</summary>
+		/// <summary>Test control: a user signs in on the console (a new id joins the user list); returns that user.</summary>
+		public static Users.User SignIn(int id = UserId, string gamerTag = GamerTag) { return Users.UsersManager.SignIn(id, gamerTag); }
+
+		/// <summary>Test control: a user signs out on the console (sign-out started, then signed out).</summary>
+		public static void SignOut(int id = UserId) { Users.UsersManager.SignOut(id); }
+
+		/// <summary>Test control: the controller is paired from one user to another.</summary>
+		public static void PairController(Users.User previous, Users.User user) { Users.UsersManager.PairController(previous, user); }
+
+		/// <summary>Forgets recorded state and every plug-in event handler, signs the one user in again alone (stored blobs stay on disk).</summary>
 		public static void Reset()
 		{
 			Presence = null;
 			AchievementProgress.Clear();
 			NotificationPosition = default;
-			Users.UsersManager.ClearEvents();
+			Users.UsersManager.Reset();
 			TextSystems.TextSystemsManager.ClearEvents();
 			UnityPluginLog.PluginLogManager.ClearEvents();
 		}

@@ -26,6 +26,8 @@ namespace LorriFen.Galdano
 
         public void achievementUnlocked()
         {
+            moveUpArchivement();
+            Invoke("finishAnim", 2);
         }
 
         void finishAnim()

@@ -75,9 +75,14 @@ namespace LorriFen.Galdano
 
 		public Dialog getNextDialog()
 		{
-			// The index starts at -1, so the first call returns element 0; once past the end every
-			// call returns null.
-			_index++;
+			// The index starts at -1, so the first call returns element 0; after it comes the dialog
+			// whose id the shown one (or the chosen option) named, and none ends the conversation.
+			// Once past the end every call returns null.
+			_index = _index < 0 || _index >= _dialogList.Count ? _index + 1 : _dialogList.FindIndex(d => d.idDialog == _idTempDialog);
+			if (_index < 0)
+			{
+				_index = _dialogList.Count;
+			}
 			return _dialogList.Count > _index ? _dialogList[_index] : null;
 		}
 

@@ -324,14 +324,14 @@ namespace LorriFen.Galdano
             {
                 _currentConverInfo = _listConversation[_index];
             }
-            // The OK quest is handed to the player only once, because its state is set to
-            // completed right away and a later talk skips it.
+            // The OK quest is handed to the player only once, because its state leaves ACTIVED
+            // (in progress) and a later talk skips it.
             if (_currentConverInfo._optionalQuestOk.infoQuest != null)
             {
                 if (_currentConverInfo._optionalQuestOk.infoQuest.state == ((int)Quest.QuestState.ACTIVED).ToString())
                 {
                     _questController.setQuestPlayer(_currentConverInfo._optionalQuestOk);
-                    _currentConverInfo._optionalQuestOk.infoQuest.state = ((int)Quest.QuestState.CLEARED).ToString();
+                    _currentConverInfo._optionalQuestOk.infoQuest.state = ((int)Quest.QuestState.INPROGRESS).ToString();
                 }
             }
             _questController.checkObjetiveNPC(_npc);

@@ -120,6 +120,7 @@ namespace LorriFen.Galdano
 					optionUi.callOpctions(_componetOption, _componetOption2);
 				} else
 				{
+					deactiveOptionUI();
 					changeIdNextDialog(_componetOption.idNextDialog);
 				}
 			} else

@@ -623,7 +623,6 @@ namespace LorriFen.Galdano {
             if ( !_isAwaken ) {
                 return;
             }
-            _isAwaken = false;
 
             if ( isTown ) {
                 if ( _usingTownInitializer) {
@@ -632,6 +631,7 @@ namespace LorriFen.Galdano {
                     return;
                 }
             }
+            _isAwaken = false;
             MenuActions.restarList();
             // Shifts the scene history before pausing is locked and initialisation starts.
             _beforeScene = _currentScene;

@@ -121,8 +121,7 @@ namespace LorriFen.Galdano
 			for (int i = 0; i < word.entitiesData.Length; i++)
 			{
 				if (word.entitiesData[i] != null && targetEntities.Contains(word.entitiesData[i].entity)) {
-					// Any match destroys the first entity of the word, not the matching one.
-					word.entitiesData[0].entity.ToAutonomousEntity().destroyWithUsing(this);
+					word.entitiesData[i].entity.ToAutonomousEntity().destroyWithUsing(this);
 				}
 			}
 		}

@@ -28,6 +28,7 @@ namespace LorriFen.Galdano {
 			if (_singleton == null) {
 				_singleton = this;
 				DontDestroyOnLoad(this);
+				init();
 			} else if (this != _singleton) {
 				Destroy(gameObject);
 			}

@@ -52,7 +52,7 @@ namespace LorriFen.Galdano
 			_componentConversationInterface = conversation;
 		}
 
-		private void OnEnalbe()
+		private void OnEnable()
 		{
 			selectOption = 0;
 		}

@@ -36,9 +36,7 @@ namespace LorriFen.Galdano
                         "ScenaryConstructor: No se va a optimizar el escenario " +
                         "porque no existe un paquete de ScenaryObjects asignado." +
                     "</color>");
-                // yield return null only waits one frame, so execution carries on to the checks
-                // below.
-                yield return null;
+                yield break;
             }
 
 

@@ -51,7 +51,7 @@ namespace UnityEngine
 
 	public static class GUILayout
 	{
-		public static void Label(string text, params GUILayoutOption[] options) { }
+		public static void Label(string text, params GUILayoutOption[] options) { Gui.Drawn(text); }
 		public static bool Button(string text, params GUILayoutOption[] options) { return Gui.TakeClick(text); }
 		public static string TextArea(string text, params GUILayoutOption[] options) { return Gui.TakeText(text); }
 		public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options) { return value; }

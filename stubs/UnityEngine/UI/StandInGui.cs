@@ -1,4 +1,5 @@
 // Stand-in for the Unity engine: the stand-in's own driver for pressing GUI buttons and UI controls (not Unity API).
+using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using UnityEngine.UI;
 
@@ -12,6 +13,14 @@ namespace UnityEngine.StandIn
 	{
 		static string _click, _text;
 		static bool _typed;
+		static List<string> _drawn = new List<string>(), _shown = new List<string>();
+
+		static Gui() { Engine.FrameEnd += () => { _shown = _drawn; _drawn = new List<string>(); }; }
+
+		/// <summary>True when the last frame's OnGUI drew a GUILayout.Label with this text, rich-text tags ignored.</summary>
+		public static bool Shown(string label) { return _shown.Contains(label); }
+
+		internal static void Drawn(string text) { _drawn.Add(Regex.Replace(text ?? "", "<[^>]*>", "")); }
 
 		/// <summary>The next enabled GUILayout.Button (or SelectionGrid entry) with this text, rich-text tags ignored, answers true once.</summary>
 		public static void Click(string label) { _click = label; Hook(); }
