@@ -153,7 +153,8 @@ public static class Scenes
 	/// <summary>
 	/// The pause HUD that GlobalEvents holds: MenuActions with its Menu of elements under the pause
 	/// canvas, whose menu sounds sit three parents up. It is kept across scenes, as every scene
-	/// needs it for GameController's start-up.
+	/// needs it for GameController's start-up. The elements' events are wired to MenuActions as in
+	/// the scene.
 	/// </summary>
 	static void globalEvents()
 	{
@@ -165,7 +166,9 @@ public static class Scenes
 		GameObject main = make("Menu", panel.transform, typeof(Animator));
 		MenuActions actions = main.AddComponent<MenuActions>();
 		actions.animPause = main.GetComponent<Animator>();
-		actions._canvasMenu = main;
+		// The menu's list sits in a child canvas that the submenus hide; Menu keeps it from MenuActions' object.
+		actions._canvasMenu = make("CanvasMenu", main.transform);
+		Transform list = actions._canvasMenu.transform;
 		actions._canvasExit = make("CanvasExit", panel.transform);
 		actions._canvasExit.SetActive(false);
 		actions.settingsWindow = make("Settings", panel.transform);
@@ -173,14 +176,31 @@ public static class Scenes
 		actions.sliderMusic = make("SliderMusic", actions.settingsWindow.transform).AddComponent<Slider>();
 		actions.sliderEffect = make("SliderEffect", actions.settingsWindow.transform).AddComponent<Slider>();
 		actions.toggle = make("ToggleAxis", actions.settingsWindow.transform).AddComponent<Toggle>();
-		element<ElSelectable>("Continue", main.transform);
-		element<ElSlider>("Music", main.transform);
-		element<ElSlider>("Effect", main.transform);
-		element<ElSelectable>("Mute", main.transform);
+		actions.toggle.onValueChanged.AddListener(actions.selectToggle);
+		element<ElSelectable>("Continue", list, actions.closeMainPause);
+		element<ElSlider>("Music", list, actions.modSoundMusicAdd, actions.modSoundMusicRemove);
+		element<ElSlider>("Effect", list, actions.modSoundEffectAdd, actions.modSoundEffectRemove);
+		// Mute steps between 0, sound on (muteOn: both levels 7, mute "OFF"), and 1, muted (muteOff).
+		ElSlider mute = element<ElSlider>("Mute", list);
+		mute.max = 1;
+		mute.addEvent.AddListener(() => actions.muteOff(mute));
+		mute.removeEvent.AddListener(() => actions.muteOn(mute));
+		element<ElSelectable>("Settings", list, actions.openSettingsWindow);
+		element<ElSelectable>("Restart", list, actions.restartLevel);
+		element<ElSelectable>("Exit", list, actions.openExitOption);
 		main.AddComponent<Menu>();
+		// The submenus are plain UI: the settings window's level buttons and back, the exit question.
+		Text label;
+		button("MusicUp", actions.settingsWindow.transform, actions.modSoundMusicAdd, out label);
+		button("MusicDown", actions.settingsWindow.transform, actions.modSoundMusicRemove, out label);
+		button("EffectUp", actions.settingsWindow.transform, actions.modSoundEffectAdd, out label);
+		button("EffectDown", actions.settingsWindow.transform, actions.modSoundEffectRemove, out label);
+		button("Back", actions.settingsWindow.transform, actions.closeSettingsWindow, out label);
+		button("ExitYes", actions._canvasExit.transform, actions.closeApp, out label);
+		button("ExitNo", actions._canvasExit.transform, actions.closeExitOption, out label);
 	}
 
-	static T element<T>(string name, Transform parent) where T : Element
+	static T element<T>(string name, Transform parent, UnityAction first = null, UnityAction second = null) where T : Element
 	{
 		Text label;
 		GameObject go = button(name, parent, null, out label);
@@ -191,6 +211,7 @@ public static class Scenes
 		if (selectable != null)
 		{
 			selectable._event = new UnityEvent();
+			if (first != null) selectable._event.AddListener(first);
 		}
 		ElSlider slider = el as ElSlider;
 		if (slider != null)
@@ -198,6 +219,8 @@ public static class Scenes
 			slider.max = 7;
 			slider.addEvent = new UnityEvent();
 			slider.removeEvent = new UnityEvent();
+			if (first != null) slider.addEvent.AddListener(first);
+			if (second != null) slider.removeEvent.AddListener(second);
 			slider.feather = go.transform;
 		}
 		return el;

@@ -216,15 +216,19 @@ public class XboxStorage : StorageBase
         if (op.Success)
         {
 
-			// The buffer was written with a length prefix, so decoding it as plain UTF-8 keeps
-			// those leading prefix bytes in the string.
+			// The buffer was written by WriteToBuffer with a length prefix, so it is read back
+			// with ReadFromBuffer.
 			byte[] buffer = view.GetBuffer(_tempData.slot + _tempData.fileName);
 
-			string ret = System.Text.Encoding.UTF8.GetString(buffer);
-
-        	if(_cbOk != null){
-        		_cbOk(ret);
-        	}
+			// A blob shorter than its length prefix is a broken save and goes to the error callback.
+			try
+			{
+				ReadFromBuffer(buffer, _cbOk);
+			}
+			catch (EndOfStreamException e)
+			{
+				if(_cbError != null)_cbError(e.Message);
+			}
 
 
         }

@@ -11,19 +11,19 @@ using Xunit;
 /// </summary>
 public class StartTests
 {
-	static string scene()
+	internal static string scene()
 	{
 		return SceneManager.GetActiveScene().name;
 	}
 
-	static void key()
+	internal static void key()
 	{
 		InputState.PressKey(KeyCode.A);
 		Engine.RunFrames(1);
 		InputState.ReleaseKey(KeyCode.A);
 	}
 
-	static string label(string button)
+	internal static string label(string button)
 	{
 		return GameObject.Find(button).transform.GetChild(0).GetComponent<Text>().text;
 	}

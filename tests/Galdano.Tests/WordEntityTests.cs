@@ -32,7 +32,7 @@ public class WordEntityTests
 	}
 
 	// A trigger box reporting through a ColliderEventsController, as entities' sensors, effectors and defenses are.
-	static ColliderEventsController Zone(GameObject parent, string name, float width, float x = 0, string tag = "Untagged")
+	internal static ColliderEventsController Zone(GameObject parent, string name, float width, float x = 0, string tag = "Untagged")
 	{
 		GameObject go = Child(parent, name, x);
 		go.tag = tag;
@@ -87,7 +87,7 @@ public class WordEntityTests
 		return word;
 	}
 
-	static T Entity<T>(string name, WordEntity.Type type, float hitPoints, params E[] weakness) where T : WordEntity
+	internal static T Entity<T>(string name, WordEntity.Type type, float hitPoints, params E[] weakness) where T : WordEntity
 	{
 		GameObject go = new GameObject(name);
 		go.tag = "WordEntity";
@@ -143,10 +143,10 @@ public class WordEntityTests
 		return sword;
 	}
 
-	static WordEntityState State(WordEntity e) { return ((FSMBasedAI)e.ai).currentState; }
+	internal static WordEntityState State(WordEntity e) { return ((FSMBasedAI)e.ai).currentState; }
 
 	// The animation clip's end event, as the clip calls it on the animator's object.
-	static void ClipEnds(WordEntity e, string clip)
+	internal static void ClipEnds(WordEntity e, string clip)
 	{
 		e.GetComponentInChildren<AnimationEventsController>().SendMessage("eventAnimationCompleted", clip);
 	}

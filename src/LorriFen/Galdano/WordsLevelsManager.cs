@@ -130,7 +130,7 @@ namespace LorriFen.Galdano
 
             if(wordsLevelArray == null || wordsLevelArray.Length == 0) {
                 Debug.LogError("No existen niveles asignados para el idioma: " + GameController.instance.currentLanguage);
-                yield return true;
+                yield break;
             }
 
             //Se crea el parent para meter las entidades de los niveles

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine: Animator, its parameters and current state, and StateMachineBehaviour.
 // There are no controller assets: every state name exists, holds one clip whose length and looping come from
-// UnityEngine.StandIn.AnimatorStates (default 1 s, not looping), and carries the StateMachineBehaviour types listed
-// there. Play takes effect in the Animator's own Update (exit the old state, enter the new one, as Unity
+// UnityEngine.StandIn.AnimatorStates (default 1 s, not looping), and carries the StateMachineBehaviour types and
+// clip events listed there. Play takes effect in the Animator's own Update (exit the old state, enter the new one, as Unity
 // does after the scripts' Update); the state's time then advances by deltaTime * speed. One layer: the layer
 // argument is taken as layer 0. No transitions: a state stays current until the next Play.
 using System;
@@ -17,6 +17,9 @@ namespace UnityEngine.StandIn
 		/// <summary>Clip length in seconds and looping, by state name; a state not listed uses DefaultLength, not looping.</summary>
 		public static readonly Dictionary<string, (float length, bool loop)> Clips = new Dictionary<string, (float, bool)>();
 		public static float DefaultLength = 1f;
+		/// <summary>A clip's animation events by state name: once the state's time passes `time` seconds the Animator sends
+		/// `function` (with `parameter`, if not null) to its object, as Unity's clip events do.</summary>
+		public static readonly Dictionary<string, (float time, string function, object parameter)[]> Events = new Dictionary<string, (float, string, object)[]>();
 	}
 }
 
@@ -152,6 +155,10 @@ namespace UnityEngine
 			}
 			if (_state == null) return;
 			_time += dt;
+			string state = _state;
+			if (AnimatorStates.Events.TryGetValue(state, out var events))
+				foreach (var e in events)
+					if (state == _state && e.time > _time - dt && e.time <= _time) gameObject.SendMessage(e.function, e.parameter, SendMessageOptions.DontRequireReceiver);
 			foreach (var b in Behaviours()) b.OnStateUpdate(this, GetCurrentAnimatorStateInfo(0), 0);
 		}
 	}

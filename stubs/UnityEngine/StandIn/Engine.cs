@@ -51,7 +51,7 @@ namespace UnityEngine.StandIn
 		// ---- driving ----
 
 		/// <summary>Destroys every object (DontDestroyOnLoad ones too, without messages), clears the registered scenes and
-		/// prefabs, coroutines, Invokes, sceneLoaded handlers, resets Time, input, the active scene and QuitRequested.</summary>
+		/// prefabs, coroutines, Invokes, sceneLoaded handlers, resets Time, input, the animator set-up, the active scene and QuitRequested.</summary>
 		public static void Reset()
 		{
 			foreach (GameObject go in _objects) { go._destroyed = true; foreach (Component c in go._components) c._destroyed = true; }
@@ -59,6 +59,7 @@ namespace UnityEngine.StandIn
 			_objects.Clear(); _comps.Clear(); _coroutines.Clear(); _invokes.Clear(); _doomed.Clear(); _scenes.Clear();
 			_deferred = null; _deferDepth = _assetDepth = _fixed = 0; _inEnd = false;
 			Resources.Reset(); SceneManager.Reset(); Time.Reset(); InputState.Reset(); Random.ResetSeed();
+			AnimatorStates.Behaviours.Clear(); AnimatorStates.Clips.Clear(); AnimatorStates.Events.Clear(); AnimatorStates.DefaultLength = 1f;
 			QuitRequested = false;
 			Exceptions.Clear();
 		}

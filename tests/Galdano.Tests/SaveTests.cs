@@ -1,0 +1,157 @@
+using System.Collections;
+using System.IO;
+using System.Reflection;
+using LorriFen.Galdano;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using Xunit;
+
+/// <summary>
+/// Saving, loading and deleting the one save through each platform's storage, across runs of the game.
+/// </summary>
+public class SaveTests : System.IDisposable
+{
+	const string Saved = "WordStage_5_PetStore";
+
+	/// <summary>The game's statics that hold a loaded save, as a new process has them (also for the tests after these).</summary>
+	public void Dispose()
+	{
+		GameController.resetSaveValues();
+		DataController.completeNode = DataController._node = DataController._nodeTown = null;
+		ConverterJson.instance().finalice();
+		((IDictionary)typeof(GlobalValues).GetField("data", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+		typeof(SoundController).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+	}
+
+	/// <summary>
+	/// Starts the game as a new process would and goes from PreIntro through Intro to the open
+	/// main menu.
+	/// </summary>
+	void boot(RuntimePlatform platform, bool keepData)
+	{
+		World.Fresh(platform, keepData: keepData);
+		Dispose();
+		Scenes.Register();
+		Engine.RegisterScene("WordStage_1_Dream", level);
+		Engine.RegisterScene(Saved, level);
+		SceneManager.LoadScene("PreIntro");
+		for (int i = 0; i < 60 && GameObject.Find("ButtonNewGame") == null; i++)
+		{
+			InputState.PressKey(KeyCode.A);
+			Engine.RunFrames(1);
+			InputState.ReleaseKey(KeyCode.A);
+			Engine.RunFrames(9);
+		}
+		Assert.NotNull(GameObject.Find("ButtonNewGame"));
+	}
+
+	/// <summary>A level as far as saving needs: the camera with its fade, the scene's GameController and the player.</summary>
+	static void level()
+	{
+		GameObject cam = Scenes.make("Main Camera", null, typeof(Camera), typeof(AudioSource));
+		cam.tag = "MainCamera";
+		cam.AddComponent<Fade>().blackFade = Scenes.make("BlackFade", cam.transform, typeof(MeshRenderer)).GetComponent<MeshRenderer>();
+		Scenes.make("GameController", null, typeof(DataController), typeof(GameController));
+		Scenes.make("Player_diffuse", null, typeof(Rigidbody2D), typeof(Player));
+	}
+
+	/// <summary>
+	/// New game from the menu, then a quest reward moves the player on to the next scene, which
+	/// saves the progress first.
+	/// </summary>
+	void playAndSave(RuntimePlatform platform)
+	{
+		boot(platform, false);
+		Assert.True(Gui.Click(GameObject.Find("ButtonNewGame")));
+		Engine.RunFrames(90);
+		Assert.Equal("WordStage_1_Dream", SceneManager.GetActiveScene().name);
+		RewardController.instance().giveReward(new Reward { type = Reward.TypeReward.CHANGE_SCENE, scene = Saved }, null);
+		Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == Saved, 120));
+		Engine.RunFrames(10);
+	}
+
+	static string savePath(RuntimePlatform platform)
+	{
+		switch (platform)
+		{
+			case RuntimePlatform.PS4: return Sony.StandIn.SavePath(DataController.slotName, DataController.fileName);
+			case RuntimePlatform.XboxOne: return Xbox.StandIn.BlobPath("MyContainer", DataController.slotName + DataController.fileName);
+			default: return Path.Combine(Application.persistentDataPath, DataController.slotName, DataController.fileName);
+		}
+	}
+
+	[Theory]
+	[InlineData(RuntimePlatform.WindowsPlayer)]
+	[InlineData(RuntimePlatform.PS4)]
+	[InlineData(RuntimePlatform.XboxOne)]
+	public void ProgressSavedInOneRunIsContinuedInTheNext(RuntimePlatform platform)
+	{
+		playAndSave(platform);
+		Assert.True(File.Exists(savePath(platform)));
+
+		boot(platform, true);
+		Assert.True(Gui.Click(GameObject.Find("ButtonContinue")));
+		Engine.RunFrames(2);
+		Assert.Equal(Saved, SceneManager.GetActiveScene().name);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Theory]
+	[InlineData(RuntimePlatform.WindowsPlayer)]
+	[InlineData(RuntimePlatform.PS4)]
+	[InlineData(RuntimePlatform.XboxOne)]
+	public void NewGameDeletesTheSaveAndTheNextStartUsesTheBuiltInQuests(RuntimePlatform platform)
+	{
+		playAndSave(platform);
+		boot(platform, true);
+		Assert.True(Gui.Click(GameObject.Find("ButtonNewGame")));
+		Assert.True(Gui.Click(GameObject.Find("ButtonYes"))); // asked as a save exists
+		Engine.RunFrames(2);
+		Assert.Equal("WordStage_1_Dream", SceneManager.GetActiveScene().name);
+		Assert.False(File.Exists(savePath(platform)));
+
+		boot(platform, true);
+		Assert.Null(GameObject.Find("ButtonContinue"));
+		Assert.Equal(1, GlobalValues.getInt(ConstValues.CURRENT_SCENE)); // the built-in quests' scene
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	/// <summary>Music volume and inverted axis changed in the settings window are saved on closing it.</summary>
+	[Fact]
+	public void SettingsChangedInThePauseMenuAreRestoredOnTheNextStart()
+	{
+		playAndSave(RuntimePlatform.WindowsPlayer);
+		MenuActions menu = Object.FindObjectOfType<GlobalEvents>().hudPause.GetComponentInChildren<MenuActions>(true);
+		menu.openSettingsWindow();
+		menu.modSoundMusicRemove();
+		menu.selectToggle(true);
+		menu.closeSettingsWindow();
+		Engine.RunFrames(70);
+
+		boot(RuntimePlatform.WindowsPlayer, true);
+		menu = Object.FindObjectOfType<GlobalEvents>().hudPause.GetComponentInChildren<MenuActions>(true);
+		Assert.Equal(0.855f, menu.sliderMusic.value, 3);
+		Assert.True(menu.toggle.isOn);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	/// <summary>A save cut short: the broken-save path deletes it (after telling the player on PS4) and the game goes on without it.</summary>
+	[Theory]
+	[InlineData(RuntimePlatform.WindowsPlayer)]
+	[InlineData(RuntimePlatform.PS4)]
+	[InlineData(RuntimePlatform.XboxOne)]
+	public void BrokenSaveIsDeletedInsteadOfStoppingTheStart(RuntimePlatform platform)
+	{
+		playAndSave(platform);
+		string path = savePath(platform);
+		byte[] bytes = File.ReadAllBytes(path);
+		File.WriteAllBytes(path, bytes[..(bytes.Length / 2)]);
+
+		boot(platform, true);
+		Assert.False(File.Exists(path));
+		Assert.Null(GameObject.Find("ButtonContinue"));
+		Assert.Equal(platform == RuntimePlatform.PS4 ? "The saved data is corrupted and will be deleted." : null, Sony.StandIn.LastDialogMessage);
+		Assert.Empty(Engine.Exceptions);
+	}
+}
