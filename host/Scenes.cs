@@ -21,6 +21,8 @@ public static class Scenes
 		{
 			AnimatorStates.Behaviours.Add(typeof(AnimationController));
 		}
+		// The pause menu's settings clip, played to open and to close the window, ends in this event.
+		AnimatorStates.Events["Open_Settings"] = new[] { (0.5f, "hideCanvasMenu", (object)null) };
 		Engine.RegisterScene("PreIntro", preIntro);
 		Engine.RegisterScene("Intro", intro);
 		Engine.RegisterScene("Start", start);
@@ -166,6 +168,7 @@ public static class Scenes
 		GameObject main = make("Menu", panel.transform, typeof(Animator));
 		MenuActions actions = main.AddComponent<MenuActions>();
 		actions.animPause = main.GetComponent<Animator>();
+		actions.animPause.updateMode = AnimatorUpdateMode.UnscaledTime; // it plays while the game is paused
 		// The menu's list sits in a child canvas that the submenus hide; Menu keeps it from MenuActions' object.
 		actions._canvasMenu = make("CanvasMenu", main.transform);
 		Transform list = actions._canvasMenu.transform;

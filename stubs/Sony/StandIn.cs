@@ -1,4 +1,4 @@
-// Stand-in for the Sony PS4 plug-ins: the one signed-in local user and what the services recorded, for tests to read back.
+// Stand-in for the Sony PS4 plug-ins: the one signed-in local user and what the services recorded, for tests to read back; a test control signs the user out and in.
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;

@@ -1,8 +1,11 @@
+using System.Collections.Generic;
 using System.Reflection;
 using LorriFen.Galdano;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
+using static WordEntityTests;
+using E = LorriFen.Galdano.WordEntity.Element;
 
 public class BossTests
 {
@@ -134,6 +137,260 @@ public class BossTests
 		Engine.RunFrames(120);
 		Assert.Equal(3, boss.currentHealth);
 		Assert.Equal(0, manager.indexLevel);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	static GameObject Kid(GameObject parent, string name, params System.Type[] comps) { return SpecialLevelTests.Child(parent, name, comps); }
+
+	// A word that summons its entity with the level.
+	static void Summoner(Word word, WordEntity entity)
+	{
+		word.type = Word.Type.SUMMONER;
+		word.entitiesData = new[] { new WordEntityData { entity = entity, initializeWithLevel = true, requiredEntity = new WordEntity[0] } };
+		word.requirementEntities = new RequirementData[0];
+	}
+
+	// ---- 6. Jester ----
+
+	// The leeches level: "jester" summons him (his arm and leg take the leeches); "leeches" is the word whose function fills the leech pool.
+	static JesterAI Jester(out WordsLevelsManager manager)
+	{
+		AutonomousEntity jester = Engine.Asset(() => {
+			AutonomousEntity e = Entity<AutonomousEntity>("Jester", WordEntity.Type.AUTONOMOUS_ENTITY, 10, E.WATER, E.EART);
+			Set(e, "_rewardEntityReferences", new List<WordEntity>());
+			e.gameObject.AddComponent<JesterAI>().parts = new[] { Kid(e.gameObject, "Arm").transform, Kid(e.gameObject, "Leg").transform };
+			return e.gameObject;
+		}).GetComponent<AutonomousEntity>();
+		manager = WordsLevelTests.Play(WordsLevelTests.Level("the jester drinks leeches", l => {
+			Summoner(l.wordList[1], jester);
+			GameObject leech = Kid(l.gameObject, "Leech", typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(ColliderEventsController));
+			LeechesAI ai = leech.AddComponent<LeechesAI>();
+			ai.sprite = Kid(leech, "Sprite", typeof(SpriteRenderer), typeof(Animator), typeof(StateManager)).GetComponent<SpriteRenderer>();
+			ai._animEffect = Kid(leech, "Blood", typeof(Animator)).GetComponent<Animator>();
+			Word word = l.wordList[3];
+			word.type = Word.Type.FUNCTION;
+			word.entitiesData = new WordEntityData[0];
+			word.requirementEntities = new RequirementData[0];
+			WorkFunctionLeeches f = word.gameObject.AddComponent<WorkFunctionLeeches>();
+			f.leechesController = Kid(l.gameObject, "Leeches").AddComponent<LeechesController>();
+			f.leechesController.leeches = ai;
+			f.leechesController.amountLeeches = 4;
+			f.fixedPart = "Haimrik_Avatar";
+			f.bucketWord = l.wordList[2];
+		}));
+		return manager.currentLevel.wordList[1].entitiesData[0].entity.GetComponent<JesterAI>();
+	}
+
+	[Fact]
+	public void JesterWithLeechesDiesOfEarth()
+	{
+		World.Fresh();
+		JesterAI jester = Jester(out WordsLevelsManager manager);
+		AutonomousEntity e = jester.GetComponent<AutonomousEntity>();
+		Engine.RunFrames(2);
+		Assert.Equal(WordEntityState.IDLE, jester.currentState);
+		Assert.True(e.hitWithElement(1, E.WATER));
+		Assert.True(jester.parts[0].childCount == 1 && jester.parts[1].childCount == 1, "no leeches on him");
+		e.hitWithElement(1, E.EART);
+		Assert.Equal(WordEntityState.DYING, jester.currentState);
+		Assert.Equal(0, jester.parts[0].childCount);
+		ClipEnds(e, "dying");
+		Engine.RunFrames(2);
+		Assert.Equal(WordEntityState.DEAD, jester.currentState);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	// ---- 3. Golem ----
+
+	// A clip's trigger event, as the clip sends it to the animator's object.
+	static void Trigger(Component e, string name)
+	{
+		e.GetComponentInChildren<AnimationEventsController>().SendMessage("eventAnimationTrigger", new AnimationEvent { stringParameter = name });
+	}
+
+	// The golem level: "ram" summons the battering ram (two upgrades), "golem" the golem (150 points), the crank fires the ram;
+	// the strips the level scrolls, the second phase's trigger, and a level after it.
+	static GolemLevelController Golem(out WordsLevelsManager manager, out Lever crank)
+	{
+		BatteringAI.resetBatterings();
+		AutonomousEntity golem = Engine.Asset(() => {
+			AutonomousEntity e = Entity<AutonomousEntity>("Golem", WordEntity.Type.AUTONOMOUS_ENTITY, 150, E.METAL, E.NEUTRAL, E.EART);
+			Set(e, "_rewardEntityReferences", new List<WordEntity>());
+			e.sensor = new[] { Zone(e.gameObject, "near", 1), Zone(e.gameObject, "attackZone", 1) };
+			e.effector = new[] { Zone(e.gameObject, "hit", 1) };
+			e.defense = new[] { Zone(e.gameObject, "defense", 40, 0, "WordEntity") };
+			e.gameObject.AddComponent<MobMovement>();
+			GolemAI ai = e.gameObject.AddComponent<GolemAI>();
+			ai._wordsDetector = Zone(e.gameObject, "words", 1);
+			ai.rockPrefab = Kid(null, "Rock", typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(BoxCollider2D), typeof(Rock));
+			ai.puffs = Kid(e.gameObject, "Puffs").transform;
+			Kid(ai.puffs.gameObject, "Puff", typeof(ParticleSystem));
+			GameObject name = Kid(e.gameObject, "Name", typeof(TextMesh), typeof(MeshRenderer));
+			name.GetComponent<TextMesh>().text = "golem";
+			Kid(name, "BG", typeof(SpriteRenderer));
+			name.AddComponent<ChangeColorWord>().splashBlood = Kid(name, "Blood", typeof(Animator)).GetComponent<Animator>();
+			return e.gameObject;
+		}).GetComponent<AutonomousEntity>();
+		Artifact ram = Engine.Asset(() => {
+			Artifact e = Entity<Artifact>("Ram", WordEntity.Type.ARTIFACT, 1);
+			Set(e, "_usingData", new[] { new ArtifactUsingData(), new ArtifactUsingData() });
+			ColliderEventsController reach = e.gameObject.AddComponent<BatteringAI>().attackCollider = Zone(e.gameObject, "attack", 5000);
+			reach.GetComponent<BoxCollider2D>().size = new Vector2(5000, 5000);
+			Kid(e.gameObject, "Puff", typeof(ParticleSystem));
+			return e.gameObject;
+		}).GetComponent<Artifact>();
+		Lever lever = null;
+		WordsLevel after = WordsLevelTests.Level("after the golem");
+		manager = WordsLevelTests.Play(WordsLevelTests.Level("the ram and the golem", l => {
+			Summoner(l.wordList[1], ram);
+			Summoner(l.wordList[4], golem);
+			GameObject go = l.gameObject;
+			lever = Kid(go, "Crank", typeof(Animator), typeof(AnimationEventsController), typeof(AudioSource), typeof(ScenaryElementSoundController)).AddComponent<Lever>();
+			lever.battering = l.wordList[1];
+			Set(l, "_scenaryEntity", new ScenaryEntity[] { lever });
+			WordsReferenceGolem words = go.AddComponent<WordsReferenceGolem>();
+			words.rockWords = words.earthquakeWords = words.armor = new Word[0];
+			Kid(go, "SecondPhase", typeof(BoxCollider2D), typeof(SummonGolemSecondPhase)).transform.position = new Vector3(-3000, 0, 0);
+			GolemLevelController c = go.AddComponent<GolemLevelController>();
+			GolemLevelController.WordlinesRepeat[] Strips(int n) => System.Array.ConvertAll(new int[n], _ => {
+				GameObject strip = Kid(go, "Strip");
+				return new GolemLevelController.WordlinesRepeat { line = strip.transform, endLineIndicator = Kid(strip, "End").transform };
+			});
+			c.initialFirstLines = Strips(1); c.initialSecondLines = Strips(2); c.initialThirdLines = Strips(2); c.initialFourthLines = Strips(2); c.initialFifthLines = Strips(2);
+			c.startInidicador = c.endIndicator = c.playerPos = go.transform;
+			c.spaceRight = 100000;
+			c.golem = l.wordList[4];
+			c.slingshots = c.fallingWords = new Word[0];
+			c.floors = new Transform[0];
+			c.hudRock = Kid(go, "HudRock");
+			Kid(c.hudRock, "Count", typeof(TextMesh));
+		}), after);
+		manager.player.gameObject.AddComponent<DashMove>();
+		crank = (Lever)manager.currentLevel.scenaryEntity[0];
+		ClipEnds(crank.battering.entitiesData[0].entity, "appear");
+		ClipEnds(manager.currentLevel.wordList[4].entitiesData[0].entity, "appear");
+		Engine.RunFrames(2);
+		return manager.currentLevel.GetComponent<GolemLevelController>();
+	}
+
+	// The crank turned: the ram swings and its clip's "attack" event strikes whatever stands before it.
+	static void Crank(Lever crank)
+	{
+		Assert.True(crank.playWinchActivation());
+		Engine.RunFrames(2);
+		Trigger(crank.battering.entitiesData[0].entity, "attack");
+		Engine.RunFrames(130);
+	}
+
+	[Fact]
+	public void GolemFallsToThreeRamShotsAndTheNextLevelStarts()
+	{
+		World.Fresh();
+		GolemLevelController level = Golem(out WordsLevelsManager manager, out Lever crank);
+		AutonomousEntity golem = level.golem.entitiesData[0].entity.ToAutonomousEntity();
+		BatteringAI ram = crank.battering.entitiesData[0].entity.GetComponent<BatteringAI>();
+		WordsLevel next = manager.levels[1];
+		golem.hitWithElement(30, E.EART);	// a slingshot's rock
+		ClipEnds(golem, "hurt");
+		Crank(crank);
+		Assert.Equal(90, golem.hitPoints);
+		Assert.Equal(WordEntityState.TAUNT, State(golem));
+		manager.player.transform.position = level.GetComponentInChildren<SummonGolemSecondPhase>().transform.position;
+		Engine.RunFrames(60);
+		Assert.Equal(60, golem.hitPoints);
+		ClipEnds(golem, "taunt");
+		for (int upgrade = 0; upgrade < 2; upgrade++)
+		{
+			ram.startUse(manager.player, upgrade, 0);
+			ram.playerProcessingCompleted();
+			Crank(crank);
+			Assert.Equal(30 - 30 * upgrade, golem.hitPoints);
+			ClipEnds(golem, "hurt");
+		}
+		Assert.Equal(WordEntityState.DYING, State(golem));
+		Assert.True(Engine.RunUntil(() => manager.currentLevel == next, 400));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void TheRamWithoutItsUpgradeOnlyScratchesTheGolem()
+	{
+		World.Fresh();
+		GolemLevelController level = Golem(out WordsLevelsManager manager, out Lever crank);
+		AutonomousEntity golem = level.golem.entitiesData[0].entity.ToAutonomousEntity();
+		Crank(crank);
+		Assert.Equal(120, golem.hitPoints);
+		Crank(crank);
+		Assert.Equal(119, golem.hitPoints);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	// ---- 2. Dragon ----
+
+	// The dragon's level: the dragon with its heart, wings, flames and fireballs flying in from above, the towers, shields,
+	// floor and door that fall when it dies.
+	static Dragon DragonLevel(out WordsLevelsManager manager, out DragonTowersDestruction towers)
+	{
+		GameObject emitter = Engine.Asset(() => {
+			GameObject go = Kid(null, "Flame", typeof(CapsuleCollider), typeof(AudioSource), typeof(WordEntitySounds), typeof(FireBallShotForward));
+			GameObject anim = Kid(go, "Anim", typeof(Animator));
+			Kid(anim, "Glow"); Kid(anim, "Ball", typeof(SpriteRenderer));
+			return go;
+		});
+		manager = WordsLevelTests.Play(WordsLevelTests.Level("the dragon burns the towers", l => {
+			GameObject go = Kid(l.gameObject, "DragonBoss", typeof(Animator), typeof(AudioSource), typeof(WordEntitySounds), typeof(AnimationEventsController));
+			Dragon d = go.AddComponent<Dragon>();
+			d.wing = Kid(go, "Wing", typeof(AnimationEventsController)).GetComponent<AnimationEventsController>();
+			d.wings = Kid(go, "Wings");
+			Kid(d.wings, "Mesh", typeof(SkinnedMeshRenderer));
+			d.wingsAudio = Kid(go, "WingsAudio", typeof(AudioSource), typeof(WordEntitySounds)).GetComponent<AudioSource>();
+			d.heart = Kid(go, "Heart").AddComponent<DragonHeart>();
+			d.heart.heart = Kid(d.heart.gameObject, "Fases", typeof(Animator)).GetComponent<Animator>();
+			d.heart.shield = Kid(d.heart.gameObject, "Shield", typeof(Animator)).GetComponent<Animator>();
+			d.flameThrowParts = Kid(go, "Flames").AddComponent<FlameThrowParts>();
+			d.flameThrowParts.emitter = emitter;
+			d.flameThrowParts.animator = go.GetComponent<Animator>();
+			d.flameThrowParts.chin = Kid(go, "Chin");
+			d.flameThrow = Kid(Kid(go, "FlamePivot"), "Flamethrow", typeof(AudioSource), typeof(WordEntitySounds)).AddComponent<Flamethrow>();
+			Kid(d.flameThrow.gameObject, "Fire", typeof(ParticleSystem));
+			d.fireBall = Kid(go, "FireBalls").AddComponent<FireBallManager>();
+			d.fireBall.fireBallPrefab = Engine.Asset(() => new GameObject("FireBall"));
+			(d.appearStartPoint = Kid(l.gameObject, "Start").transform).position = new Vector3(0, 1500, 0);
+			d.appearEndPoint = Kid(l.gameObject, "End").transform;
+			DragonTowersDestruction t = l.gameObject.AddComponent<DragonTowersDestruction>();
+			t.dragon = d;
+			Set(t, "_dragon", d);
+			t.platformToReplace = Kid(l.gameObject, "Platform");
+			t.platformAnimated = Kid(l.gameObject, "PlatformFalling");
+			t.floor = Kid(l.gameObject, "Floor").transform;
+			t.doorAnimator = Kid(l.gameObject, "Door", typeof(Animator), typeof(AudioSource), typeof(GenericAudioController)).GetComponent<Animator>();
+			t.leftTower = t.backTowers = new GameObject[0];
+			t.rightTower = new[] { Kid(l.gameObject, "Top"), Kid(l.gameObject, "Middle"), Kid(l.gameObject, "Base") };
+			t.shields = new[] { Kid(l.gameObject, "Shield1", typeof(Rigidbody2D)), Kid(l.gameObject, "Shield2", typeof(Rigidbody2D)) };
+		}), WordsLevelTests.Level("out of the towers"));
+		towers = manager.currentLevel.GetComponent<DragonTowersDestruction>();
+		return towers.dragon;
+	}
+
+	[Fact]
+	public void DragonDiesOfNineHitsAndTheTowersFall()
+	{
+		World.Fresh();
+		Dragon dragon = DragonLevel(out WordsLevelsManager manager, out DragonTowersDestruction towers);
+		dragon.showDamage();	// still flying in: no hit
+		Assert.Equal(9, dragon.currentLife);
+		Engine.RunFrames(600);
+		for (int hit = 1; hit <= 9; hit++)
+		{
+			dragon.showDamage();
+			dragon.showDamage();	// hit again at once: it is shielded
+			Assert.Equal(9 - hit, dragon.currentLife);
+			Assert.Equal(hit >= 7, dragon.isThird);
+			Engine.RunFrames(310);
+		}
+		Assert.True(dragon.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Dragon_dying"));
+		Assert.True(Engine.RunUntil(() => towers.doorAnimator.GetCurrentAnimatorStateInfo(0).IsName("Opening"), 600), "the door stays shut");
+		Assert.False(manager.currentLevel.wordList[0].GetComponent<Rigidbody2D>().isKinematic);
 		Assert.Empty(Engine.Exceptions);
 	}
 }

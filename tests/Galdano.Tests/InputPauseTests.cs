@@ -103,19 +103,19 @@ public class InputPauseTests
 		Assert.Empty(Engine.Exceptions);
 	}
 
-	/// <summary>The settings window opens from the menu's Settings entry; its clip's event shows it.</summary>
+	/// <summary>The settings window opens from the menu's Settings entry once its clip has played.</summary>
 	static void openSettings()
 	{
 		press("PauseButton");
 		press("MenuRight", 4);
 		press("Select");
-		menu().hideCanvasMenu();
+		Assert.True(Engine.RunUntil(() => menu().settingsWindow.activeSelf, 60));
 	}
 
 	static void closeSettingsAndPause()
 	{
 		Gui.Click(GameObject.Find("Back"));
-		menu().hideCanvasMenu();
+		Assert.True(Engine.RunUntil(() => menu()._canvasMenu.activeSelf, 60));
 		press("MenuLeft", 4);
 		press("Select");
 	}
@@ -209,14 +209,14 @@ public class InputPauseTests
 	{
 		World.Fresh();
 		newGame();
-		press("Jump");
+		press("Jump"); // the keyboard first: the chosen device is a process-wide static
 		Assert.Same(keyboardGlyph, AtlasController.instance.getKeySprite("Actions"));
 
 		Joystick xbox = Devices.Connect("XInput Gamepad");
 		Devices.SetLastActive(xbox);
 		press("Jump");
 		Assert.Same(xboxGlyph, AtlasController.instance.getKeySprite("Actions"));
-		new Control().setVibration(0.5f);
+		new Control().setVibration(0.5f); // a hit, as PlayerDamage rumbles it
 		Assert.Equal(0.5f, xbox.vibrationLeftMotor);
 
 		Joystick sony = Devices.Connect("Sony DualShock 4");

@@ -1,6 +1,4 @@
-using System.Collections;
 using System.IO;
-using System.Reflection;
 using LorriFen.Galdano;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -10,19 +8,9 @@ using Xunit;
 /// <summary>
 /// Saving, loading and deleting the one save through each platform's storage, across runs of the game.
 /// </summary>
-public class SaveTests : System.IDisposable
+public class SaveTests
 {
 	const string Saved = "WordStage_5_PetStore";
-
-	/// <summary>The game's statics that hold a loaded save, as a new process has them (also for the tests after these).</summary>
-	public void Dispose()
-	{
-		GameController.resetSaveValues();
-		DataController.completeNode = DataController._node = DataController._nodeTown = null;
-		ConverterJson.instance().finalice();
-		((IDictionary)typeof(GlobalValues).GetField("data", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
-		typeof(SoundController).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-	}
 
 	/// <summary>
 	/// Starts the game as a new process would and goes from PreIntro through Intro to the open
@@ -31,7 +19,6 @@ public class SaveTests : System.IDisposable
 	void boot(RuntimePlatform platform, bool keepData)
 	{
 		World.Fresh(platform, keepData: keepData);
-		Dispose();
 		Scenes.Register();
 		Engine.RegisterScene("WordStage_1_Dream", level);
 		Engine.RegisterScene(Saved, level);

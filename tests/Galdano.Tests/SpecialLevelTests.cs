@@ -187,7 +187,7 @@ public class SpecialLevelTests
 
 	// ---- 13. triggers and ambience ----
 
-	static GameObject Body(string name, string tag, Vector3 at, bool trigger, params Type[] comps)
+	internal static GameObject Body(string name, string tag, Vector3 at, bool trigger, params Type[] comps)
 	{
 		GameObject go = new GameObject(name, comps);
 		BoxCollider2D box = go.GetComponent<BoxCollider2D>() ?? go.AddComponent<BoxCollider2D>();
@@ -230,7 +230,7 @@ public class SpecialLevelTests
 
 	// ---- runner levels (jobs 1-3): the hero rides Masamba over scrolling floors ----
 
-	static ColliderEventsController Detector(GameObject parent, string name, Vector3 at)
+	internal static ColliderEventsController Detector(GameObject parent, string name, Vector3 at)
 	{
 		GameObject go = Child(parent, name, typeof(BoxCollider2D));
 		go.GetComponent<BoxCollider2D>().isTrigger = true;
@@ -240,7 +240,7 @@ public class SpecialLevelTests
 
 	/// <summary>A runner level: the ammo HUD, the rider and Masamba (tagged, with bodies) and two floors; `fill` adds the
 	/// controller and what it holds, and returns it.</summary>
-	static T Runner<T>(out WordsLevelsManager manager, Func<GameObject, T> fill, params string[] loops) where T : RunnerLevelController
+	internal static T Runner<T>(out WordsLevelsManager manager, Func<GameObject, T> fill, params string[] loops) where T : RunnerLevelController
 	{
 		AnimatorStates.Behaviours.Clear();
 		AnimatorStates.Behaviours.Add(typeof(AnimationController));

@@ -12,7 +12,7 @@ using Xunit;
 /// </summary>
 public class TownTests
 {
-	static GameObject make(string name, Transform parent, params Type[] components)
+	internal static GameObject make(string name, Transform parent, params Type[] components)
 	{
 		GameObject go = new GameObject(name, components);
 		if (parent != null) go.transform.SetParent(parent, false);
@@ -147,7 +147,7 @@ public class TownTests
 		return new Quest { id = id, name = "Quest" + id, listObj = new List<Objective>(objectives), rewards = new List<Reward>() };
 	}
 
-	static ConversationController npc(Room1 room, string name, float x, params string[] conversations)
+	internal static ConversationController npc(Room1 room, string name, float x, params string[] conversations)
 	{
 		GameObject go = make(name, room.transform, typeof(BoxCollider2D));
 		go.transform.localPosition = new Vector3(x, 0, 0);
@@ -164,7 +164,7 @@ public class TownTests
 	/// Loads a town scene (build index 23) holding the basics, a world with the house and the street
 	/// joined by two doors, and what fill adds; runs until the town has started and saved.
 	/// </summary>
-	static WorldController town(Action<Room1, Room1> fill = null)
+	internal static WorldController town(Action<Room1, Room1> fill = null)
 	{
 		// The game keeps the last save's nodes and the quests in statics; a new game starts without them.
 		DataController.completeNode = DataController._node = DataController._nodeTown = null;
@@ -197,12 +197,12 @@ public class TownTests
 	}
 
 	/// <summary>The panel's text as one line (it wraps words at maxWidthMessage).</summary>
-	static string shown(TextMesh text)
+	internal static string shown(TextMesh text)
 	{
 		return text.text == null ? null : System.Text.RegularExpressions.Regex.Replace(text.text, @"\s+", " ").Trim();
 	}
 
-	static void press(string action, int frames = 2)
+	internal static void press(string action, int frames = 2)
 	{
 		InputState.Press(action);
 		Engine.RunFrames(1);

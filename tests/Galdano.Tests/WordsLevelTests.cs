@@ -38,7 +38,7 @@ public class WordsLevelTests
 		return go;
 	}
 
-	/// <summary>A level prefab as WordsLevelCreator builds it from a text; `words` sets up its words as the inspector would.</summary>
+	/// <summary>A level prefab as WordsLevelCreator builds it from a text; `fill` sets up the rest as the inspector would.</summary>
 	internal static WordsLevel Level(string text, Action<WordsLevel> fill = null)
 	{
 		return Engine.Asset(() => {
@@ -61,14 +61,15 @@ public class WordsLevelTests
 	static PlayerBase Hero()
 	{
 		GameObject p = new GameObject("Player", typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(AudioSource), typeof(WordEntitySounds));
-		p.tag = "Player";
 		p.GetComponent<CircleCollider2D>().radius = 20f;
 		GameObject anim = Child(p, "Haimrik_Avatar", typeof(Animator), typeof(AnimationEventsController), typeof(WordEntitySounds), typeof(AnimationEvents));
 		GameObject buttons = Child(anim, "ProcessButtons", typeof(Animator), typeof(AnimationEventsController));
 		buttons.AddComponent<ProcessButtons>().processButton = Child(buttons, "Button").AddComponent<SpriteRenderer>();
 		GameObject feet = Child(p, "WordCollision", typeof(BoxCollider2D));
 		feet.GetComponent<BoxCollider2D>().size = new Vector2(10f, 40f);
+		feet.GetComponent<BoxCollider2D>().isTrigger = true;
 		feet.AddComponent<WordCollision>().player = p;
+		feet.tag = "Player";
 		Child(p, "DetectCollision", typeof(DetectCollision));
 		Child(p, "HandCollision", typeof(HandCollision));
 		GameObject hand = Child(anim, "Hand");
@@ -101,6 +102,8 @@ public class WordsLevelTests
 	/// <summary>The stage scene: camera, game controller, input, pause HUD, the levels manager with its levels and the hero.</summary>
 	static void Stage(params WordsLevel[] levels)
 	{
+		GameController.resetSaveValues();
+		PlayerMachine.instace.resetPlayerMachine();
 		AnimatorStates.Behaviours.Clear();
 		AnimatorStates.Behaviours.Add(typeof(AnimationController));
 		AnimatorStates.Events.Clear();
@@ -179,7 +182,6 @@ public class WordsLevelTests
 	public void LevelEndStartsTheNextLevelAndSaves()
 	{
 		World.Fresh();
-		GameController.resetSaveValues();
 		WordsLevelsManager manager = Play(Level("the hero walks"), Level("into the dark wood"));
 		Assert.Equal(0, manager.indexLevel);
 		InputState.SetAxis("Horizontal", 1f);
@@ -197,7 +199,6 @@ public class WordsLevelTests
 	public void DeathRestartsTheLevelAndCountsADeath()
 	{
 		World.Fresh();
-		GameController.resetSaveValues();
 		WordsLevelsManager manager = Play(Level("the hero falls here"));
 		PlayerBase hero = (PlayerBase)manager.player;
 		Vector3 start = hero.transform.position;
@@ -207,13 +208,24 @@ public class WordsLevelTests
 		int restarts = 0;
 		manager.levelRestartEvent += level => restarts++;
 		hero.showDamage(WordEntity.Element.FIRE, 12);
-		bool restarted = Engine.RunUntil(() => restarts == 1, 400);
-		System.IO.File.WriteAllText("/tmp/h12/err.txt", World.Errors() + $"\nhealth={hero.health} st={PlayerMachine.instace.currentState} pos={hero.transform.position}");
-		Assert.True(restarted, "the level never restarted");
+		Assert.True(Engine.RunUntil(() => restarts == 1, 400), "the level never restarted");
 		Assert.Equal(1, GameController.instance.gameStatsGetValueDeath);
 		Assert.Equal(start, hero.transform.position);
 		Assert.Equal(12, hero.health);
 		Assert.Equal(0, manager.indexLevel);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void TheLineEndTeleportsTheHeroToTheNextLine()
+	{
+		World.Fresh();
+		WordsLevelsManager manager = Play(Level("a long first line of words that wraps over onto the next line of this level"));
+		Assert.Equal(2, manager.currentLevel.wordlines.Count);
+		Word next = manager.currentLevel.wordlines[1].firstWord;
+		InputState.SetAxis("Horizontal", 1f);
+		Assert.True(Engine.RunUntil(() => Mathf.Abs(manager.player.transform.position.y - next.transform.position.y - 10f) < 1f, 300), "the hero stayed on the first line");
+		Assert.InRange(manager.player.transform.position.x, next.transform.position.x - 30f, next.transform.position.x + 30f);
 		Assert.Empty(Engine.Exceptions);
 	}
 
@@ -242,9 +254,7 @@ public class WordsLevelTests
 		Player hero = manager.player;
 		WalkOnto(hero, manager.currentLevel.wordList[2]);
 		InputState.Press("Take");
-		bool taken = Engine.RunUntil(() => hero.currentHandItem != null, 120);
-		System.IO.File.WriteAllText("/tmp/h12/err.txt", World.Errors() + $"\nst={PlayerMachine.instace.currentState} over={hero.overWord}");
-		Assert.True(taken, "nothing came to hand");
+		Assert.True(Engine.RunUntil(() => hero.currentHandItem != null, 120), "nothing came to hand");
 		Assert.True(manager.instanceIsFromPrefab(hero.currentHandItem, sword));
 		Assert.Equal(hero.hand.transform, hero.currentHandItem.transform.parent);
 		Assert.True(hero.currentHandItem.gameObject.activeInHierarchy);
@@ -396,17 +406,5 @@ public class WordsLevelTests
 		Assert.StartsWith("Haim<color=#", name.text);
 		Assert.EndsWith(">rik</color>", name.text);
 		Assert.Empty(Engine.Exceptions);
-	}
-
-	[Fact]
-	public void Explore()
-	{
-		World.Fresh();
-		Stage(Level("one two three four five six seven eight nine ten eleven twelve thirteen"));
-		SceneManager.LoadScene("WordStage_1_Dream");
-		Engine.RunFrames(300);
-		WordsLevelsManager m = UnityEngine.Object.FindObjectOfType<WordsLevelsManager>();
-		System.IO.File.WriteAllText("/tmp/h12/out.txt", $"gc={GameController.instance} init={GameController.instance?.isInitialized} idx={m?.indexLevel} levels={m?.levels.Count} pos={m?.player.transform.position}");
-		System.IO.File.WriteAllText("/tmp/h12/err.txt", World.Errors()); Assert.Empty(Engine.Exceptions);
 	}
 }

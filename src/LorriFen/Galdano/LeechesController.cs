@@ -45,10 +45,10 @@ namespace LorriFen.Galdano
 				{
 					leech = Instantiate(leeches);
 					leech.name = "Leeches_" + i;
-					leech.gameObject.SetActive(false);
 					leech.transform.parent = leeches.transform.parent;
 
 					leech.initialize(level);
+					leech.gameObject.SetActive(false);
 
 					_leechesStack.Push(leech);
 				}

@@ -185,7 +185,7 @@ namespace UnityEngine.StandIn
 			for (int i = 0; i < _comps.Count; i++)
 			{
 				Component c = _comps[i];
-				if (!c._on || c._started || c._destroyed) continue;
+				if (!c._on || c._started || c._destroyed || Doomed(c)) continue;
 				c._started = true;
 				if (Message(c, "Start") is IEnumerator e && c is MonoBehaviour mb) StartCoroutine(mb, e, null);
 			}
@@ -388,6 +388,14 @@ namespace UnityEngine.StandIn
 		// ---- Destroy ----
 
 		internal static void DestroyLater(Object obj, float delay) { _doomed.Add((obj, Time._time + delay)); }
+
+		// As in Unity, a behaviour destroyed before its first frame (e.g. in its Awake) gets no Start.
+		static bool Doomed(Component c)
+		{
+			foreach ((Object obj, double time) in _doomed)
+				if ((obj == (Object)c || obj == (Object)c.gameObject) && time <= Time._time + 1e-6) return true;
+			return false;
+		}
 
 		static void DestroyPending()
 		{
