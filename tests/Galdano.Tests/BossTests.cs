@@ -150,6 +150,20 @@ public class BossTests
 		word.requirementEntities = new RequirementData[0];
 	}
 
+	// A mob of the boss levels: sensors, effector, defense, walker and its AI.
+	static GameObject Mob<T>(string name, WordEntity.Type type, float hitPoints, params E[] weakness) where T : Component
+	{
+		WordEntity e = type == WordEntity.Type.ARTIFACT ? Entity<Artifact>(name, type, hitPoints, weakness) : Entity<AutonomousEntity>(name, type, hitPoints, weakness);
+		if (e is Artifact) Set(e, "_usingData", new[] { new ArtifactUsingData() });
+		else Set(e, "_rewardEntityReferences", new List<WordEntity>());
+		e.sensor = new[] { Zone(e.gameObject, "near", 1), Zone(e.gameObject, "attackZone", 1) };
+		e.effector = new[] { Zone(e.gameObject, "hit", 1) };
+		e.defense = new[] { Zone(e.gameObject, "defense", 40, 0, "WordEntity") };
+		e.gameObject.AddComponent<MobMovement>();
+		e.gameObject.AddComponent<T>();
+		return e.gameObject;
+	}
+
 	// ---- 6. Jester ----
 
 	// The leeches level: "jester" summons him (his arm and leg take the leeches); "leeches" is the word whose function fills the leech pool.
@@ -200,6 +214,42 @@ public class BossTests
 		Assert.Empty(Engine.Exceptions);
 	}
 
+	[Fact]
+	public void JesterServedAWrongPotionRestartsTheLevel()
+	{
+		World.Fresh();
+		Artifact judge = Engine.Asset(() => {
+			GameObject go = Mob<JesterHelpAI>("JesterHelp", WordEntity.Type.ARTIFACT, 1);
+			go.GetComponent<JesterHelpAI>().blockerPlayer = Kid(go, "Blocker");
+			return go;
+		}).GetComponent<Artifact>();
+		WordsLevelsManager manager = WordsLevelTests.Play(WordsLevelTests.Level("the jester judges my potion", l => {
+			Summoner(l.wordList[1], judge);
+			Ingredients bowl = Entity<Ingredients>("Bowl", WordEntity.Type.HAND_EQUIPMENT, 1);
+			bowl.gameObject.AddComponent<SpriteRenderer>(); bowl.gameObject.AddComponent<ItemMovement>(); bowl.gameObject.AddComponent<PotionFinal>();
+			bowl.transform.parent = l.transform;
+			Set(l, "_independentEntity", new WordEntity[] { bowl });
+			Kid(l.gameObject, "Door", typeof(Animator), typeof(DoorScenary));
+		}));
+		PlayerBase hero = (PlayerBase)manager.player;
+		hero.gameObject.AddComponent<PlayerAppear>();
+		Artifact jester = manager.currentLevel.wordList[1].entitiesData[0].entity.ToArtifact();
+		ClipEnds(jester, "appear");
+		HandEquipment potion = manager.currentLevel.independentEntity[0].ToHandEquipment();
+		potion.initialize();
+		hero.putItemInHand(potion);
+		potion.GetComponent<PotionFinal>().currentStatePotion = PotionFinal.statePotion.EXCESSIVE;	// as the cauldron judged the brew
+		int restarts = 0;
+		manager.levelRestartEvent += level => restarts++;
+		Engine.RunFrames(2);
+		Assert.True(jester.ai.startUse(hero, 0, 0));
+		jester.ai.playerProcessingCompleted();
+		ClipEnds(jester, "use_start");
+		Assert.Null(hero.currentHandItem);
+		Assert.True(Engine.RunUntil(() => restarts == 1, 900), "the level never restarted");
+		Assert.Empty(Engine.Exceptions);
+	}
+
 	// ---- 3. Golem ----
 
 	// A clip's trigger event, as the clip sends it to the animator's object.
@@ -214,22 +264,17 @@ public class BossTests
 	{
 		BatteringAI.resetBatterings();
 		AutonomousEntity golem = Engine.Asset(() => {
-			AutonomousEntity e = Entity<AutonomousEntity>("Golem", WordEntity.Type.AUTONOMOUS_ENTITY, 150, E.METAL, E.NEUTRAL, E.EART);
-			Set(e, "_rewardEntityReferences", new List<WordEntity>());
-			e.sensor = new[] { Zone(e.gameObject, "near", 1), Zone(e.gameObject, "attackZone", 1) };
-			e.effector = new[] { Zone(e.gameObject, "hit", 1) };
-			e.defense = new[] { Zone(e.gameObject, "defense", 40, 0, "WordEntity") };
-			e.gameObject.AddComponent<MobMovement>();
-			GolemAI ai = e.gameObject.AddComponent<GolemAI>();
-			ai._wordsDetector = Zone(e.gameObject, "words", 1);
+			GameObject e = Mob<GolemAI>("Golem", WordEntity.Type.AUTONOMOUS_ENTITY, 150, E.METAL, E.NEUTRAL, E.EART);
+			GolemAI ai = e.GetComponent<GolemAI>();
+			ai._wordsDetector = Zone(e, "words", 1);
 			ai.rockPrefab = Kid(null, "Rock", typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(BoxCollider2D), typeof(Rock));
-			ai.puffs = Kid(e.gameObject, "Puffs").transform;
+			ai.puffs = Kid(e, "Puffs").transform;
 			Kid(ai.puffs.gameObject, "Puff", typeof(ParticleSystem));
-			GameObject name = Kid(e.gameObject, "Name", typeof(TextMesh), typeof(MeshRenderer));
+			GameObject name = Kid(e, "Name", typeof(TextMesh), typeof(MeshRenderer));
 			name.GetComponent<TextMesh>().text = "golem";
 			Kid(name, "BG", typeof(SpriteRenderer));
 			name.AddComponent<ChangeColorWord>().splashBlood = Kid(name, "Blood", typeof(Animator)).GetComponent<Animator>();
-			return e.gameObject;
+			return e;
 		}).GetComponent<AutonomousEntity>();
 		Artifact ram = Engine.Asset(() => {
 			Artifact e = Entity<Artifact>("Ram", WordEntity.Type.ARTIFACT, 1);
@@ -239,13 +284,11 @@ public class BossTests
 			Kid(e.gameObject, "Puff", typeof(ParticleSystem));
 			return e.gameObject;
 		}).GetComponent<Artifact>();
-		Lever lever = null;
-		WordsLevel after = WordsLevelTests.Level("after the golem");
 		manager = WordsLevelTests.Play(WordsLevelTests.Level("the ram and the golem", l => {
 			Summoner(l.wordList[1], ram);
 			Summoner(l.wordList[4], golem);
 			GameObject go = l.gameObject;
-			lever = Kid(go, "Crank", typeof(Animator), typeof(AnimationEventsController), typeof(AudioSource), typeof(ScenaryElementSoundController)).AddComponent<Lever>();
+			Lever lever = Kid(go, "Crank", typeof(Animator), typeof(AnimationEventsController), typeof(AudioSource), typeof(ScenaryElementSoundController)).AddComponent<Lever>();
 			lever.battering = l.wordList[1];
 			Set(l, "_scenaryEntity", new ScenaryEntity[] { lever });
 			WordsReferenceGolem words = go.AddComponent<WordsReferenceGolem>();
@@ -264,7 +307,7 @@ public class BossTests
 			c.floors = new Transform[0];
 			c.hudRock = Kid(go, "HudRock");
 			Kid(c.hudRock, "Count", typeof(TextMesh));
-		}), after);
+		}), WordsLevelTests.Level("after the golem"));
 		manager.player.gameObject.AddComponent<DashMove>();
 		crank = (Lever)manager.currentLevel.scenaryEntity[0];
 		ClipEnds(crank.battering.entitiesData[0].entity, "appear");
@@ -391,6 +434,61 @@ public class BossTests
 		Assert.True(dragon.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Dragon_dying"));
 		Assert.True(Engine.RunUntil(() => towers.doorAnimator.GetCurrentAnimatorStateInfo(0).IsName("Opening"), 600), "the door stays shut");
 		Assert.False(manager.currentLevel.wordList[0].GetComponent<Rigidbody2D>().isKinematic);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	// ---- 4. Cooper ----
+
+	// Cooper's first phase: "cooper" summons him (3 points), "torch" gives the torch, four words summon the portals; a portal's mouth.
+	static CooperFirstPhaseAI Cooper(out WordsLevelsManager manager, out TeleporterCooper mouth)
+	{
+		AutonomousEntity cooper = Engine.Asset(() => {
+			GameObject go = Mob<CooperFirstPhaseAI>("Cooper", WordEntity.Type.AUTONOMOUS_ENTITY, 3, E.FIRE, E.METAL);
+			go.GetComponent<CooperFirstPhaseAI>().blood = Kid(go, "Blood", typeof(Animator)).GetComponent<Animator>();
+			go.GetComponent<CooperFirstPhaseAI>().puff = Kid(go, "Puff", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
+			return go;
+		}).GetComponent<AutonomousEntity>();
+		Artifact portal = Engine.Asset(() => Mob<PortalAI>("Portal", WordEntity.Type.ARTIFACT, 1)).GetComponent<Artifact>();
+		manager = WordsLevelTests.Play(WordsLevelTests.Level("the cooper torch gate door arch hole", l => {
+			GameObject go = l.gameObject;
+			Summoner(l.wordList[1], cooper);
+			LevelCooperBossFirstPhase c = go.AddComponent<LevelCooperBossFirstPhase>();
+			c.portalsWords = l.wordList.GetRange(3, 4).ToArray();
+			foreach (Word w in c.portalsWords) Summoner(w, portal);
+			c._cooperWord = l.wordList[1];
+			c.torch = l.wordList[2];
+			c.puffLevel = Kid(go, "Puff");
+			c.wordMaterial = new Material();
+			c.darkBlackGround = Kid(go, "Dark").transform;
+			c.pointLightsPlayer = Kid(go, "Lights").transform;
+			c.torchFrontPortal = Kid(go, "TorchPortal");
+			TeleporterCooper tele = Kid(go, "TeleCooper", typeof(BoxCollider2D)).AddComponent<TeleporterCooper>();
+			tele.cooperWord = c._cooperWord;
+			tele.GetComponent<BoxCollider2D>().isTrigger = true;
+		}), WordsLevelTests.Level("the second phase"));
+		mouth = manager.currentLevel.GetComponentInChildren<TeleporterCooper>();
+		AutonomousEntity me = manager.currentLevel.wordList[1].entitiesData[0].entity.ToAutonomousEntity();
+		ClipEnds(me, "appear");
+		Engine.RunFrames(2);
+		return me.GetComponent<CooperFirstPhaseAI>();
+	}
+
+	[Fact]
+	public void CooperStunnedByFireAndKilledGoesThroughHisPortalAndThePhaseEnds()
+	{
+		World.Fresh();
+		CooperFirstPhaseAI cooper = Cooper(out WordsLevelsManager manager, out TeleporterCooper mouth);
+		AutonomousEntity e = cooper.GetComponent<AutonomousEntity>();
+		WordsLevel next = manager.levels[1];
+		mouth.transform.position = cooper.transform.position;	// he stands in a portal's mouth
+		Engine.RunFrames(2);
+		e.hitWithElement(1, E.FIRE);
+		Assert.True(Engine.RunUntil(() => cooper.GetComponentInChildren<Animator>().GetCurrentAnimatorStateInfo(0).IsName("Copper_stun"), 2), "no stun");
+		Assert.Equal(3, e.hitPoints);
+		e.hitWithElement(3, E.METAL);
+		Assert.Equal(WordEntityState.TELEPORT, cooper.currentState);
+		ClipEnds(e, "portal_in");
+		Assert.True(Engine.RunUntil(() => manager.currentLevel == next, 300), "the second phase never started");
 		Assert.Empty(Engine.Exceptions);
 	}
 }

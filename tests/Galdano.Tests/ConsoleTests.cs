@@ -11,18 +11,6 @@ using Xunit;
 /// </summary>
 public class ConsoleTests
 {
-	static string scene()
-	{
-		return SceneManager.GetActiveScene().name;
-	}
-
-	static void key()
-	{
-		InputState.PressKey(KeyCode.A);
-		Engine.RunFrames(1);
-		InputState.ReleaseKey(KeyCode.A);
-	}
-
 	static UserBase user()
 	{
 		return GameController.instance.userEvent.currentUser;
@@ -64,16 +52,16 @@ public class ConsoleTests
 		Xbox.StandIn.SignOut();
 		Assert.Null(user());
 		Engine.RunFrames(1);
-		Assert.Equal("PreIntro", scene());
-		Assert.True(Engine.RunUntil(() => scene() == "Intro", 200)); // PreIntro's 3 s wait, no user
+		Assert.Equal("PreIntro", StartTests.scene());
+		Assert.True(Engine.RunUntil(() => StartTests.scene() == "Intro", 200)); // PreIntro's 3 s wait, no user
 		Assert.False(GameController.instance.isInitialized);
 
 		// At the title, pressing start without a user opens the account picker; its completed
 		// sign-in starts the game over from PreIntro with that user.
-		key();
+		StartTests.key();
 		Assert.True(Engine.RunUntil(() => GameObject.Find("TextPressStart") != null, 900));
 		List<string> loaded = loads();
-		key();
+		StartTests.key();
 		Assert.True(Engine.RunUntil(() => loaded.Contains("PreIntro"), 10));
 		Assert.Equal(Xbox.StandIn.GamerTag, user().nombre);
 		Assert.True(GameController.instance.isInitialized);

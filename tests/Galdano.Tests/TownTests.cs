@@ -57,7 +57,7 @@ public class TownTests
 		return go.GetComponent<Camera>();
 	}
 
-	static Room1 room(string name, Transform world)
+	internal static Room1 room(string name, Transform world)
 	{
 		Room1 room = make(name, world).AddComponent<Room1>();
 		room.listDoor = new List<Door>();
@@ -78,7 +78,7 @@ public class TownTests
 	/// <summary>
 	/// GameController and the pause HUD of GlobalEvents, the input manager, the hero and the camera.
 	/// </summary>
-	static PlayerTown basics(out Camera cam)
+	internal static PlayerTown basics(out Camera cam)
 	{
 		cam = camera();
 		make("Rewired Input Manager", null, typeof(InputManager));
@@ -106,7 +106,7 @@ public class TownTests
 	}
 
 	/// <summary>The shared conversation panel with its two-option menu, as the scene holds it.</summary>
-	static ConversationInterface conversationUI(Transform parent)
+	internal static ConversationInterface conversationUI(Transform parent)
 	{
 		GameObject go = make("ConversationUI", parent, typeof(AudioSource), typeof(WordEntitySounds), typeof(IndependentSound));
 		ConversationInterface ui = go.AddComponent<ConversationInterface>();
@@ -125,7 +125,7 @@ public class TownTests
 	}
 
 	/// <summary>The quest HUD: QuestUI with its list and objectives prefabs and the current-objective sign.</summary>
-	static void questUI()
+	internal static void questUI()
 	{
 		GameObject sign = Engine.Asset(() => {
 			GameObject go = make("CurrentObjective", null);

@@ -13,7 +13,7 @@ public class WordEntityTests
 	WordsLevel _level;
 
 	// A serialized (inspector) field, as the scene file sets it.
-	static T Set<T>(T o, string field, object value)
+	internal static T Set<T>(T o, string field, object value)
 	{
 		for (System.Type t = o.GetType(); t != null; t = t.BaseType)
 		{
@@ -114,7 +114,7 @@ public class WordEntityTests
 	}
 
 	// A soldier mob: proximity sensor 400 wide, attack sensor and effector 60 wide, defense 40 wide.
-	static AutonomousEntity Soldier(float hitPoints, params E[] weakness)
+	internal static AutonomousEntity Soldier(float hitPoints, params E[] weakness)
 	{
 		AutonomousEntity e = Entity<AutonomousEntity>("Soldier", WordEntity.Type.AUTONOMOUS_ENTITY, hitPoints, weakness);
 		Set(e, "_subtype", AutonomousEntity.Subtype.MOB);
@@ -151,7 +151,7 @@ public class WordEntityTests
 		e.GetComponentInChildren<AnimationEventsController>().SendMessage("eventAnimationCompleted", clip);
 	}
 
-	static bool Plays(WordEntity e, string state)
+	internal static bool Plays(WordEntity e, string state)
 	{
 		return e.GetComponentInChildren<Animator>().GetCurrentAnimatorStateInfo(0).IsName(state);
 	}

@@ -104,9 +104,7 @@ public class WordsLevelTests
 	{
 		GameController.resetSaveValues();
 		PlayerMachine.instace.resetPlayerMachine();
-		AnimatorStates.Behaviours.Clear();
 		AnimatorStates.Behaviours.Add(typeof(AnimationController));
-		AnimatorStates.Events.Clear();
 		AnimatorStates.Events["Down"] = new[] { (0.5f, "swapItem", (object)null) };
 		Engine.RegisterPrefab("Prefabs/FX/DyingFX/Haimrik_dyingFx", Engine.Asset(() => new GameObject("Haimrik_dyingFx", typeof(Animator))));
 		Engine.RegisterScene("WordStage_1_Dream", () => {
@@ -135,7 +133,7 @@ public class WordsLevelTests
 	}
 
 	/// <summary>A hand item prefab (a word entity).</summary>
-	internal static HandEquipment Item(string name)
+	static HandEquipment Item(string name)
 	{
 		return Engine.Asset(() => {
 			GameObject go = new GameObject(name, typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(SpriteRenderer), typeof(AudioSource), typeof(WordEntitySounds), typeof(ItemMovement));

@@ -50,6 +50,7 @@ namespace LorriFen.Galdano
 
         public override void finalize()
         {
+            base.finalize();
             _chainObject.finalize();
             _stakeObject.velocity = Vector3.zero;
             _stakeObject.isKinematic = true;
