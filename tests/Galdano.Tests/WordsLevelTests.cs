@@ -58,7 +58,7 @@ public class WordsLevelTests
 		}).GetComponent<WordsLevel>();
 	}
 
-	static PlayerBase Hero()
+	static T Hero<T>(Action<T> dress) where T : PlayerBase
 	{
 		GameObject p = new GameObject("Player", typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(AudioSource), typeof(WordEntitySounds));
 		p.GetComponent<CircleCollider2D>().radius = 20f;
@@ -92,7 +92,8 @@ public class WordsLevelTests
 			Child(Child(hint, "RightBackGround", typeof(SpriteRenderer)), "Text", typeof(TextMesh));
 			return hint;
 		});
-		PlayerBase hero = p.AddComponent<PlayerBase>();
+		T hero = p.AddComponent<T>();
+		dress?.Invoke(hero);
 		hero.hand = hand;
 		hero.tutorialDetector = tuto;
 		hero.nameLifeBar = bar;
@@ -100,7 +101,10 @@ public class WordsLevelTests
 	}
 
 	/// <summary>The stage scene: camera, game controller, input, pause HUD, the levels manager with its levels and the hero.</summary>
-	static void Stage(params WordsLevel[] levels)
+	static void Stage(params WordsLevel[] levels) { Stage<PlayerBase>(null, levels); }
+
+	/// <summary>The stage with a hero of type T, `dress` setting its inspector fields.</summary>
+	static void Stage<T>(Action<T> dress, params WordsLevel[] levels) where T : PlayerBase
 	{
 		GameController.resetSaveValues();
 		PlayerMachine.instace.resetPlayerMachine();
@@ -128,12 +132,12 @@ public class WordsLevelTests
 			manager.wordsLevelsEnglish = levels;
 			manager.nextSceneName = "WordStage_2_Murdock_First_Fight";
 			manager.finalFadeSpeed = 2f;
-			manager.player = Hero();
+			manager.player = Hero(dress);
 		});
 	}
 
 	/// <summary>A hand item prefab (a word entity).</summary>
-	static HandEquipment Item(string name)
+	internal static HandEquipment Item(string name)
 	{
 		return Engine.Asset(() => {
 			GameObject go = new GameObject(name, typeof(Rigidbody2D), typeof(BoxCollider2D), typeof(SpriteRenderer), typeof(AudioSource), typeof(WordEntitySounds), typeof(ItemMovement));
@@ -143,7 +147,7 @@ public class WordsLevelTests
 	}
 
 	/// <summary>Makes a word a provider of the given items, as the inspector would.</summary>
-	static void Provider(Word word, RequirementData[] fusions, params WordEntity[] items)
+	internal static void Provider(Word word, RequirementData[] fusions, params WordEntity[] items)
 	{
 		word.type = Word.Type.PROVIDER;
 		word.entitiesData = Array.ConvertAll(items, e => new WordEntityData { entity = e, requiredEntity = new WordEntity[0] });
@@ -160,9 +164,11 @@ public class WordsLevelTests
 	}
 
 	/// <summary>Loads the stage and waits until GameController's start-up has activated the first level.</summary>
-	internal static WordsLevelsManager Play(params WordsLevel[] levels)
+	internal static WordsLevelsManager Play(params WordsLevel[] levels) { return Play<PlayerBase>(null, levels); }
+
+	internal static WordsLevelsManager Play<T>(Action<T> dress, params WordsLevel[] levels) where T : PlayerBase
 	{
-		Stage(levels);
+		Stage(dress, levels);
 		SceneManager.LoadScene("WordStage_1_Dream");
 		Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<WordsLevelsManager>()?.currentLevel != null, 200);
 		return UnityEngine.Object.FindObjectOfType<WordsLevelsManager>();
