@@ -143,7 +143,7 @@ public class BossTests
 	static GameObject Kid(GameObject parent, string name, params System.Type[] comps) { return SpecialLevelTests.Child(parent, name, comps); }
 
 	// A word that summons its entity with the level.
-	static void Summoner(Word word, WordEntity entity)
+	internal static void Summoner(Word word, WordEntity entity)
 	{
 		word.type = Word.Type.SUMMONER;
 		word.entitiesData = new[] { new WordEntityData { entity = entity, initializeWithLevel = true, requiredEntity = new WordEntity[0] } };
@@ -151,7 +151,7 @@ public class BossTests
 	}
 
 	// A mob of the boss levels: sensors, effector, defense, walker and its AI.
-	static GameObject Mob<T>(string name, WordEntity.Type type, float hitPoints, params E[] weakness) where T : Component
+	internal static GameObject Mob<T>(string name, WordEntity.Type type, float hitPoints, params E[] weakness) where T : Component
 	{
 		WordEntity e = type == WordEntity.Type.ARTIFACT ? Entity<Artifact>(name, type, hitPoints, weakness) : Entity<AutonomousEntity>(name, type, hitPoints, weakness);
 		if (e is Artifact) Set(e, "_usingData", new[] { new ArtifactUsingData() });
@@ -253,7 +253,7 @@ public class BossTests
 	// ---- 3. Golem ----
 
 	// A clip's trigger event, as the clip sends it to the animator's object.
-	static void Trigger(Component e, string name)
+	internal static void Trigger(Component e, string name)
 	{
 		e.GetComponentInChildren<AnimationEventsController>().SendMessage("eventAnimationTrigger", new AnimationEvent { stringParameter = name });
 	}
@@ -370,9 +370,8 @@ public class BossTests
 
 	// ---- 2. Dragon ----
 
-	// The dragon's level: the dragon with its heart, wings, flames and fireballs flying in from above, the towers, shields,
-	// floor and door that fall when it dies.
-	static Dragon DragonLevel(out WordsLevelsManager manager, out DragonTowersDestruction towers)
+	// The dragon's level with its towers, shields, floor and door that fall; `more` adds to it.
+	internal static Dragon DragonLevel(out WordsLevelsManager manager, out DragonTowersDestruction towers, System.Action<WordsLevel> more = null)
 	{
 		GameObject emitter = Engine.Asset(() => {
 			GameObject go = Kid(null, "Flame", typeof(CapsuleCollider), typeof(AudioSource), typeof(WordEntitySounds), typeof(FireBallShotForward));
@@ -410,6 +409,7 @@ public class BossTests
 			t.leftTower = t.backTowers = new GameObject[0];
 			t.rightTower = new[] { Kid(l.gameObject, "Top"), Kid(l.gameObject, "Middle"), Kid(l.gameObject, "Base") };
 			t.shields = new[] { Kid(l.gameObject, "Shield1", typeof(Rigidbody2D)), Kid(l.gameObject, "Shield2", typeof(Rigidbody2D)) };
+			more?.Invoke(l);
 		}), WordsLevelTests.Level("out of the towers"));
 		towers = manager.currentLevel.GetComponent<DragonTowersDestruction>();
 		return towers.dragon;

@@ -10,15 +10,15 @@ using E = LorriFen.Galdano.WordEntity.Element;
 public class WordEntityTests2
 {
 	// The clips' end events, as the entities' animation assets send them.
-	static void Clips(params string[] states)
+	internal static void Clips(params string[] states)
 	{
 		foreach (string s in states) AnimatorStates.Events[s] = new[] { (0.3f, "eventAnimationCompleted", (object)s) };
 	}
 
-	static T Prefab<T>(System.Func<WordEntity> build) where T : Component { return Engine.Asset(() => build().gameObject).GetComponent<T>(); }
+	internal static T Prefab<T>(System.Func<WordEntity> build) where T : Component { return Engine.Asset(() => build().gameObject).GetComponent<T>(); }
 
 	// The word at `index` summons the given prefabs when the level starts.
-	static void Summons(WordsLevel level, int index, params WordEntity[] prefabs)
+	internal static void Summons(WordsLevel level, int index, params WordEntity[] prefabs)
 	{
 		Word word = level.wordList[index];
 		word.type = Word.Type.SUMMONER;
@@ -28,7 +28,7 @@ public class WordEntityTests2
 
 	static ArtifactUsingData Use() { return new ArtifactUsingData { playerAnimations = new PlayerCustomAnimationData { usingAnimation = "Winch_Start", failAnimation = "Failed" } }; }
 
-	static T Instance<T>(WordsLevelsManager manager, WordEntity prefab) where T : Component { return manager.getEntityReferencesByPrefab(prefab)[0].GetComponent<T>(); }
+	internal static T Instance<T>(WordsLevelsManager manager, WordEntity prefab) where T : Component { return manager.getEntityReferencesByPrefab(prefab)[0].GetComponent<T>(); }
 
 	[Fact]
 	public void PullingTheTrainingLeverKillsEverySoldierOfItsPrefab()
@@ -107,7 +107,7 @@ public class WordEntityTests2
 	}
 
 	// A mob with the soldier's body (sensors, effector, defense, movement) and the given AI.
-	static AutonomousEntity Mob<T>(float hitPoints, params E[] weakness) where T : MobAI
+	internal static AutonomousEntity Mob<T>(float hitPoints, params E[] weakness) where T : MobAI
 	{
 		AutonomousEntity e = Soldier(hitPoints, weakness);
 		Object.DestroyImmediate(e.GetComponent<SoldierAI>());

@@ -155,7 +155,7 @@ public class WordsLevelTests
 	}
 
 	/// <summary>Walks the hero right until it stands on the word.</summary>
-	static void WalkOnto(Player hero, Word word)
+	internal static void WalkOnto(Player hero, Word word)
 	{
 		InputState.SetAxis("Horizontal", 1f);
 		Assert.True(Engine.RunUntil(() => hero.overWord == word, 300), "the hero never reached " + word.text);

@@ -180,7 +180,7 @@ namespace LorriFen.Galdano
 				}
 				_player.transform.FindChild("TargetViewPivots").GetChild(0).GetChild(1).transform.localPosition = new Vector3(0.063f,0.186f, 0f);
 				_player.activateSniper(true);
-				_player.sniperMode.startSniperMode("20 20");
+				_player.sniperMode.startSniperMode("20 20", false);
 				_player.showCannonIdle ();
 				// The held item is hidden while aiming and shown again in actionRelease.
 				_player.currentHandItem.gameObject.SetActive (false);
