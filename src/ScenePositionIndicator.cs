@@ -28,7 +28,8 @@ public class ScenePositionIndicator : MonoBehaviour
     // Initialize our script, defining the symbol color
     public void initialize(SymbolColor color = SymbolColor.Gray, bool disableOnStart = false)
     {
-        
+        _disableOnStart = disableOnStart;
+        initialized = true;
     }
 
     /// <summary>

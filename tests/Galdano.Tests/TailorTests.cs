@@ -7,7 +7,7 @@ using static WordEntityTests;
 /// <summary>The tailor (issue 16, job 6) in a words level: the hero uses the tailor and the clothes change colour behind the screen.</summary>
 public class TailorTests
 {
-	static ArtifactUsingData Use(WordEntity required) { return new ArtifactUsingData { required = required, playerAnimations = new PlayerCustomAnimationData { usingAnimation = "Winch_Start", failAnimation = "Failed" } }; }
+	internal static ArtifactUsingData Use(WordEntity required) { return new ArtifactUsingData { required = required, playerAnimations = new PlayerCustomAnimationData { usingAnimation = "Winch_Start", failAnimation = "Failed" } }; }
 
 	/// <summary>A tailor whose first use needs a held white cloth and whose second needs nothing (use index 1: red).</summary>
 	static Artifact Tailor(WordEntity cloth)

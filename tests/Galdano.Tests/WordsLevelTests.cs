@@ -11,7 +11,7 @@ using Xunit;
 /// <summary>Words levels (issue 12): the scene a words level stage holds, started by GameController.</summary>
 public class WordsLevelTests
 {
-	static void Set(object o, string field, object value)
+	internal static void Set(object o, string field, object value)
 	{
 		for (Type t = o.GetType(); t != null; t = t.BaseType)
 		{
@@ -31,7 +31,7 @@ public class WordsLevelTests
 		throw new ArgumentException(field);
 	}
 
-	static GameObject Child(GameObject parent, string name, params Type[] comps)
+	internal static GameObject Child(GameObject parent, string name, params Type[] comps)
 	{
 		GameObject go = new GameObject(name, comps);
 		if (parent != null) go.transform.SetParent(parent.transform, false);

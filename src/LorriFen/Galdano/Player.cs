@@ -105,8 +105,8 @@ namespace LorriFen.Galdano
         protected Word _overDanger;
         protected Word _lastWordOver;
         /// <summary>
-        /// These three handlers are public fields and can be null; only the overDanger setter calls
-        /// one, and it checks for null first.
+        /// These three handlers are public fields and can be null; the overDanger and overWord
+        /// setters call theirs, checking for null first.
         /// </summary>
         public System.Action<Word> _overDangerHandler;
         public System.Action<Word> _overWordHandler;
@@ -1068,6 +1068,8 @@ namespace LorriFen.Galdano
             }
             set{
                 _overWord = value;
+                if(_overWordHandler != null)
+                    _overWordHandler(value);
             }
         }
 
