@@ -12,14 +12,5 @@ namespace LorriFen.Galdano
 		{
 			get { return _entity.word.lineIndex; }
 		}
-
-		/// <summary>
-		/// A hit that leaves no hit points (the werewolf's bite) kills the bandit; a lesser one hurts it.
-		/// </summary>
-		protected override void hitWithElement(float points, WordEntity.Element element, WordEntity hitEntity)
-		{
-			if(proposeNextState(_entity.hitPoints - points > 0 ? WordEntityState.HURT : WordEntityState.DYING))
-				_entity.modifyHitPoints(-points);
-		}
 	}
 }

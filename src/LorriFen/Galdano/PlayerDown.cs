@@ -214,6 +214,8 @@ namespace LorriFen.Galdano
 			else
 				_player.sniperMode.enabled = false;
 
+			if (_player.wordTakenHandler != null)
+				_player.wordTakenHandler (_player.overWord);
 		}
 
 		public  void discardHandItem(){
