@@ -7,21 +7,11 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
+using static World;
 
 public class AuthoringTests
 {
 	const string Passage = "the sword and torch lit the barrel of gunpowder for fireworks while a soldier waited";
-
-	// Sets a field as the inspector would, private [SerializeField] ones too.
-	static void Set(object target, string field, object value)
-	{
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-	}
-
-	static T Get<T>(object target, string field)
-	{
-		return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
-	}
 
 	// The inspector's tools build scene content in the editor, where no Awake runs: here the built objects wake after it, as when the scene plays.
 	static void InEditor(System.Action action) { Engine.Setup(action); }

@@ -4,22 +4,12 @@ using LorriFen.Galdano;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
+using static World;
 using static WordEntityTests;
 using E = LorriFen.Galdano.WordEntity.Element;
 
 public class BossTests
 {
-	// An inspector-set (serialized) field.
-	static void Set(object o, string field, object v)
-	{
-		for (System.Type t = o.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			if (f != null) { f.SetValue(o, v); return; }
-		}
-		throw new System.MissingFieldException(field);
-	}
-
 	static T Child<T>(GameObject parent, string name, string tag = null) where T : Component
 	{
 		GameObject go = new GameObject(name);
@@ -140,7 +130,7 @@ public class BossTests
 		Assert.Empty(Engine.Exceptions);
 	}
 
-	static GameObject Kid(GameObject parent, string name, params System.Type[] comps) { return SpecialLevelTests.Child(parent, name, comps); }
+	static GameObject Kid(GameObject parent, string name, params System.Type[] comps) { return World.Child(parent, name, comps); }
 
 	// A word that summons its entity with the level.
 	internal static void Summoner(Word word, WordEntity entity)

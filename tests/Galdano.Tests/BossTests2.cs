@@ -3,12 +3,13 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
+using static World;
 using static WordEntityTests;
 
 /// <summary>Boss fights (issue 14), continued: the dragon's cannon, Cooper's later phases.</summary>
 public class BossTests2
 {
-	static GameObject Kid(GameObject parent, string name, params System.Type[] comps) { return SpecialLevelTests.Child(parent, name, comps); }
+	static GameObject Kid(GameObject parent, string name, params System.Type[] comps) { return Child(parent, name, comps); }
 
 	// ---- 2. Dragon: the cannon ----
 

@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using Xunit;
+using static World;
 
 /// <summary>
 /// The console paths (issues 7 and 9): sign-in, sign-out and change of user on the PS4 and Xbox
@@ -94,7 +95,7 @@ public class ConsoleTests
 		GameObject end = null;
 		SpecialLevelTests.Scene(WordsLevel.WordsLevelType.NO_WORDS, go => {
 			go.AddComponent<CutSceneMasamba>();
-			end = SpecialLevelTests.Child(go, "EndOfLevel", typeof(BoxCollider2D), typeof(EndOfLevel));
+			end = Child(go, "EndOfLevel", typeof(BoxCollider2D), typeof(EndOfLevel));
 			end.GetComponent<BoxCollider2D>().isTrigger = true;
 		});
 		GameObject walker = new GameObject("Walker", typeof(Rigidbody2D), typeof(BoxCollider2D));
@@ -129,8 +130,8 @@ public class ConsoleTests
 		AchievementsController popup = null;
 		Engine.Setup(() => {
 			popup = new GameObject("Achievements").AddComponent<AchievementsController>();
-			popup.achivementObject = SpecialLevelTests.Child(popup.gameObject, "Popup");
-			SpecialLevelTests.Child(popup.achivementObject, "Anim", typeof(Animator));
+			popup.achivementObject = Child(popup.gameObject, "Popup");
+			Child(popup.achivementObject, "Anim", typeof(Animator));
 			popup.limitUp = 50;
 		});
 		Engine.RunFrames(1);

@@ -3,6 +3,7 @@ using LorriFen.Galdano;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
+using static World;
 using static SpecialLevelTests;
 
 /// <summary>Witter and Madeleine (issue 15, job 8): two heroes in one level, the switch between them, the garden and the battle.</summary>

@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
+using static World;
 using static WordsLevelTests;
 
 /// <summary>The hero's actions in a words level (issue 12, jobs 2, 4 and 6), driven by the stand-in input.</summary>

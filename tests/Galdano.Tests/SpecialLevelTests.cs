@@ -7,38 +7,12 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using Xunit;
+using static World;
 
 /// <summary>Runner, ride, co-op and special levels (issue 15): each level controller as its scene holds it.</summary>
 public class SpecialLevelTests
 {
 	// ---- the scene a special level sits in: main camera, levels manager with its player, the level object ----
-
-	internal static void Set(object o, string field, object value)
-	{
-		for (Type t = o.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			if (f != null) { f.SetValue(o, value); return; }
-		}
-		throw new ArgumentException(field);
-	}
-
-	internal static T Get<T>(object o, string field)
-	{
-		for (Type t = o.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			if (f != null) return (T)f.GetValue(o);
-		}
-		throw new ArgumentException(field);
-	}
-
-	internal static GameObject Child(GameObject parent, string name, params Type[] comps)
-	{
-		GameObject go = new GameObject(name, comps);
-		if (parent != null) go.transform.SetParent(parent.transform, false);
-		return go;
-	}
 
 	/// <summary>Camera, manager and player, and a level object of the given type under the manager; `fill` adds the
 	/// level's own objects. Returns the manager; the first level activates on the next frame.</summary>

@@ -4,6 +4,7 @@ using LorriFen.Galdano;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
+using static World;
 using static SpecialLevelTests;
 
 /// <summary>Runner, ride and puzzle levels of issue 15 (second part): the Dragon and Murdock runners, the village race,

@@ -2,6 +2,7 @@ using LorriFen.Galdano;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
+using static World;
 using static WordEntityTests;
 
 /// <summary>The tailor (issue 16, job 6) in a words level: the hero uses the tailor and the clothes change colour behind the screen.</summary>

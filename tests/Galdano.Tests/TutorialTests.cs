@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
+using static World;
 using static WordsLevelTests;
 
 /// <summary>Tutorial hints (issue 12, job 5): the dream levels' word highlights, hint spots; and the slide bar and ammo HUD (job 6).</summary>

@@ -4,13 +4,14 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using Xunit;
+using static World;
 using static WordEntityTests;
 using E = LorriFen.Galdano.WordEntity.Element;
 
 /// <summary>Witter's boss fight (issue 14, job 5): the fight's scene as it holds LevelWitterBoss, Witter and the gryphowl.</summary>
 public class WitterBossTests
 {
-	static GameObject Kid(GameObject parent, string name, params System.Type[] comps) { return SpecialLevelTests.Child(parent, name, comps); }
+	static GameObject Kid(GameObject parent, string name, params System.Type[] comps) { return Child(parent, name, comps); }
 
 	static Transform Spot(GameObject parent, string name, float x, float y)
 	{

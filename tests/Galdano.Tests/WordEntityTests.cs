@@ -4,6 +4,7 @@ using LorriFen.Galdano;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
+using static World;
 using E = LorriFen.Galdano.WordEntity.Element;
 
 /// <summary>Word entities in a words level built as its scene holds them: camera, levels manager, hero, level, words.</summary>
@@ -11,17 +12,6 @@ public class WordEntityTests
 {
 	Player _hero;
 	WordsLevel _level;
-
-	// A serialized (inspector) field, as the scene file sets it.
-	internal static T Set<T>(T o, string field, object value)
-	{
-		for (System.Type t = o.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f != null) { f.SetValue(o, value); return o; }
-		}
-		throw new System.MissingFieldException(field);
-	}
 
 	static GameObject Child(GameObject parent, string name, float x = 0, float y = 0)
 	{

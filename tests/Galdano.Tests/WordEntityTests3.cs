@@ -3,6 +3,7 @@ using LorriFen.Galdano;
 using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
+using static World;
 using static WordEntityTests;
 using static WordEntityTests2;
 using E = LorriFen.Galdano.WordEntity.Element;

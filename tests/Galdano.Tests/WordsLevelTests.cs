@@ -7,37 +7,11 @@ using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
+using static World;
 
 /// <summary>Words levels (issue 12): the scene a words level stage holds, started by GameController.</summary>
 public class WordsLevelTests
 {
-	internal static void Set(object o, string field, object value)
-	{
-		for (Type t = o.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			if (f != null) { f.SetValue(o, value); return; }
-		}
-		throw new ArgumentException(field);
-	}
-
-	static T Get<T>(object o, string field)
-	{
-		for (Type t = o.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			if (f != null) return (T)f.GetValue(o);
-		}
-		throw new ArgumentException(field);
-	}
-
-	internal static GameObject Child(GameObject parent, string name, params Type[] comps)
-	{
-		GameObject go = new GameObject(name, comps);
-		if (parent != null) go.transform.SetParent(parent.transform, false);
-		return go;
-	}
-
 	/// <summary>A level prefab as WordsLevelCreator builds it from a text; `fill` sets up the rest as the inspector would.</summary>
 	internal static WordsLevel Level(string text, Action<WordsLevel> fill = null)
 	{

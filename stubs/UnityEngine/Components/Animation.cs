@@ -70,6 +70,8 @@ namespace UnityEngine
 
 		// Instantiate copies fields shallowly: a copy gets its own parameters and behaviours.
 		void Awake() { _params = new List<AnimatorControllerParameter>(_params); _values = new Dictionary<int, float>(_values); _behaviours = null; }
+		// As Unity (keepAnimatorStateOnDisable off): a disabled Animator starts over when enabled again.
+		void OnDisable() { _state = null; }
 
 		// Unity's hash of a name: the CRC-32 of its characters.
 		public static int StringToHash(string name)
