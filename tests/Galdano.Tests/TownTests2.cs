@@ -12,9 +12,9 @@ using static TownTests;
 /// </summary>
 public class TownTests2
 {
-	static Player hero { get { return GameController.instance.playerComponent; } }
+	internal static Player hero { get { return GameController.instance.playerComponent; } }
 
-	static void walk(float x, Func<bool> until, int frames = 120)
+	internal static void walk(float x, Func<bool> until, int frames = 120)
 	{
 		InputState.SetAxis("Horizontal", x);
 		Assert.True(Engine.RunUntil(until, frames), World.Errors());
@@ -28,7 +28,7 @@ public class TownTests2
 		Engine.RunFrames(2);
 	}
 
-	static T trigger<T>(Transform parent, string name, float x, float width = 100) where T : Component
+	internal static T trigger<T>(Transform parent, string name, float x, float width = 100) where T : Component
 	{
 		GameObject go = make(name, parent, typeof(BoxCollider2D));
 		go.transform.localPosition = new Vector3(x, 0, 0);
@@ -220,7 +220,7 @@ public class TownTests2
 	/// The final town: its hero crawls (the crawling hero and his skin replace the walking one), the cutscene cast that
 	/// InitFinalTown reads, its conversations, the snake's rescue zone ahead of the hero, and StartTown's event calling InitTown.
 	/// </summary>
-	static InitFinalTown finale(Room1 house, bool start = true)
+	internal static InitFinalTown finale(Room1 house, bool start = true)
 	{
 		GameObject go = GameObject.FindWithTag("Player");
 		PlayerTown walker = go.GetComponent<PlayerTown>();

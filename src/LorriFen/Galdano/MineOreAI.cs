@@ -31,7 +31,7 @@ namespace LorriFen.Galdano{
 			// later are not animated.
 			_pillars.SetActive(false);
 			_entity.enableAllColliders(true);
-			_pillarAnimators = _pillars.GetComponentsInChildren<Animator>();
+			_pillarAnimators = _pillars.GetComponentsInChildren<Animator>(true);
 			_killingByLineFalling = false;
 		}
 

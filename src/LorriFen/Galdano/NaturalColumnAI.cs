@@ -43,9 +43,7 @@ namespace LorriFen.Galdano
 			_pillars.SetActive(false);
 			_entity.enableAllColliders(true);
 
-			// Found while the pillars object is inactive; GetComponentsInChildren without
-			// includeInactive may return none then.
-			_pillarAnimators = _pillars.GetComponentsInChildren<Animator>();
+			_pillarAnimators = _pillars.GetComponentsInChildren<Animator>(true);
 
 			_killingByLineFalling = false;
 		}
