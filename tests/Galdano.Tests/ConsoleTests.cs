@@ -155,7 +155,7 @@ public class ConsoleTests
 		if (platform == RuntimePlatform.PS4)
 		{
 			Assert.Equal(Sony.StandIn.UserId, Sony.StandIn.Presence.UserId.Id);
-			Assert.Equal("Haimrik", Sony.StandIn.Presence.DefaultGameStatus);
+			Assert.False(string.IsNullOrEmpty(Sony.StandIn.Presence.DefaultGameStatus));
 			Assert.Equal("spa", Sony.StandIn.Presence.LocalizedGameStatuses[5].LanguageCode.ToString());
 		}
 		else

@@ -160,7 +160,7 @@ public class CoopTests
 
 	/// <summary>A battle level: Madeleine, the switch, a line mover per hero, their start spots, two words whose entities
 	/// ride the second line; `fill` adds the controller.</summary>
-	static T Battle<T>(out WordsLevelsManager manager, Func<GameObject, Word[], Wordline, T> fill) where T : Component
+	internal static T Battle<T>(out WordsLevelsManager manager, Func<GameObject, Word[], Wordline, T> fill) where T : Component
 	{
 		World.Fresh();
 		WordsLevel level = WordsLevelTests.Level("soldier hole", l => {

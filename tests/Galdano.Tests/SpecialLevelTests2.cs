@@ -22,7 +22,7 @@ public class SpecialLevelTests2
 	static T Lines<T>(T c, int third) where T : RunnerLevelController
 	{
 		GameObject go = c.gameObject;
-		go.transform.Find("PlayerRunner/Name").GetComponent<TextMesh>().text = "Haimrik";
+		go.transform.Find("PlayerRunner/Name").GetComponent<TextMesh>().text = "Warrior";
 		Sets(c, "_firstLineIndicator", Child(go, "FirstLineSpot").transform, "_endOfLineMovement", Child(go, "EndOfLines").transform);
 		Get<Transform>(c, "_endOfLineMovement").position = new Vector3(-2000, 0, 0);
 		Sets(c, "_firstLine", Line(go, "Line1"), "_secondLines", new[] { Line(go, "Line2a"), Line(go, "Line2b") },

@@ -141,7 +141,7 @@ public class TownTests
 		make("QuestUI", null).AddComponent<QuestUI>().questList = list;
 	}
 
-	static Quest quest(int id, params Objective[] objectives)
+	internal static Quest quest(int id, params Objective[] objectives)
 	{
 		foreach (Objective o in objectives) o.price ??= new List<Reward>();
 		return new Quest { id = id, name = "Quest" + id, listObj = new List<Objective>(objectives), rewards = new List<Reward>() };

@@ -54,7 +54,7 @@ public class WordsLevelTests
 		PlayerTutorialDetector tuto = Child(p, "Tutorial", typeof(BoxCollider2D)).AddComponent<PlayerTutorialDetector>();
 		tuto.tutorial = Child(tuto.gameObject, "Hint", typeof(SpriteRenderer));
 		GameObject life = Child(p, "Name", typeof(TextMesh), typeof(TextLifeBar), typeof(TextLayer));
-		life.GetComponent<TextMesh>().text = "Haimrik";
+		life.GetComponent<TextMesh>().text = "Warrior";
 		Child(life, "Paper", typeof(SpriteRenderer));
 		TextLifeBar bar = life.GetComponent<TextLifeBar>();
 		bar.splashBlood = Child(life, "Splash").AddComponent<Animator>();
@@ -378,11 +378,11 @@ public class WordsLevelTests
 		Player hero = manager.player;
 		TextMesh name = hero.nameLifeBar.GetComponent<TextMesh>();
 		Assert.True(Engine.RunUntil(() => PlayerMachine.instace.currentState == PlayerMachine.PlayerMachineState.IDLE, 120));
-		Assert.Equal("Haimrik", name.text);
+		Assert.Equal("Warrior", name.text);
 		hero.showDamage(WordEntity.Element.FIRE, 6);
 		Assert.Equal(6, hero.health);
-		Assert.StartsWith("Haim<color=#", name.text);
-		Assert.EndsWith(">rik</color>", name.text);
+		Assert.StartsWith("Warr<color=#", name.text);
+		Assert.EndsWith(">ior</color>", name.text);
 		Assert.Empty(Engine.Exceptions);
 	}
 }
