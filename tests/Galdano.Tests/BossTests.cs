@@ -360,7 +360,7 @@ public class BossTests
 
 	// ---- 2. Dragon ----
 
-	// The dragon's level with its towers, shields, floor and door that fall; `more` adds to it.
+	// The dragon's level: towers, shields, floor, door that fall; `more` adds to it.
 	internal static Dragon DragonLevel(out WordsLevelsManager manager, out DragonTowersDestruction towers, System.Action<WordsLevel> more = null)
 	{
 		GameObject emitter = Engine.Asset(() => {
@@ -390,8 +390,7 @@ public class BossTests
 			(d.appearStartPoint = Kid(l.gameObject, "Start").transform).position = new Vector3(0, 1500, 0);
 			d.appearEndPoint = Kid(l.gameObject, "End").transform;
 			DragonTowersDestruction t = l.gameObject.AddComponent<DragonTowersDestruction>();
-			t.dragon = d;
-			Set(t, "_dragon", d);
+			Set(t, "_dragon", t.dragon = d);
 			t.platformToReplace = Kid(l.gameObject, "Platform");
 			t.platformAnimated = Kid(l.gameObject, "PlatformFalling");
 			t.floor = Kid(l.gameObject, "Floor").transform;
@@ -401,8 +400,8 @@ public class BossTests
 			t.shields = new[] { Kid(l.gameObject, "Shield1", typeof(Rigidbody2D)), Kid(l.gameObject, "Shield2", typeof(Rigidbody2D)) };
 			more?.Invoke(l);
 		}), WordsLevelTests.Level("out of the towers"));
-		towers = manager.currentLevel.GetComponent<DragonTowersDestruction>();
-		return towers.dragon;
+		towers = Object.FindObjectOfType<DragonTowersDestruction>();
+		return Object.FindObjectOfType<Dragon>();
 	}
 
 	[Fact]

@@ -18,7 +18,7 @@ public class WordEntityTests4
 		AnimatorStates.Events["Attack"] = new[] { (0.2f, "eventAnimationTrigger", (object)new AnimationEvent { stringParameter = "attack" }), (0.3f, "eventAnimationCompleted", (object)"Attack") };
 	}
 
-	static AutonomousEntity Summoned(string name, params E[] weakness)
+	internal static AutonomousEntity Summoned(string name, params E[] weakness)
 	{
 		AutonomousEntity e = Entity<AutonomousEntity>(name, WordEntity.Type.AUTONOMOUS_ENTITY, 1, weakness);
 		Set(e, "_rewardEntityReferences", new List<WordEntity>());
