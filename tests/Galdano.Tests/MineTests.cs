@@ -30,22 +30,6 @@ public class MineTests
 		}).GetComponent<Artifact>();
 	}
 
-	// The hero's hand walks onto the artifact and holds the action through the process button.
-	static void Use(Player hero, Artifact used)
-	{
-		GameObject hand = Child(hero.gameObject, "Activator", typeof(BoxCollider2D));
-		hand.tag = "Activator";
-		hand.GetComponent<BoxCollider2D>().isTrigger = true;
-		Assert.True(Engine.RunUntil(() => State(used) == WordEntityState.IDLE, 120), State(used) + World.Errors());
-		InputState.SetAxis("Horizontal", 1f);
-		Assert.True(Engine.RunUntil(() => hero.currentArtifact == used, 300), "the hero never reached " + used.name + World.Errors());
-		InputState.SetAxis("Horizontal", 0f);
-		Engine.RunFrames(2);
-		InputState.Press("Attack");
-		Engine.RunFrames(12);
-		InputState.Release("Attack");
-	}
-
 	// Two wordlines of the level that can fall, and the level's sounds.
 	static WordlineCollision[] Lines(WordsLevel l)
 	{
@@ -79,7 +63,7 @@ public class MineTests
 		PlayerMinecart hero = (PlayerMinecart)manager.player;
 		Artifact cart = manager.getEntityReferencesByPrefab(prefab)[0].ToArtifact();
 		manager.currentLevel.GetComponentInChildren<EndOfLevel>().transform.position += new Vector3(5000, 0, 0); // a long mine road
-		Use(hero, cart);
+		WalkAndUse(hero, cart, 12); // held through the process button
 		Assert.True(Engine.RunUntil(() => hero.artifactMinecart == cart, 200), State(cart) + World.Errors());
 		Assert.Same(hero.transform, cart.transform.parent);
 		Assert.True(hero.defenseWithCar.activeSelf);
@@ -211,7 +195,7 @@ public class MineTests
 		Artifact used = manager.currentLevel.wordList[1].entitiesData[0].entity.ToArtifact();
 		if (shored)
 		{
-			Use(hero, used);
+			WalkAndUse(hero, used, 12);
 			Assert.True(Engine.RunUntil(() => used.GetComponent<NaturalColumnAI>().pillarsActivated, 200), State(used) + World.Errors());
 			Animator pillar = used.transform.Find("Pillars/Pillar").GetComponent<Animator>();
 			Assert.True(Engine.RunUntil(() => pillar.GetCurrentAnimatorStateInfo(0).IsName("Appear"), 5), "the pillars never rose");

@@ -40,9 +40,7 @@ public class PuzzleLevelTests
 		Assert.True(manager.currentLevel != null, World.Errors());
 		List<Word> words = manager.currentLevel.wordList;
 		Player hero = manager.player;
-		GameObject hand = Child(hero.gameObject, "Activator", typeof(BoxCollider2D));
-		hand.tag = "Activator";
-		hand.GetComponent<BoxCollider2D>().isTrigger = true;
+		Activator(hero);
 		bool At(int word) => (hero.transform.position - words[word].transform.position - new Vector3(0, 10, 0)).magnitude < 1;
 		void Use(int word)
 		{

@@ -48,19 +48,7 @@ public class TailorTests
 		Artifact used = manager.getEntityReferencesByPrefab(tailor)[0].ToArtifact();
 		TailorAI ai = used.GetComponent<TailorAI>();
 		PlayerTailor hero = (PlayerTailor)manager.player;
-		GameObject hand = new GameObject("Activator", typeof(BoxCollider2D));
-		hand.tag = "Activator";
-		hand.GetComponent<BoxCollider2D>().isTrigger = true;
-		hand.transform.SetParent(hero.transform, false);
-		Assert.True(Engine.RunUntil(() => State(used) == WordEntityState.IDLE, 120), State(used).ToString());
-
-		InputState.SetAxis("Horizontal", 1f);
-		Assert.True(Engine.RunUntil(() => hero.currentArtifact == used, 300), "the hero never reached the tailor");
-		InputState.SetAxis("Horizontal", 0f);
-		Engine.RunFrames(2);
-		InputState.Press("Attack");
-		Engine.RunFrames(1);
-		InputState.Release("Attack");
+		WalkAndUse(hero, used);
 		Assert.True(Engine.RunUntil(() => ai.biombo.sortingLayerName == "TownFont", 400), "the screen never came up");
 		Assert.Equal(ColorsClothes.WHITE, hero.getCurrentColor());
 		Assert.InRange(hero.transform.position.x, ai.posPlayer.position.x - 5f, ai.posPlayer.position.x + 5f);

@@ -133,6 +133,43 @@ public class WordEntityTests
 		return sword;
 	}
 
+	// A fresh level whose word summons one soldier (3 hit points) with the level, started as the level starts it.
+	AutonomousEntity SummonedSoldier(float x, params E[] weakness)
+	{
+		World.Fresh();
+		AutonomousEntity soldier = null;
+		Word word = null;
+		Engine.Setup(() => {
+			Level();
+			soldier = Soldier(3, weakness);
+			word = Summoner("soldier", x, soldier);
+		});
+		word.initialize(_level);
+		return soldier;
+	}
+
+	// The hero's hand: the Activator trigger that meets artifacts and action zones.
+	internal static void Activator(Player hero)
+	{
+		GameObject hand = World.Child(hero.gameObject, "Activator", typeof(BoxCollider2D));
+		hand.tag = "Activator";
+		hand.GetComponent<BoxCollider2D>().isTrigger = true;
+	}
+
+	// With its hand on, the hero walks right onto the artifact once it idles and holds the action for `hold` frames.
+	internal static void WalkAndUse(Player hero, Artifact used, int hold = 1)
+	{
+		Activator(hero);
+		Assert.True(Engine.RunUntil(() => State(used) == WordEntityState.IDLE, 120), State(used) + World.Errors());
+		InputState.SetAxis("Horizontal", 1f);
+		Assert.True(Engine.RunUntil(() => hero.currentArtifact == used, 300), "the hero never reached " + used.name + World.Errors());
+		InputState.SetAxis("Horizontal", 0f);
+		Engine.RunFrames(2);
+		InputState.Press("Attack");
+		Engine.RunFrames(hold);
+		InputState.Release("Attack");
+	}
+
 	internal static WordEntityState State(WordEntity e) { return ((FSMBasedAI)e.ai).currentState; }
 
 	// The animation clip's end event, as the clip calls it on the animator's object.
@@ -149,16 +186,8 @@ public class WordEntityTests
 	[Fact]
 	public void SoldierHitByItsWeakElementDiesAndPlaysItsDeath()
 	{
-		World.Fresh();
-		AutonomousEntity soldier = null;
-		Word word = null;
+		AutonomousEntity soldier = SummonedSoldier(2000, E.FIRE, E.NEUTRAL);
 		var events = new List<string>();
-		Engine.Setup(() => {
-			Level();
-			soldier = Soldier(3, E.FIRE, E.NEUTRAL);
-			word = Summoner("soldier", 2000, soldier);
-		});
-		word.initialize(_level);
 		soldier.dyingEvent += e => events.Add("dying");
 		soldier.deadEvent += e => events.Add("dead");
 		Engine.RunFrames(2);
@@ -189,15 +218,7 @@ public class WordEntityTests
 	[Fact]
 	public void SoldierChasesTheHeroInRangeAndGoesHomeOutOfRange()
 	{
-		World.Fresh();
-		AutonomousEntity soldier = null;
-		Word word = null;
-		Engine.Setup(() => {
-			Level();
-			soldier = Soldier(3, E.FIRE);
-			word = Summoner("soldier", 400, soldier);
-		});
-		word.initialize(_level);
+		AutonomousEntity soldier = SummonedSoldier(400, E.FIRE);
 		Engine.RunFrames(1);
 		ClipEnds(soldier, "Appear");
 		Engine.RunFrames(5);
@@ -381,15 +402,7 @@ public class WordEntityTests
 	[Fact]
 	public void HitWhileAppearingIsRefusedAndDoesNoDamage()
 	{
-		World.Fresh();
-		AutonomousEntity soldier = null;
-		Word word = null;
-		Engine.Setup(() => {
-			Level();
-			soldier = Soldier(3, E.FIRE);
-			word = Summoner("soldier", 400, soldier);
-		});
-		word.initialize(_level);
+		AutonomousEntity soldier = SummonedSoldier(400, E.FIRE);
 		Engine.RunFrames(1);
 		Assert.True(soldier.hitWithElement(1, E.FIRE));
 		Engine.RunFrames(1);

@@ -51,19 +51,8 @@ public class WordEntityTests2
 		List<WordEntity> soldiers = manager.getEntityReferencesByPrefab(soldier);
 		Artifact used = Instance<Artifact>(manager, lever);
 		Player hero = manager.player;
-		GameObject hand = new GameObject("Activator", typeof(BoxCollider2D));
-		hand.tag = "Activator";
-		hand.GetComponent<BoxCollider2D>().isTrigger = true;
-		hand.transform.SetParent(hero.transform, false);
-		Assert.True(Engine.RunUntil(() => State(used) == WordEntityState.IDLE && State(soldiers[1]) == WordEntityState.IDLE, 120));
-
-		InputState.SetAxis("Horizontal", 1f);
-		Assert.True(Engine.RunUntil(() => hero.currentArtifact == used, 300), "the hero never reached the lever");
-		InputState.SetAxis("Horizontal", 0f);
-		Engine.RunFrames(2);
-		InputState.Press("Attack");
-		Engine.RunFrames(1);
-		InputState.Release("Attack");
+		Assert.True(Engine.RunUntil(() => State(soldiers[1]) == WordEntityState.IDLE, 120));
+		WalkAndUse(hero, used);
 		Assert.True(Engine.RunUntil(() => State(used) == WordEntityState.USE_COMPLETED, 60), State(used).ToString());
 		Engine.RunFrames(1);
 		Assert.All(soldiers, s => Assert.Equal(WordEntityState.DYING, State(s)));

@@ -153,10 +153,7 @@ public class WordEntityTests4
 		Winch winch = Object.FindObjectOfType<Winch>();
 		Animator crank = winch.GetComponent<Animator>();
 		Player hero = manager.player;
-		GameObject hand = new GameObject("Activator", typeof(BoxCollider2D));
-		hand.tag = "Activator";
-		hand.GetComponent<BoxCollider2D>().isTrigger = true;
-		hand.transform.SetParent(hero.transform, false);
+		Activator(hero);
 		InputState.SetAxis("Horizontal", 1f);
 		Assert.True(Engine.RunUntil(() => hero.currentActionZone == ActionZones.WINCH, 300), "the hero never reached the winch");
 		InputState.SetAxis("Horizontal", 0f);
