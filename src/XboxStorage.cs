@@ -220,15 +220,7 @@ public class XboxStorage : StorageBase
 			// with ReadFromBuffer.
 			byte[] buffer = view.GetBuffer(_tempData.slot + _tempData.fileName);
 
-			// A blob shorter than its length prefix is a broken save and goes to the error callback.
-			try
-			{
-				ReadFromBuffer(buffer, _cbOk);
-			}
-			catch (EndOfStreamException e)
-			{
-				if(_cbError != null)_cbError(e.Message);
-			}
+			ReadFromBuffer(buffer, _cbOk);
 
 
         }

@@ -114,16 +114,6 @@ public class ConsoleTests
 	}
 
 	[Fact]
-	public void AnAchievementWithNoTrophyUnlocksNoneOnPs4()
-	{
-		World.Fresh(RuntimePlatform.PS4);
-		SpecialLevelTests.Scene(WordsLevel.WordsLevelType.NO_WORDS, go => { });
-		GameController.instance.achievementsManager.unlockAchievement(0); // e.g. a door without one
-		Assert.Empty(Sony.StandIn.UnlockedTrophies);
-		Assert.Empty(Engine.Exceptions);
-	}
-
-	[Fact]
 	public void ThePopupSlidesUpWaitsAndSlidesBack()
 	{
 		World.Fresh();

@@ -135,7 +135,7 @@ public class IntroTests
 			c.collFinal = WordEntityTests.Zone(go, "Final", 20, 6000);
 			c.baldwinAnim = Child(Child(go, "Baldwin"), "Anim", typeof(Animator)).GetComponent<Animator>();
 			c.arrowGo = Child(go, "ArrowGo", typeof(Animator)).GetComponent<Animator>();
-			c.lightHaimrik = Child(Child(go, "Lights"), "LightHaimrik", typeof(Light)).GetComponent<Light>();
+			c.lightHaimrik = Child(Child(go, "Lights"), "Light", typeof(Light)).GetComponent<Light>();
 			c.conversationBaldwin = talk;
 		}), WordsLevelTests.Level("the snake waits above"));
 		Assert.True(manager.currentLevel != null, World.Errors());

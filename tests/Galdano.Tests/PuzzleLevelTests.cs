@@ -134,7 +134,7 @@ public class PuzzleLevelTests
 			c.colliderEvent = new List<ColliderEventsController>();
 			for (int i = 0; i < 4; i++) c.colliderEvent.Add(Zone(go, "Event" + i, 20, 5000));
 			c.wordsToEnable = new List<Word>(); c.wordEffect = new List<Word>();
-			c.lightHaimrik = Child(go, "LightHaimrik", typeof(Light)).GetComponent<Light>();
+			c.lightHaimrik = Child(go, "Light", typeof(Light)).GetComponent<Light>();
 			c.lightGeneral = Child(go, "LightGeneral", typeof(Light)).GetComponent<Light>();
 			c.jelenaAnim = Child(go, "Jelena", typeof(Animator)).GetComponent<Animator>();
 			c.ogreAnim = Child(Child(go, "Ogre"), "Anim", typeof(Animator)).GetComponent<Animator>();

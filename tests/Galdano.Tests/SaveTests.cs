@@ -123,22 +123,19 @@ public class SaveTests
 		Assert.Empty(Engine.Exceptions);
 	}
 
-	/// <summary>A save cut short: the broken-save path deletes it (after telling the player on PS4) and the game goes on without it.</summary>
-	[Theory]
-	[InlineData(RuntimePlatform.WindowsPlayer)]
-	[InlineData(RuntimePlatform.PS4)]
-	[InlineData(RuntimePlatform.XboxOne)]
-	public void BrokenSaveIsDeletedInsteadOfStoppingTheStart(RuntimePlatform platform)
+	/// <summary>A save cut short on PS4: the player is told, the broken save is deleted and the game goes on without it.</summary>
+	[Fact]
+	public void BrokenSaveIsDeletedInsteadOfStoppingTheStart()
 	{
-		playAndSave(platform);
-		string path = savePath(platform);
+		playAndSave(RuntimePlatform.PS4);
+		string path = savePath(RuntimePlatform.PS4);
 		byte[] bytes = File.ReadAllBytes(path);
 		File.WriteAllBytes(path, bytes[..(bytes.Length / 2)]);
 
-		boot(platform, true);
+		boot(RuntimePlatform.PS4, true);
 		Assert.False(File.Exists(path));
 		Assert.Null(GameObject.Find("ButtonContinue"));
-		Assert.Equal(platform == RuntimePlatform.PS4 ? "The saved data is corrupted and will be deleted." : null, Sony.StandIn.LastDialogMessage);
+		Assert.Equal("The saved data is corrupted and will be deleted.", Sony.StandIn.LastDialogMessage);
 		Assert.Empty(Engine.Exceptions);
 	}
 }

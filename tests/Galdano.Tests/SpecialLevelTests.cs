@@ -307,6 +307,9 @@ public class SpecialLevelTests
 		manager.levelAchievedEvent += l => achieved++;
 		level.transform.Find("Goal").position = level.masamba.transform.position;
 		Assert.True(Engine.RunUntil(() => manager.indexLevel == 1, 5), World.Errors());
+		Assert.True(Engine.RunUntil(() => achieved > 0, 300), World.Errors()); // after the fade
+		Engine.RunFrames(60);
+		Assert.Equal(1, achieved);
 		Assert.Empty(Engine.Exceptions);
 	}
 

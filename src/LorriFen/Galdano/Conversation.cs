@@ -5,8 +5,8 @@ using UnityEngine;
 namespace LorriFen.Galdano
 {
 	/// <summary>
-	/// Holds the dialogs of one conversation and two cursors: _index for sequential reads and
-	/// _idTempDialog for branch ids.
+	/// Holds the dialogs of one conversation and two cursors: _index for the dialog getNextDialog
+	/// last returned and _idTempDialog for the id of the dialog that follows it.
 	/// </summary>
 	public class Conversation
 	{
@@ -78,10 +78,21 @@ namespace LorriFen.Galdano
 			// The index starts at -1, so the first call returns element 0; after it comes the dialog
 			// whose id the shown one (or the chosen option) named, and none ends the conversation.
 			// Once past the end every call returns null.
-			_index = _index < 0 || _index >= _dialogList.Count ? _index + 1 : _dialogList.FindIndex(d => d.idDialog == _idTempDialog);
-			if (_index < 0)
+			if (_index < 0 || _index >= _dialogList.Count)
 			{
-				_index = _dialogList.Count;
+				_index++;
+			} else
+			{
+				int next = _dialogList.Count;
+				for (int i = 0; i < _dialogList.Count; i++)
+				{
+					if (_dialogList[i].idDialog == _idTempDialog)
+					{
+						next = i;
+						break;
+					}
+				}
+				_index = next;
 			}
 			return _dialogList.Count > _index ? _dialogList[_index] : null;
 		}

@@ -99,7 +99,7 @@ namespace LorriFen.Galdano
 
 		public void showNextMessage(bool changeAnim)	// Shows the next dialog
 		{
-			// Advances the conversation's sequential cursor, so each call consumes one dialog.
+			// The conversation hands on the dialog whose id the shown one (or the chosen option) named.
 			_tempDialog = _currentConversation.getNextDialog();	// Gets the next dialog from the actual conversation
 
 			if (_tempDialog != null)

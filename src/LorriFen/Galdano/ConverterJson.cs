@@ -107,17 +107,7 @@ namespace LorriFen.Galdano
             // Resources/JSON/Quest asset with its root doubling as settings.
             if (data.Length > 0)
             {
-                JSONNode node;
-                try
-                {
-                    node = JSONNode.Parse(data);
-                }
-                catch (Exception e)
-                {
-                    // A save that no longer parses is broken.
-                    newLoadError(e.Message);
-                    return;
-                }
+                JSONNode node = JSONNode.Parse(data);
                 // The whole parsed save is kept so other code can read sections beyond "Json" and
                 // "Settings".
                 DataController.completeNode = node;
@@ -154,18 +144,10 @@ namespace LorriFen.Galdano
         private void newLoadError(string msg)
         {
             Debug.Log("Convertjson.newLoadError: " + msg);
-            // Only the PS4 tells the player before the broken save is deleted.
-            if (_storage is PS4Storage)
-            {
-                (_storage as PS4Storage).showSavedBrokenDialog(
-                    (string)GameController.locationExtraNode["Messages"]["savedBroken"],
-                    deleteCorrupted
-                );
-            }
-            else
-            {
-                deleteCorrupted(msg);
-            }
+            (_storage as PS4Storage).showSavedBrokenDialog(
+                (string)GameController.locationExtraNode["Messages"]["savedBroken"],
+                deleteCorrupted
+            );
         }
 
         /// <summary>
