@@ -299,7 +299,7 @@ public class AuthoringTests
 	}
 
 	[Fact]
-	public void AddedItemsShowOnTheirTypesPages()
+	public void AddedItemsShowOnTheirTypesPagesAndTheInventoryActionsMoveThroughThem()
 	{
 		World.Fresh();
 		Engine.RegisterPrefab("Prefabs/Inventory/CanvasInventory", Engine.Asset(() => {
@@ -313,10 +313,11 @@ public class AuthoringTests
 			grid.nameText = UiChild(canvas, "Name", typeof(Text)).GetComponent<Text>();
 			return canvas;
 		}));
-		Item sword = NewItem("sword", Item.Type.WEAPON), bow = NewItem("bow", Item.Type.WEAPON);
+		Item sword = NewItem("sword", Item.Type.WEAPON), bow = NewItem("bow", Item.Type.WEAPON), wolf = NewItem("wolf", Item.Type.ENEMIE);
 		Engine.Setup(() => {
+			new GameObject("Rewired Input Manager").AddComponent<Rewired.InputManager>();
 			new GameObject("Inventory").AddComponent<Inventory>();
-			new GameObject("TestItems").AddComponent<TestItems>().list = new List<Item> { sword, bow, NewItem("wolf", Item.Type.ENEMIE), NewItem("coin", Item.Type.COLLECTABLE) };
+			new GameObject("TestItems").AddComponent<TestItems>().list = new List<Item> { sword, bow, wolf, NewItem("coin", Item.Type.COLLECTABLE) };
 		});
 		Engine.RunFrames(1);
 		Grid shown = Inventory.instance._grid;
@@ -328,9 +329,18 @@ public class AuthoringTests
 		Assert.Equal("WEAPON", shown.typeText.text);
 		Assert.Equal("bow", shown.nameText.text);
 		Assert.Equal(bow.lgSprite, shown.itemView.sprite);
-		shown.pageRight();
+		InputPauseTests.press("PageRight");
 		Assert.Equal(new[] { sword.xsSprite, sword.xsSprite, null, null, null, null, null, null }, cells.Select(c => c.sprite));
-		Inventory.instance.close();
+		InputPauseTests.press("TypeRight");
+		Assert.Equal("ENEMIE", shown.typeText.text);
+		Assert.Equal(wolf.xsSprite, cells[0].sprite);
+		InputPauseTests.press("TypeLeft", 2); // back over the weapons to the last type
+		Assert.Equal("COLLECTABLE", shown.typeText.text);
+		InputPauseTests.press("MoveRightInventory");
+		Assert.Equal(Color.cyan, cells[1].color);
+		InputPauseTests.press("SelectItem");
+		Assert.Equal(Color.green, cells[1].color);
+		InputPauseTests.press("BackToMenu");
 		Assert.False(shown.gameObject.activeInHierarchy);
 		Assert.Empty(Engine.Exceptions);
 	}

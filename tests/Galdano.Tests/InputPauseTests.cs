@@ -16,7 +16,7 @@ public class InputPauseTests
 {
 	static readonly Sprite keyboardGlyph = new Sprite { name = "Actions" }, xboxGlyph = new Sprite { name = "Actions" }, playGlyph = new Sprite { name = "Actions" };
 
-	static void press(string action)
+	internal static void press(string action)
 	{
 		InputState.Press(action);
 		Engine.RunFrames(1);
@@ -24,7 +24,7 @@ public class InputPauseTests
 		Engine.RunFrames(1);
 	}
 
-	static void press(string action, int times)
+	internal static void press(string action, int times)
 	{
 		for (int i = 0; i < times; i++) press(action);
 	}
@@ -148,7 +148,23 @@ public class InputPauseTests
 	}
 
 	[Fact]
-	public void MuteSilencesTheMusicAndThePlayingSound()
+	public void MusicAndEffectLevelsStepInThePauseMenu()
+	{
+		World.Fresh();
+		newGame();
+		press("PauseButton");
+		press("MenuRight");
+		press("MenuUp", 3);
+		press("MenuDown");
+		Assert.Equal(5, SoundController.Instance.musicLevel);
+		press("MenuRight");
+		press("MenuUp");
+		Assert.Equal(6, SoundController.Instance.effectLevel);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void MuteSilencesTheMusicAndThePlayingSoundAndUnmuteGivesFullVolume()
 	{
 		World.Fresh();
 		AudioSource sound = newGame().GetComponent<AudioSource>();
@@ -161,6 +177,17 @@ public class InputPauseTests
 		press("MenuLeft", 3);
 		press("Select");
 		Assert.Equal(0f, sound.volume);
+
+		press("PauseButton");
+		press("MenuRight", 3);
+		press("MenuUp");
+		AudioSource music = Camera.main.GetComponent<AudioSource>();
+		Assert.Equal(7, SoundController.Instance.musicLevel);
+		Assert.Equal(1f, music.volume);
+		press("MenuLeft", 2);
+		press("MenuUp");
+		Assert.Equal(6, SoundController.Instance.musicLevel);
+		Assert.Equal(0.855f, music.volume, 4);
 		Assert.Empty(Engine.Exceptions);
 	}
 

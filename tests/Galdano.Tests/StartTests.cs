@@ -1,3 +1,4 @@
+using System.IO;
 using LorriFen.Galdano;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -73,23 +74,29 @@ public class StartTests
 	}
 
 	[Fact]
-	public void QuitYesEndsTheProgram()
+	public void QuitYesEndsTheProgramAndWritesTheStatsLog()
 	{
 		World.Fresh();
 		toMainMenu();
+		new GameObject("GeneralInformation").AddComponent<GeneralInformation>();
 		Gui.Click(GameObject.Find("ButtonQuit"));
 		Engine.RunFrames(1);
 		Gui.Click(GameObject.Find("ButtonQuitYes"));
 		Engine.RunFrames(1);
 		Assert.True(Engine.QuitRequested);
+		Assert.Contains(File.ReadAllLines(Path.Combine(Application.persistentDataPath, "Analitics")), l => l.StartsWith("Scene: 'Start'"));
+		Assert.Empty(Engine.Exceptions);
 	}
 
-	[Fact]
-	public void TheLanguageFollowsTheSystemLanguage()
+	/// <summary>A system language without texts falls back to English.</summary>
+	[Theory]
+	[InlineData(SystemLanguage.Spanish, GameController.LanguageGame.spa, "Nueva partida")]
+	[InlineData(SystemLanguage.Japanese, GameController.LanguageGame.eng, "New game")]
+	public void TheLanguageFollowsTheSystemLanguage(SystemLanguage system, GameController.LanguageGame language, string newGame)
 	{
-		World.Fresh(language: SystemLanguage.Spanish);
+		World.Fresh(language: system);
 		toMainMenu();
-		Assert.Equal(GameController.LanguageGame.spa, GameController.instance.currentLanguage);
-		Assert.Equal("Nueva partida", label("ButtonNewGame"));
+		Assert.Equal(language, GameController.instance.currentLanguage);
+		Assert.Equal(newGame, label("ButtonNewGame"));
 	}
 }

@@ -92,7 +92,8 @@ public class TownTests
 		actions.sliderMusic = menu.AddComponent<UnityEngine.UI.Slider>();
 		actions.sliderEffect = make("Effect", menu.transform).AddComponent<UnityEngine.UI.Slider>();
 		actions.toggle = menu.AddComponent<UnityEngine.UI.Toggle>();
-		foreach (string name in new[] { "Music", "Effect" })
+		// The pause menu's first elements: Continue, then the Music and Effect levels.
+		foreach (string name in new[] { "Continue", "Music", "Effect" })
 		{
 			ElSlider slider = make(name, menu.transform, typeof(UnityEngine.UI.Text), typeof(UnityEngine.UI.Button)).AddComponent<ElSlider>();
 			slider.textVal = slider.GetComponent<UnityEngine.UI.Text>();

@@ -129,6 +129,18 @@ public class WordEntityTests2
 	}
 
 	[Fact]
+	public void AnEelSummonedByAWordChasesAndAttacksAsAMob()
+	{
+		World.Fresh();
+		Clips("Appear");
+		AutonomousEntity eel = Prefab<AutonomousEntity>(() => Mob<EelAI>(1));
+		WordsLevelsManager manager = WordsLevelTests.Play(WordsLevelTests.Level("an eel lurks in the pond", l => Summons(l, 1, eel)));
+		AutonomousEntity e = Instance<AutonomousEntity>(manager, eel);
+		Assert.True(Engine.RunUntil(() => State(e) == WordEntityState.ATTACK, 120), State(e).ToString());
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
 	public void ABoulderBreaksOnlyUnderFireOrMetal()
 	{
 		World.Fresh();

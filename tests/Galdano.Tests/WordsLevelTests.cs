@@ -95,7 +95,7 @@ public class WordsLevelTests
 			atlas.spritesKeyBoard = atlas.spritesXbox = atlas.spritesPlay = new Sprite[0];
 			GameObject pause = new GameObject("HudPause", typeof(WordEntitySounds), typeof(AudioSource));
 			GameObject menu = Child(Child(Child(pause, "Canvas"), "Panel"), "Menu", typeof(Menu));
-			foreach (string entry in new[] { "Music", "Effects" })
+			foreach (string entry in new[] { "Continue", "Music", "Effects" })
 				Child(Child(menu, entry, typeof(Button)), "Text", typeof(Text)).transform.parent.gameObject.AddComponent<Element>().OnInit = new UnityEngine.Events.UnityEvent();
 			MenuActions actions = menu.AddComponent<MenuActions>();
 			actions.sliderMusic = Child(menu, "SliderMusic", typeof(Slider)).GetComponent<Slider>();

@@ -7,16 +7,5 @@ namespace LorriFen.Galdano
     /// </summary>
     public class EelAI : MobAI
     {
-        // Start is called before the first frame update
-        void Start()
-        {
-
-        }
-
-        // Update is called once per frame
-        void Update()
-        {
-
-        }
     }
 }

@@ -122,9 +122,9 @@ namespace LorriFen.Galdano
         void OnApplicationQuit()
         {
 
-            // Outside the town, the level in progress is closed first so its entry appears in the
-            // final report.
-            if (!GameController.instance.isTown)
+            // Outside the town, where a levels manager runs, the level in progress is closed first
+            // so its entry appears in the final report.
+            if (!GameController.instance.isTown && FindObjectOfType<WordsLevelsManager>() != null)
             {
                 sendValueLevel(WordsLevelsManager.getInstance().currentLevel.name);
             }

@@ -71,6 +71,7 @@ namespace LorriFen.Galdano {
 		public void open () {
 			_canvas.gameObject.SetActive (true);
 			_control.setCategory(CategoryControl.Category.Inventory);
+			_indexType = 0;
 			showPanel (0);
 		}
 
@@ -78,14 +79,52 @@ namespace LorriFen.Galdano {
 			_canvas.gameObject.SetActive (false);
 		}
 
+		/// <summary>
+		/// The Inventory category's actions: types wrap over the three panels, pages and moves go
+		/// to the grid.
+		/// </summary>
 		private void activadoDown () {
-			
+			if (_control.detectButtonDown (RewiredActions.TypeLeft)) {
+				_indexType = (_indexType + 2) % 3;
+				showPanel (_indexType);
+			}
+			if (_control.detectButtonDown (RewiredActions.TypeRight)) {
+				_indexType = (_indexType + 1) % 3;
+				showPanel (_indexType);
+			}
+			if (_control.detectButtonDown (RewiredActions.PageLeft)) {
+				_grid.pageLeft ();
+			}
+			if (_control.detectButtonDown (RewiredActions.PageRight)) {
+				_grid.pageRight ();
+			}
+			if (_control.detectButtonDown (RewiredActions.MoveLeftInventory)) {
+				_grid.moveLeft ();
+			}
+			if (_control.detectButtonDown (RewiredActions.MoveRightInventory)) {
+				_grid.moveRight ();
+			}
+			if (_control.detectButtonDown (RewiredActions.MoveUpInventory)) {
+				_grid.moveUp ();
+			}
+			if (_control.detectButtonDown (RewiredActions.MoveDownInventory)) {
+				_grid.moveDown ();
+			}
+			if (_control.detectButtonDown (RewiredActions.SelectItem)) {
+				_grid.showCellSelected ();
+			}
+			if (_control.detectButtonDown (RewiredActions.BackToMenu)) {
+				close ();
+			}
 		}
 
 
 		// Update is called once per frame
 		void Update () {
-		
+			// Input is read only while the inventory is open.
+			if (_canvas.gameObject.activeSelf) {
+				activadoDown ();
+			}
 		}
 
 		/// <summary>

@@ -78,10 +78,10 @@ namespace LorriFen.Galdano
 					el.open();
 				});
 			}
-			// Unlike the block above, this indexes 0 and 1 without any count check, so a menu with
-			// fewer than two elements throws here.
-			_listElement[0].currentVal = _soundController.musicLevel;
-			_listElement[1].currentVal = _soundController.effectLevel;
+			// Unlike the block above, this indexes 1 and 2 (music and effect) without any count
+			// check, so a menu with fewer than three elements throws here.
+			_listElement[1].currentVal = _soundController.musicLevel;
+			_listElement[2].currentVal = _soundController.effectLevel;
 			_init = true;
 		}
 
@@ -93,8 +93,8 @@ namespace LorriFen.Galdano
 				_listElement = new List<Element>(e);
 			}
 			_soundController = SoundController.Instance;
-			_listElement[0].currentVal = _soundController.musicLevel;
-			_listElement[1].currentVal = _soundController.effectLevel;
+			_listElement[1].currentVal = _soundController.musicLevel;
+			_listElement[2].currentVal = _soundController.effectLevel;
 		}
 
 		/// <summary>

@@ -95,14 +95,14 @@ namespace LorriFen.Galdano
 		}
 
 		/// <summary>
-		/// Despite the name, this sets both channels to the top level 7 and sets mute to "OFF".
+		/// Despite the name, this sets both channels to the top level 7 (volume 1) and sets mute to "OFF".
 		/// </summary>
 		public void muteOn (Element el)
 		{	
 				_soundController.effectLevel = 7;
-				_soundController.volEffect = 7;
+				_soundController.volEffect = 1;
 				_soundController.musicLevel = 7;
-				_soundController.volMusic = 7;
+				_soundController.volMusic = 1;
 				_soundController.mute = "OFF";
 
 			changeAudioByTown();

@@ -16,10 +16,13 @@ namespace UnityEngine
 	public class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1f, pitch = 1f, time;
+		public float pitch = 1f, time;
 		public bool loop;
 		bool _playing, _paused;
-		float _delay;
+		float _delay, _volume = 1f;
+
+		/// <summary>Clamped to 0..1, as in Unity.</summary>
+		public float volume { get { return _volume; } set { _volume = Mathf.Clamp01(value); } }
 
 		public bool isPlaying { get { return _playing && !_paused; } }
 

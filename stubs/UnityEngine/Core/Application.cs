@@ -26,7 +26,13 @@ namespace UnityEngine
 	}
 
 	public enum RuntimePlatform { WindowsEditor, WindowsPlayer, PS4, XboxOne }
-	public enum SystemLanguage { English, French, German, Italian, Russian, Spanish }
+	public enum SystemLanguage
+	{
+		Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian,
+		Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean,
+		Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish,
+		Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
+	}
 	public enum ThreadPriority { Low, BelowNormal, Normal, High }
 
 	public static class Application
