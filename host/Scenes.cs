@@ -158,7 +158,7 @@ public static class Scenes
 	/// needs it for GameController's start-up. The elements' events are wired to MenuActions as in
 	/// the scene.
 	/// </summary>
-	static void globalEvents()
+	public static void globalEvents()
 	{
 		GlobalEvents events = make("GlobalEvents", null).AddComponent<GlobalEvents>();
 		UnityEngine.Object.DontDestroyOnLoad(events.gameObject);

@@ -85,22 +85,7 @@ public class TownTests
 		make("DataController", null, typeof(DataController));
 		GameController controller = make("GameController", null).AddComponent<GameController>();
 		controller.isTown = true;
-		GlobalEvents events = make("GlobalEvents", null).AddComponent<GlobalEvents>();
-		events.hudPause = make("HUDPause", events.transform, typeof(AudioSource), typeof(WordEntitySounds));
-		GameObject menu = make("Menu", make("Panel", make("Canvas", events.hudPause.transform).transform).transform, typeof(Animator), typeof(Menu));
-		MenuActions actions = menu.AddComponent<MenuActions>();
-		actions.sliderMusic = menu.AddComponent<UnityEngine.UI.Slider>();
-		actions.sliderEffect = make("Effect", menu.transform).AddComponent<UnityEngine.UI.Slider>();
-		actions.toggle = menu.AddComponent<UnityEngine.UI.Toggle>();
-		// The pause menu's first elements: Continue, then the Music and Effect levels.
-		foreach (string name in new[] { "Continue", "Music", "Effect" })
-		{
-			ElSlider slider = make(name, menu.transform, typeof(UnityEngine.UI.Text), typeof(UnityEngine.UI.Button)).AddComponent<ElSlider>();
-			slider.textVal = slider.GetComponent<UnityEngine.UI.Text>();
-			slider.OnInit = slider.addEvent = slider.removeEvent = new UnityEngine.Events.UnityEvent();
-			slider.feather = slider.transform;
-			slider.max = 7;
-		}
+		Scenes.globalEvents();
 		PlayerTown player = hero();
 		cam.GetComponent<MoveCamereTown>().player = player.gameObject;
 		return player;

@@ -93,15 +93,7 @@ public class WordsLevelTests
 			new GameObject("InputManager", typeof(Rewired.InputManager));
 			AtlasController atlas = new GameObject("Atlas").AddComponent<AtlasController>();
 			atlas.spritesKeyBoard = atlas.spritesXbox = atlas.spritesPlay = new Sprite[0];
-			GameObject pause = new GameObject("HudPause", typeof(WordEntitySounds), typeof(AudioSource));
-			GameObject menu = Child(Child(Child(pause, "Canvas"), "Panel"), "Menu", typeof(Menu));
-			foreach (string entry in new[] { "Continue", "Music", "Effects" })
-				Child(Child(menu, entry, typeof(Button)), "Text", typeof(Text)).transform.parent.gameObject.AddComponent<Element>().OnInit = new UnityEngine.Events.UnityEvent();
-			MenuActions actions = menu.AddComponent<MenuActions>();
-			actions.sliderMusic = Child(menu, "SliderMusic", typeof(Slider)).GetComponent<Slider>();
-			actions.sliderEffect = Child(menu, "SliderEffect", typeof(Slider)).GetComponent<Slider>();
-			actions.toggle = Child(menu, "Invert", typeof(Toggle)).GetComponent<Toggle>();
-			new GameObject("GlobalEvents").AddComponent<GlobalEvents>().hudPause = pause;
+			Scenes.globalEvents();
 			WordsLevelsManager manager = new GameObject("WordsLevelsManager").AddComponent<WordsLevelsManager>();
 			manager.wordsLevelsEnglish = levels;
 			manager.nextSceneName = "WordStage_2_Murdock_First_Fight";
