@@ -460,9 +460,9 @@ public class BlacksmitherCooperative : MonoBehaviour
 			case "attack": doAfterAttack(); break;
 			case "throw": 
 				_waitingToThrowCarbon = false;
-				// The finished throw animation calls throwCarbon again, which starts another throw
-				// action.
-				throwCarbon();
+				// The finished throw animation ends the action and leaves the helper idle.
+				_isDoingAction = false;
+				startIdle();
 			break;
 			case "receiving": ; break;
 			case "sending": ; break;
