@@ -54,6 +54,8 @@ public class BreakableChain : MonoBehaviour
             _joints[i].GetComponent<Rigidbody2D>().angularVelocity = 0;
         }
         _bridgeBodyBackup.pasteTransformData(_bridgeBody.transform);
+        _bridgeBody.velocity = Vector2.zero;
+        _bridgeBody.angularVelocity = 0;
         _blockers.gameObject.SetActive(true);
         _separationJoint.connectedBody=_initialConnection;
         // Kinematic keeps the reattached bridge fixed until the next break.
