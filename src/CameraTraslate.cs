@@ -65,16 +65,16 @@ public class CameraTraslate : MonoBehaviour {
 	void Update () {
 
 
-        // The progress divides by the end x instead of the span, so it is only correct when the
-        // start x is 0. Example: player x 50 with end x 200 gives 25 percent.
-        float percent = 100 * (player.position.x - _posInitPlayer.x) / _posFinalPlayer.x;
+        // The progress divides by the span between the start x and the end x.
+        // Example: player x 50 with start x 0 and end x 200 gives 25 percent.
+        float percent = 100 * (player.position.x - _posInitPlayer.x) / (_posFinalPlayer.x - _posInitPlayer.x);
 
 
         percent = getPercent(percent);
 
 
-        float x = percent * _posFinalCamera.x / 100;
-        float y = percent * _posFinalCamera.y / 100;
+        float x = _posInitCamera.x + percent * (_posFinalCamera.x - _posInitCamera.x) / 100;
+        float y = _posInitCamera.y + percent * (_posFinalCamera.y - _posInitCamera.y) / 100;
 
 
         // Each frame closes 1/100 of the gap, which smooths the motion but depends on frame rate.
