@@ -34,6 +34,7 @@ public class DragonRunnerFireball2D : MonoBehaviour {
 		_runnerLevel = runnerLevel;
 		_currentState = FLYING;
 		gameObject.SetActive(true);
+		_flyingFireball.gameObject.SetActive(true);
 		_flyingFireball.Play("FireBall");
 		_fyingAttackEffector.gameObject.SetActive(true);
 		_floorExplosion.gameObject.SetActive(false);
