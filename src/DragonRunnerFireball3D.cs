@@ -34,6 +34,7 @@ public class DragonRunnerFireball3D : MonoBehaviour {
 		_flyingSpeed = speed;
 		_currentState = FLYING;
 		gameObject.SetActive(true);
+		_flyingFireball.gameObject.SetActive(true);
 		_flyingFireball.Play("FireBall");
 		_fyingAttackEffector.gameObject.SetActive(true);
 		_groundAttackEffector.gameObject.SetActive(false);
