@@ -109,6 +109,8 @@ public class DragonRunnerFirstPhaseAnimations : MonoBehaviour
 	public void showDamage(bool tintSprite = false)
 	{
 		_animator.Play("DragonL_damaged", 0, 0);
+		_isAttack = false;
+		_isAttack_2 = false;
         
         if (tintSprite) { 
             // Stopping by name first restarts the half-second tint, so repeated hits extend the
