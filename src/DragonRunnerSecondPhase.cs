@@ -289,6 +289,8 @@ public class DragonRunnerSecondPhase : MonoBehaviour {
             // Stops whatever movement or attack is running before returning to rest;
             // endActionAnimation then resets idle.
             StopAllCoroutines();
+            resetInterruptedAttacks();
+            _isDead = false;
 
             StartCoroutine("gotoAttackPosition");
             Invoke("endActionAnimation", 2);
@@ -299,6 +301,7 @@ public class DragonRunnerSecondPhase : MonoBehaviour {
             _arrowShield.SetActive(false);
 
             StopAllCoroutines();
+            resetInterruptedAttacks();
 
             Invoke("finalizeLevel", 3);
             GameController.instance.achievementsManager.unlockAchievement(9);
@@ -307,6 +310,17 @@ public class DragonRunnerSecondPhase : MonoBehaviour {
             GlobalValues.set(ConstValues.CAN_PAUSE, false);
         }
         _canBeDamaged = false;
+    }
+
+    private void resetInterruptedAttacks() {
+        _animations.animator.speed = 1;
+        _firebeam.gameObject.SetActive(false);
+        _firebeamEffector.transform.localPosition = _firebeamEffectorInitialPosition;
+        _firebeamEffector.gameObject.SetActive(false);
+        _dragonSwoopAttack.gameObject.SetActive(false);
+        _dragonSwoopAttack.localPosition = _swoopDragonInitialPosition;
+        _inSwoopAttack = false;
+        transform.rotation = Quaternion.identity;
     }
 
     System.Collections.IEnumerator startPaneoAttack() {
