@@ -577,9 +577,9 @@ public class BlacksmitherCooperative : MonoBehaviour
 	// ACCESSORS
 	public bool isMovingLeft			{ get { return _isChasingWords && !_isDoingAction && !_isDamaged && transform.localScale.x < 1; } }
 	/// <summary>
-	/// Compares with 1, not 0, so this works only while the scale magnitude is above 1.
+	/// Reports rightward movement from the sign of the horizontal scale.
 	/// </summary>
-	public bool isMovingRight			{ get { return _isChasingWords && !_isDoingAction && !_isDamaged && transform.localScale.x > 1; } }
+	public bool isMovingRight			{ get { return _isChasingWords && !_isDoingAction && !_isDamaged && transform.localScale.x > 0; } }
 	public float speedMultiplier 		{ set { _speedMutiplier = value; } }
 	public bool pickaxeReceived 		{ get { return _pickaxeReceived; } }
 

@@ -251,10 +251,9 @@ public class EmileCooperative : MonoBehaviour
     #region public funcions.
     public bool isMovingLeft{get{return _isChasingWords && transform.localScale.x < 1;}}
     /// <summary>
-    /// Both checks compare against 1 rather than 0, so a scale magnitude of exactly 1 reports
-    /// neither direction.
+    /// Reports rightward movement from the sign of the horizontal scale.
     /// </summary>
-    public bool isMovingRight{get{return _isChasingWords && transform.localScale.x > 1;}}
+    public bool isMovingRight{get{return _isChasingWords && transform.localScale.x > 0;}}
 
     public float speedMultiplier {set{_speedMutiplier = value;}}
 
