@@ -30,10 +30,14 @@ public class FallingRocks : MonoBehaviour
 
     public void attackFallingRocks(int numberRocks = 8)
     {
-        // The pool parent is itself a child, so it is also treated as a spawn point at this
-        // object's origin; numberRocks is not used.
+        // The pool parent is itself a child, so it is skipped and not treated as a spawn point;
+        // numberRocks is not used.
         foreach (Transform i in transform)
         {
+            if (i == _poolParentRocks.transform)
+            {
+                continue;
+            }
             fallRock(i);
         }
     }
