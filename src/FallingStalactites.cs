@@ -64,12 +64,17 @@ public class FallingStalactites : MonoBehaviour
     }
 
     /// <summary>
-    /// Any collision makes it stick where it lands.
+    /// Any collision makes it stick where it lands; landing anywhere but on the player ends its
+    /// damage.
     /// </summary>
-    void OnCollisionEnter2D()
+    void OnCollisionEnter2D(Collision2D collision)
     {
         _body.isKinematic = true;
         _body.velocity = Vector2.zero;
         _body.angularVelocity = 0;
+        if (collision.gameObject.GetComponentInParent<Player>() == null)
+        {
+            _damageSensor.gameObject.SetActive(false);
+        }
     }
 }
