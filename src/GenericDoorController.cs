@@ -42,9 +42,9 @@ public class GenericDoorController : MonoBehaviour
             _proximitySensor[i].triggerEventHandler = proximityHandler;
         }
 
-        // A serialized array is normally non-null even when empty, so this usually turns on the
-        // word-entity rule inside a level.
-        if (_entitiesPrefabs != null)
+        // A serialized array is normally non-null even when empty, so only a non-empty list turns on
+        // the word-entity rule inside a level.
+        if (_entitiesPrefabs != null && _entitiesPrefabs.Length > 0)
         {
             WordsLevel level = GetComponentInParent<WordsLevel>();
             if (level != null)
