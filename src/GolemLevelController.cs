@@ -489,9 +489,6 @@ public class GolemLevelController : MonoBehaviour {
           word.entitiesData[0].entity.ToSummon().initialize();
           word.entitiesData[0].entity.ToSummon().restart();
           word.entitiesData[0].entity.GetComponent<BatteringAI>().resetBatteringLine();
-          // This return ends the whole loop, so children after the first level-initialized
-          // summoner in the strip are not reset.
-          return;
         }else{
           word.entitiesData[0].entity.ToSummon().finalize();
         }
