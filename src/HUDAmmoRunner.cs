@@ -136,11 +136,13 @@ public class HUDAmmoRunner : MonoBehaviour {
 		_totalAmmo = totalAmmo;
 		if(_arrows == null)
 		{
-			// The array is sized by the first gain only; later calls reuse it.
+			// The array is sized by the first gain; later calls reuse it and grow it when needed.
 			_arrows = new Transform[arrowsToRemove];
 		}
 		else
 		{
+			if(arrowsToRemove > _arrows.Length)
+				System.Array.Resize(ref _arrows, arrowsToRemove);
 			for (int i = 0; i < _arrows.Length; i++) {
 			}
 		}
