@@ -224,7 +224,7 @@ public class IceBearRunner : MonoBehaviour {
         Debug.Log("<color=magenta>IceBearRunner.startDamage</color> _state: " + _state + " - _currentFace: " + _currentFace);
         // Hits during a phase transition are ignored until the transition ends and showRun
         // resumes.
-        if(_state == State.TRANSITION){
+        if(_state == State.TRANSITION || _state == State.DYING){
             Debug.Log("<color=yellow>no ejecuta startDamage por: </color> _state: " + _state);
             return;
         }
@@ -238,6 +238,10 @@ public class IceBearRunner : MonoBehaviour {
 
         if(_health <= 0){
             _health = 0;
+            if(_state == State.DAMAGE){
+                CancelInvoke("restoreTint");
+                restoreTint();
+            }
             startDying();
         }else{
             if(updateCurrentFase()){
