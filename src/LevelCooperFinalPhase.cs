@@ -84,8 +84,8 @@ public class LevelCooperFinalPhase : RunnerLevelController {
     }
 
     protected override void initialize(WordsLevel level) {
-        // Passes the stored _level, not the argument. The argument is only assigned afterwards.
-        base.initialize(_level);
+        // Passes the argument. It is stored in _level afterwards.
+        base.initialize(level);
 
         // The cloud layers are found by child order under the camera, 5 and 6, so reordering those
         // children breaks this.
