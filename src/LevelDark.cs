@@ -96,7 +96,9 @@ public class LevelDark : MonoBehaviour {
 		_torchActivated = false;
 		_forcedDark = false;
 		_antorchInPlace = false;
-		torch.GetComponent<BoxCollider2D>().enabled = true;
+		if(torch != null){
+			torch.GetComponent<BoxCollider2D>().enabled = true;
+		}
 		_finalDoor.closeDoor();
 		if(_detectPlayer != null){
 			_detectPlayer.reset();
