@@ -127,6 +127,8 @@ namespace LorriFen.Galdano
 			if(activePlayer){
 				Debug.Log("------------>Entro a resetar el player");
 				Invoke("resetPlayer", 0.5f);
+				Invoke("finalizeAnvil", 0.6f);
+				return;
 			}
 			_entity.finalize();
 		}
