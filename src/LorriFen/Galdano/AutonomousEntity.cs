@@ -140,7 +140,7 @@ namespace LorriFen.Galdano
 
         public void giveRewardAfterDeath(WordEntity rewardEntity)
         {
-            if(!_giveRewardAfterDeath)
+            if(!_giveRewardAfterDeath || rewardEntity == null)
             {
                 return;
             }
@@ -179,7 +179,10 @@ namespace LorriFen.Galdano
 
         public override void teleported(int destinationIndex)
         {
-            _ai.teleported(destinationIndex);
+            if(_ai != null)
+            {
+                _ai.teleported(destinationIndex);
+            }
         }
 
         /// <summary>
@@ -194,9 +197,8 @@ namespace LorriFen.Galdano
                 {
                     WordEntity rewardEntity = getRewardInstanceFromPrefab(_rewardEntityReferences[i]);
 
-                    // rewardEntity can be null when no instance is found, and then this line
-                    // throws.
-                    if(_changeColorReward)
+                    // rewardEntity can be null when no instance is found.
+                    if(_changeColorReward && rewardEntity != null)
                     {
                         rewardEntity.GetComponent<SpriteRenderer>().color = _newColorReward;
                     }
