@@ -124,7 +124,8 @@ namespace LorriFen.Galdano
             _baldwinAnim.Play("villager_run");
             // The return run moves along world x but measures the distance in local x. If any
             // follower is touched, the target drops from 450 to 300.
-            while (Mathf.Abs(dis) > 10f)
+            float startSign = Mathf.Sign(dis);
+            while (Mathf.Abs(dis) > 10f && Mathf.Sign(dis) == startSign)
             {
                 yield return new WaitForEndOfFrame();
                 move = baldwinNpc.position.x - (vel * Time.deltaTime);
@@ -160,7 +161,8 @@ namespace LorriFen.Galdano
             _baldwinAnim.Play("villager_run");
             // This loop always subtracts in world space. If his local x is already left of 300 by
             // more than 10 units, the distance keeps growing and the loop never ends.
-            while (Mathf.Abs(dis) > 10f)
+            startSign = Mathf.Sign(dis);
+            while (Mathf.Abs(dis) > 10f && Mathf.Sign(dis) == startSign)
             {
                 yield return new WaitForEndOfFrame();
                 move = baldwinNpc.position.x - (vel * Time.deltaTime);
