@@ -311,7 +311,7 @@ namespace LorriFen.Galdano
                 // The tipping force acts only until fallStorm sets _finished.
                 if (!_finished)
                 {
-                    _rigi.AddForceAtPosition(new Vector2(5, -1500), forcePos.localPosition);
+                    _rigi.AddForceAtPosition(new Vector2(5, -1500), forcePos.position);
                 }
             }
         }
