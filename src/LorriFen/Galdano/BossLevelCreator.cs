@@ -61,7 +61,7 @@ namespace LorriFen.Galdano
 		public void createWordsLevel()
 		{
 			// Validación de que este el texto seteado, sino retorno
-			if (secondText.Length == 0) {
+			if (firstText.Length == 0 || (!_cuteScene && secondText.Length == 0)) {
 				Debug.LogError ("Error, no se puede crear un Words Level sin palabras.");
 				return;
 			}
@@ -220,7 +220,7 @@ namespace LorriFen.Galdano
 				collider = floorItem.AddComponent<BoxCollider2D> ();
 				collider.size = floorColliderSize;
 				if( _cuteScene )
-					floorItem.transform.position = new Vector2( Mathf.Abs(Mathf.Abs(_wordLines [0].firstWord.leftSidePosition.x) - Mathf.Abs(_wordLines [0].lastWord.rightSidePosition.x)) / 2 ,_wordLines[i].firstWord.transform.position.y + floorOffset);
+					floorItem.transform.position = new Vector2( (_wordLines [0].firstWord.leftSidePosition.x + _wordLines [0].lastWord.rightSidePosition.x) / 2 ,_wordLines[i].firstWord.transform.position.y + floorOffset);
 				else
 					floorItem.transform.position = new Vector2( 0 ,_wordLines[i].firstWord.transform.position.y + floorOffset);
 
@@ -292,7 +292,7 @@ namespace LorriFen.Galdano
 			// Words are destroyed one by one first because they are not parented under the
 			// container.
 			for (int i = 0; i < _wordList.Count; i ++) {
-				if (_wordList [i].gameObject != null)
+				if (_wordList [i] != null)
 					DestroyImmediate (_wordList [i].gameObject);
 			}
 
@@ -378,7 +378,7 @@ namespace LorriFen.Galdano
 		// Te permite actualizar a los objetos del WordsLevel si no haces modificaciones en la estructura del WordsLevel, ej si cambiaste solo el texto en linetext[] o campos de estilo de textsetup
 		public void updateWordsLevel() {
 			// Validación de que este el texto seteado, sino retorno
-			if (secondText.Length == 0) {
+			if (firstText.Length == 0 || (!_cuteScene && secondText.Length == 0)) {
 				Debug.LogError ("Error, no se puede dejar el WordsLevel sin palabras.");
 				return;
 			}
@@ -440,8 +440,9 @@ namespace LorriFen.Galdano
 			
 			// Re-acomodo las wordlines nuevas y rehago los limits
 			adjustWordlinesVertically ();						// Acomodo las líneas verticalmente en pantalla
-			// Each call creates a new colliders container; the previous one is kept unless it was
-			// under a destroyed wordline.
+			// Each call replaces the previous colliders container with a new one.
+			if (_levelCollidersContainer != null)
+				DestroyImmediate (_levelCollidersContainer);
 			createLevelColliders ();							// Creo los colliders del level
 			setDataInLevelController ();						// Seteo la info de creación en el Controller
 			
