@@ -33,7 +33,7 @@ namespace LorriFen.Galdano
 
 		void Update () {
 			// Start submits only while this button is interactable and currently selected.
-			if (_button.interactable && EventSystem.current.currentSelectedGameObject.Equals (this.gameObject)) {
+			if (_button.interactable && EventSystem.current.currentSelectedGameObject == this.gameObject) {
 				_control.detectButtonDown (RewiredActions.Start, (name) => OnSubmit (name), false);
 			}
 		}
