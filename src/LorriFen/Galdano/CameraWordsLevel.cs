@@ -60,6 +60,7 @@ namespace LorriFen.Galdano
             public float verticalMagnitude;
             public float duration;
             public float shakePeriod;
+            public Vector3 initialPosition;
         }
 
         private bool _playingEarthquateEffect = false;
@@ -249,6 +250,10 @@ namespace LorriFen.Galdano
         /// </summary>
         private void resetCameraValues()
         {
+            if (_playingEarthquateEffect)
+            {
+                _control.stopVibration();
+            }
             _playingEarthquateEffect = false;
 
             StopAllCoroutines();
@@ -472,6 +477,10 @@ namespace LorriFen.Galdano
                 _nearHorizontalAngle = NEAR_HORIZONTAL_ANGLE;
 
                 // stop shake effect
+                if (_playingEarthquateEffect)
+                {
+                    _control.stopVibration();
+                }
                 _playingEarthquateEffect = false;
                 StopAllCoroutines();
 
@@ -481,8 +490,8 @@ namespace LorriFen.Galdano
         }
 
         /// <summary>
-        /// The angles are applied after the base overload. The coroutine reads them only at its
-        /// start, and it has not run yet, so the custom values take effect.
+        /// The angles are applied after the base overload. The coroutine reads them every frame,
+        /// so the custom values take effect.
         /// </summary>
         public void viewTargetMovementStart(float horizontalSpeed, float verticalSpeed, float upVerticalAngle, float downVerticalAngle, float farHorizontalHangle, float nearHorizontalAngle)
         {
@@ -539,6 +548,8 @@ namespace LorriFen.Galdano
             while (_onTargetMode)
             {
                 playerDirection = _player != null ? _player.getFlip() : 1;
+                upVerticalAngle = 360f - _upVerticalAngle;
+                nearHorizontalAngle = 360f - _nearHorizontalAngle;
 
                 if (Vector3.SqrMagnitude(_cameraViewPoint.position - transform.position) > 0.01f)
                     transform.position += (_cameraViewPoint.position - transform.position) * approximationSpeed * Time.deltaTime;
@@ -703,6 +714,10 @@ namespace LorriFen.Galdano
             _zoomToPointMiddledHandler = onMiddleHandler;
 
             // stop shake effect
+            if (_playingEarthquateEffect)
+            {
+                _control.stopVibration();
+            }
             _playingEarthquateEffect = false;
 
             // stop current coroutine
@@ -802,6 +817,7 @@ namespace LorriFen.Galdano
             // s.
             WaitForSeconds waitForSeconds = new WaitForSeconds(shakePeriod / 2f);
             Vector3 initialPosition = transform.position;
+            _earquakeInfo.initialPosition = initialPosition;
 
             float endTime = Time.time + duration;
             int directionX = 1;
@@ -848,11 +864,20 @@ namespace LorriFen.Galdano
         }
 
         /// <summary>
-        /// Stopping by name skips the restore and rumble stop at the end of earthquakeMovement. The
-        /// camera stays where the last shake step left it.
+        /// Stopping by name skips the end of earthquakeMovement, so the restore and rumble stop are
+        /// done here.
         /// </summary>
         public void stopEarthquakeEffect()
         {
+            if (_playingEarthquateEffect)
+            {
+                transform.position = _earquakeInfo.initialPosition;
+                if (_changePos)
+                {
+                    _movementEnabled = true;
+                }
+                _control.stopVibration();
+            }
             _playingEarthquateEffect = false;
             StopCoroutine("earthquakeMovement");
         }
@@ -990,7 +1015,7 @@ namespace LorriFen.Galdano
             float magnitud = Vector3.SqrMagnitude(cameraPosition - transform.position);
             float beforeMagnitud = magnitud;
 
-            while (beforeMagnitud >= magnitud)
+            while (magnitud > 0f && beforeMagnitud >= magnitud)
             {
                 beforeMagnitud = magnitud;
                 transform.position += (targetPosition - transform.position) * approximationSpeed * Time.deltaTime;
