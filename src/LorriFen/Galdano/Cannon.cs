@@ -145,7 +145,7 @@ namespace LorriFen.Galdano
 			GetComponent<BoxCollider2D> ().enabled = false;
 			_isReadyCannon = false;
 			actionRelease(string.Empty);
-			_player.activateSniper (false);
+			if (_player != null) _player.activateSniper (false);
 		}
 
 		private void deactiveBall()
@@ -245,7 +245,7 @@ namespace LorriFen.Galdano
 
 		private void dragonDeath()
 		{
-			if (_player.currentHandItem != null) 
+			if (_player != null && _player.currentHandItem != null) 
 			{
 				_player.currentHandItem.gameObject.SetActive (true);
 			}
