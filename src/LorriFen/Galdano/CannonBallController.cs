@@ -30,6 +30,8 @@ namespace LorriFen.Galdano
 			_player.speed = 500f;
 		}
 		void Update(){
+			if (_player == null)
+				return;
 			if (_change) {
 				// Matches the instance name the engine gives a clone, so renaming the prefab or
 				// the spawned object ends the slowdown.
