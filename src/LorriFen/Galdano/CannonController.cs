@@ -239,9 +239,10 @@ public class CannonController : MonoBehaviour
             if (_player == null)
             {
                 _player = col.transform.parent.GetComponent<Player>();
-                // Subscribes once, when the player is first found; resetCannon unsubscribes.
-                _player.deathStartEvent += resetCannon;
             }
+            // Subscribes on each entry without doubling up; resetCannon unsubscribes.
+            _player.deathStartEvent -= resetCannon;
+            _player.deathStartEvent += resetCannon;
             if (_player.currentHandItem != null && _player.currentHandItem.name == "Torch_No_Damage(Clone)")
             {
                 _isReadyCannon = true;
