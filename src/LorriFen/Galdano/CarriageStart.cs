@@ -161,6 +161,7 @@ namespace LorriFen.Galdano
 
 			} else if(collider.name == "EventEnterSeeCastle"){
 				isInConversation = true;
+				_isInZoom = true;
 				_moveCamera.isHorizontal = false;
 				_moveCamera.zoomToZ (new Vector3 (21874, 336, -550), 1.5f, 2f, 1.5f, true, afterZoom);
 
