@@ -168,6 +168,7 @@ namespace LorriFen.Galdano
                     _previousInstanceCollected.finalize();
                     entityCollected.finalize();
                     activateIgnitedExplosives();
+                    _previousEntityCollectedPrefab = null;
                 }
                 else
                 {
@@ -193,6 +194,7 @@ namespace LorriFen.Galdano
                     _previousInstanceCollected.finalize();
                     entityCollected.finalize();
                     activateIgnitedExplosives();
+                    _previousEntityCollectedPrefab = null;
                 }
                 else
                 {
@@ -223,6 +225,7 @@ namespace LorriFen.Galdano
                 entityCollected.GetComponentInChildren<Animator>().transform.GetChild(0).GetComponent<SpriteRenderer>().sortingLayerName = "Default";
                 entityCollected.GetComponentInChildren<Animator>().transform.GetChild(0).localScale = new Vector3(1.5f, 1.5f, 1.5f);
                 _previousInstanceCollected = null;
+                _previousEntityCollectedPrefab = null;
                 if (!_instancesChanged.Contains(entityCollected))
                 {
                     _instancesChanged.Add(entityCollected);
@@ -255,7 +258,7 @@ namespace LorriFen.Galdano
                 entityActivated.GetComponentInChildren<Animator>().transform.GetChild(0).GetComponent<SpriteRenderer>().sortingLayerName = "Default";
                 entityActivated.GetComponentInChildren<Animator>().transform.GetChild(0).localScale = new Vector3(1.5f, 1.5f, 1.5f);
                 // Clearing the held instance lets the next torch or explosive start a new pair.
-                // The remembered prefab is not reset, so the next opposite item combines at once.
+                // The remembered prefab is reset by the caller after combining.
                 _previousInstanceCollected = null;
                 if (!_instancesChanged.Contains(entityActivated))
                 {
