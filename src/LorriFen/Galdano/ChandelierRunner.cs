@@ -253,6 +253,17 @@ namespace LorriFen.Galdano
 			_body.isKinematic = true;
 		} // End of OnCollisionEnter
 
+		// Method Name : OnCollisionEnter2D
+		/**
+		 * Brief Description: Turns the chandelier into a kinematic body when its 2D body collides.
+		 * 
+		 * Return Value: void
+		 */ 
+		void OnCollisionEnter2D(Collision2D collision)
+		{
+			OnCollisionEnter ();
+		} // End of OnCollisionEnter2D
+
 		// Method Name: defenseColliderHit
 		/**
 		 * Brief Description: Knocks the chandelier down when a projectile hits it.
