@@ -66,6 +66,7 @@ namespace LorriFen.Galdano
             WaitForFixedUpdate waitFixedUpdate = new WaitForFixedUpdate();
             Vector3 startPosition = transform.position;
             Vector3 initPos = transform.position;
+            float initSize = secondaryCamera.orthographicSize;
             int count = 0;
             yield return new WaitForSeconds(timeStartDelay);
             while (Vector3.SqrMagnitude(targetPosition - transform.position) > 0.1f)
@@ -74,11 +75,10 @@ namespace LorriFen.Galdano
                 // The lerp factor grows as count × speedIn × deltaTime. With speedIn 0.5 at 0.02s
                 // per step, the target is reached after 100 fixed steps.
                 transform.position = Vector3.Lerp(startPosition, targetPosition, count * speedIn * Time.deltaTime);
-                if (zoom)
+                if (zoom && secondaryCamera.orthographicSize > 5)
                 {
-                    // The orthographic size shrinks by 5 on every step in, and grows by 5 on every
-                    // step back, so the two only cancel out if both paths take the same number of
-                    // steps.
+                    // The orthographic size shrinks by 5 on every step in while it stays above zero,
+                    // and grows by 5 on every step back until it reaches its starting size again.
                     secondaryCamera.orthographicSize -= 5;
                 }
                 yield return waitFixedUpdate;
@@ -97,7 +97,7 @@ namespace LorriFen.Galdano
                 transform.position = Vector3.Lerp(startPosition, targetPosition, count * speedIn * Time.deltaTime);
                 if (zoom)
                 {
-                    secondaryCamera.orthographicSize += 5;
+                    secondaryCamera.orthographicSize = Mathf.Min(secondaryCamera.orthographicSize + 5, initSize);
                 }
                 yield return waitFixedUpdate;
             }
