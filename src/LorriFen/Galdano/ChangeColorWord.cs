@@ -79,7 +79,7 @@ namespace LorriFen.Galdano
             _word = word;
             _textWord = this.GetComponent<TextMesh>();
             // Builds a hex colour tag from FontColor. A zero channel becomes "00", while other
-            // channels use unpadded hex, so a channel below 16 gives a single digit. Example:
+            // channels use two-digit hex. Example:
             // (255,0,128) gives #FF0080.
             int R = Mathf.CeilToInt(_fontColor.r * 255.0f);
             int G = Mathf.CeilToInt(_fontColor.g * 255.0f);
@@ -91,7 +91,7 @@ namespace LorriFen.Galdano
             }
             else
             {
-                wordColor = "#" + R.ToString("X");
+                wordColor = "#" + R.ToString("X2");
             }
 
             if (G.ToString("X") == "0")
@@ -100,7 +100,7 @@ namespace LorriFen.Galdano
             }
             else
             {
-                wordColor = wordColor + G.ToString("X");
+                wordColor = wordColor + G.ToString("X2");
             }
 
             if (B.ToString("X") == "0")
@@ -109,13 +109,13 @@ namespace LorriFen.Galdano
             }
             else
             {
-                wordColor = wordColor + B.ToString("X");
+                wordColor = wordColor + B.ToString("X2");
             }
             // The empty colour tag comes first, so the word starts uncoloured.
             _textWord.text = "<color=RGB(255,255,0)>" + "</color>" + _word;
             _lengWord = _word.Length;
             _spriteBG = this.transform.GetChild(0);
-            if (_spriteBG != null)
+            if (_spriteBG != null && splashBlood != null)
             {
                 MeshRenderer mesh = this.GetComponent<MeshRenderer>();
                 // The splash starts at the right edge of the rendered text, then moves back half a
@@ -175,7 +175,7 @@ namespace LorriFen.Galdano
             }
             else
             {
-                wordColor = "#" + R.ToString("X");
+                wordColor = "#" + R.ToString("X2");
             }
 
             if (G.ToString("X") == "0")
@@ -184,7 +184,7 @@ namespace LorriFen.Galdano
             }
             else
             {
-                wordColor = wordColor + G.ToString("X");
+                wordColor = wordColor + G.ToString("X2");
             }
 
             if (B.ToString("X") == "0")
@@ -193,12 +193,12 @@ namespace LorriFen.Galdano
             }
             else
             {
-                wordColor = wordColor + B.ToString("X");
+                wordColor = wordColor + B.ToString("X2");
             }
             _textWord.text = "<color=RGB(255,255,0)>" + "</color>" + _word;
             _lengWord = _word.Length;
             _spriteBG = this.transform.GetChild(0);
-            if (_spriteBG != null)
+            if (_spriteBG != null && splashBlood != null)
             {
                 // The first localPosition is kept as home, and each re-init puts the splash back
                 // there. Vector3.zero counts as unset.
@@ -387,7 +387,7 @@ namespace LorriFen.Galdano
             {
                 _tempNumber += (_lengWord / _numberOfUse) + 1;
                 _numberOfUse--;
-                _lengWord = _lengWord - _tempNumber;
+                _lengWord = _word.Length - _tempNumber;
                 _textWord.text = "<color=" + wordColor + ">";
                 for (int i = 0; i < _word.Length; i++)
                 {
@@ -415,7 +415,7 @@ namespace LorriFen.Galdano
                     _textWord.text = "<color=" + wordColor + ">";
                     for (int i = 0; i < _word.Length; i++)
                     {
-                        if (_indexToChange == i)
+                        if (_indexToChange - _word.Length == i)
                         {
                             _textWord.text = _textWord.text + _word[i] + "</color>";
                         }
