@@ -34,6 +34,7 @@ namespace LorriFen.Galdano
 			// Line width limit in world units of the rendered mesh bounds, not characters.
 			int maxLenth = 240;
 			string[] txt = comment.Split(' ');
+			text.text = string.Empty;
 			string newText = string.Empty;
 			string result = string.Empty;
 			float textLenth = 0;
