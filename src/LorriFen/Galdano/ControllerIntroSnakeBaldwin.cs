@@ -162,6 +162,7 @@ namespace LorriFen.Galdano
 			// Stops eventInit, eventStopPlayer and RunBaldwin together so none of them keeps
 			// moving Baldwin or freezing the player after reset.
 			StopAllCoroutines();
+			CancelInvoke();
 			_Baldwin.position = _initPosBaldwin;
 			_killPlayer = false;
 			_secondWord = false;
