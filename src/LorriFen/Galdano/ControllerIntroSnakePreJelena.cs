@@ -182,6 +182,8 @@ public class ControllerIntroSnakePreJelena : MonoBehaviour {
 	/// </summary>
 	public void finalice(WordsLevel level)
 	{
+		StopCoroutine("openTrapDoor");
+		StopCoroutine("eventConversation");
 		changeNormalWord ();
 		particles.SetActive(false);
 		_isInAnim=false;
