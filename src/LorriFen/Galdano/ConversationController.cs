@@ -167,6 +167,11 @@ namespace LorriFen.Galdano
 
             gameObject.SetActive(_initEnable);
 
+            if (_npc.room != null)
+            {
+                _npc.room.gameObject.SetActive(_initParentEnable);
+            }
+
             if (GameObject.Find("ListQuestUI") != null)
             {
                 _questUI = GameObject.Find("ListQuestUI").GetComponent<QuestUIList>();
