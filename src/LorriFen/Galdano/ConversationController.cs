@@ -198,8 +198,9 @@ namespace LorriFen.Galdano
                 }
             }
 
-            // Adds subscriptions on every call to init, but OnDestroy only removes the pause
-            // handler.
+            // Adds the pause subscription on every call to init; afterLoad is subscribed once and
+            // both are removed in OnDestroy.
+            DataController.afterLoad -= setTextIndex;
             DataController.afterLoad += setTextIndex;
             MenuActions.PauseEvent += activePause;
         }
@@ -207,6 +208,7 @@ namespace LorriFen.Galdano
         private void OnDestroy()
         {
             Debug.Log("<color=red>initConversation _listConversation </color>");
+            DataController.afterLoad -= setTextIndex;
             MenuActions.PauseEvent -= activePause;
         }
 

@@ -84,12 +84,14 @@ namespace LorriFen.Galdano
                 }
             }
 
+            DataController.afterLoad -= setTextIndex;
             DataController.afterLoad += setTextIndex;
             MenuActions.PauseEvent += activePause;
         }
 
         private void OnDestroy()
         {
+            DataController.afterLoad -= setTextIndex;
             MenuActions.PauseEvent -= activePause;
         }
 
