@@ -165,6 +165,7 @@ namespace LorriFen.Galdano
 		{
 			_componetTextMesh.text = string.Empty;
 			_tempComponetTextMesh.text = string.Empty;
+			_tempComponetTextMesh.gameObject.SetActive(true);
 			// Splits on single spaces, so double spaces produce empty words, and each word is
 			// written with a leading space.
 			_tempMessage = _tempDialog.message.Split(" "[0]);
