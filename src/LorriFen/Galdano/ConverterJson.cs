@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using SimpleJSON;
 using UnityEngine;
 
@@ -163,6 +164,7 @@ namespace LorriFen.Galdano
         private void finishedDelete(string msg)
         {
             Debug.Log("Convertjson.finishedDelete: " + msg);
+            newCompletedLoad(string.Empty);
         }
 
         /// <summary>
@@ -376,9 +378,9 @@ namespace LorriFen.Galdano
                 GlobalValues.set(ConstValues.LAST_TOWN, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
             }
 
-            // Numbers go in through String.Format with the current culture, so a locale with a
-            // comma decimal separator writes volumes that are not valid JSON.
-            string jsonStruct = "{" + String.Format(" \"CurrentScene\":{2}, \"LastTown\":{1}, \"MusicVol\":{3}, \"EffectVol\":{4}, \"MusicLevel\": {5}, \"EffectLevel\": {6}, \"InvertY\": {7}, \"Quests\": [{0}]", dataS, GlobalValues.getInt(ConstValues.LAST_TOWN), GlobalValues.getInt(ConstValues.CURRENT_SCENE), SoundController.Instance.volMusic, SoundController.Instance.volEffect, SoundController.Instance.musicLevel, SoundController.Instance.effectLevel, GameController.instance.axisInverted.ToString().ToLower()) + "}";
+            // Numbers go in through String.Format with the invariant culture, so volumes always
+            // use a dot as decimal separator.
+            string jsonStruct = "{" + String.Format(CultureInfo.InvariantCulture, " \"CurrentScene\":{2}, \"LastTown\":{1}, \"MusicVol\":{3}, \"EffectVol\":{4}, \"MusicLevel\": {5}, \"EffectLevel\": {6}, \"InvertY\": {7}, \"Quests\": [{0}]", dataS, GlobalValues.getInt(ConstValues.LAST_TOWN), GlobalValues.getInt(ConstValues.CURRENT_SCENE), SoundController.Instance.volMusic, SoundController.Instance.volEffect, SoundController.Instance.musicLevel, SoundController.Instance.effectLevel, GameController.instance.axisInverted.ToString().ToLower()) + "}";
             Debug.Log("jsonStruct");
             Debug.Log(jsonStruct);
             return jsonStruct;
@@ -410,7 +412,7 @@ namespace LorriFen.Galdano
                 GlobalValues.set(ConstValues.LAST_TOWN, UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex);
             }
 
-            string jsonStruct = "{" + String.Format(" \"CurrentScene\":{2}, \"LastTown\":{1}, \"MusicVol\":{3}, \"EffectVol\":{4}, \"MusicLevel\": {5}, \"EffectLevel\": {6}, \"InvertY\": {7}, \"Quests\": [{0}]", dataS, GlobalValues.getInt(ConstValues.LAST_TOWN), GlobalValues.getInt(ConstValues.CURRENT_SCENE), SoundController.Instance.volMusic, SoundController.Instance.volEffect, SoundController.Instance.musicLevel, SoundController.Instance.effectLevel, GameController.instance.axisInverted.ToString().ToLower()) + "}";
+            string jsonStruct = "{" + String.Format(CultureInfo.InvariantCulture, " \"CurrentScene\":{2}, \"LastTown\":{1}, \"MusicVol\":{3}, \"EffectVol\":{4}, \"MusicLevel\": {5}, \"EffectLevel\": {6}, \"InvertY\": {7}, \"Quests\": [{0}]", dataS, GlobalValues.getInt(ConstValues.LAST_TOWN), GlobalValues.getInt(ConstValues.CURRENT_SCENE), SoundController.Instance.volMusic, SoundController.Instance.volEffect, SoundController.Instance.musicLevel, SoundController.Instance.effectLevel, GameController.instance.axisInverted.ToString().ToLower()) + "}";
             // A copy is kept in GameController before the write, whatever the write's outcome.
             GameController.instance.internalDataJson = jsonStruct;
             _storage.save(jsonStruct, jsonSlot, jsonFile,onSaved, onSavedError);
@@ -583,11 +585,19 @@ namespace LorriFen.Galdano
             dataS = '[' + dataS + ']';
 
             // id, state and order are joined back into one underscore string, the reverse of
-            // processQuestId; text is written unescaped, so quotes in a title or description break
-            // the JSON.
-            string jsonStruct = "{" + String.Format("\"id\": \"{0}\", \"isInvisible\": {1}, \"title\": \"{2}\", \"description\": \"{3}\", \"objectives\": {4}", id + "_" + state + "_" + order, isInvisible.ToString().ToLower(), title, description, dataS) + "}";
+            // processQuestId; quotes and backslashes in a title or description are escaped.
+            string jsonStruct = "{" + String.Format("\"id\": \"{0}\", \"isInvisible\": {1}, \"title\": \"{2}\", \"description\": \"{3}\", \"objectives\": {4}", id + "_" + state + "_" + order, isInvisible.ToString().ToLower(), escapeText(title), escapeText(description), dataS) + "}";
 
             return jsonStruct;
+        }
+
+        internal static string escapeText(string s)
+        {
+            if (s == null)
+            {
+                return s;
+            }
+            return s.Replace("\\", "\\\\").Replace("\"", "\\\"");
         }
     }
 
@@ -644,7 +654,7 @@ namespace LorriFen.Galdano
         {
             // Booleans are written here as quoted strings, unlike the bare booleans in quests and
             // scenes.
-            string jsonStruct = "{" + String.Format("\"idObj\": \"{0}\", \"descriptionObj\": \"{1}\", \"isInvisible\": \"{2}\" , \"returnItem\": \"{3}\", \"spriteName\": \"{4}\"", idObj + "_" + stateObj, descriptionObj, isInvisible.ToString().ToLower(), returnItem.ToString().ToLower(), spriteName) + "}";
+            string jsonStruct = "{" + String.Format("\"idObj\": \"{0}\", \"descriptionObj\": \"{1}\", \"isInvisible\": \"{2}\" , \"returnItem\": \"{3}\", \"spriteName\": \"{4}\"", idObj + "_" + stateObj, QuestJson.escapeText(descriptionObj), isInvisible.ToString().ToLower(), returnItem.ToString().ToLower(), spriteName) + "}";
 
             return jsonStruct;
         }
