@@ -55,7 +55,7 @@ namespace LorriFen.Galdano
 				case WordEntityState.TURN:
 					if (newState == WordEntityState.IDLE 
 						|| newState == WordEntityState.CHASE 
-						|| (newState == WordEntityState.TELEPORT && currentSubStateId != 0)
+						|| (newState == WordEntityState.TELEPORT && nextSubstateIndex != 0)
 						|| newState == WordEntityState.TURN)
 						return true;			
 					break;
