@@ -246,7 +246,7 @@ public class DataController : MonoBehaviour {
 
 						townNPCs[j].conversationController._listConversation[k].isLoop= _nodeTown[_world.name][rooms[i].name][townNPCs[j].name]["conversations"][townNPCs[j].conversationController._listConversation[k].name]["isLoop"].AsBool;
 
-						QuestJson questJson= townNPCs[j].conversationController._listConversation[k]._optionalQuestOk.infoQuest;
+						QuestJson questJson= townNPCs[j].conversationController._listConversation[k]._optionalQuestOk != null ? townNPCs[j].conversationController._listConversation[k]._optionalQuestOk.infoQuest : null;
 
 						if(questJson!=null)
 						{
@@ -805,8 +805,9 @@ public class DataController : MonoBehaviour {
 				}
 			}
 
-			// Runs inside the room loop, so world items are added once per room and appear again
-			// when there are several rooms.
+		}
+
+			// Runs after the room loop, so world items are added only once.
 			TownNPC[] items = _world.getItemsWorld();
 			if(items != null)
 			foreach (TownNPC item in items) {
@@ -815,7 +816,6 @@ public class DataController : MonoBehaviour {
 						Quest quest = convInfo._optionalQuestOk;
 
 						if (quest != null && quest.state != Quest.QuestState.INACTIVED && quest.state != Quest.QuestState.LOCKED) {
-							QuestJson json = listJson.Find(x => x.id == quest.id.ToString());
 							questController.listQuest.Add(quest);
 						}
 
@@ -823,7 +823,6 @@ public class DataController : MonoBehaviour {
 					}
 				}
 			}
-		}
 
 		// fill quest with json information
 		if (listJson == null) {
