@@ -41,6 +41,7 @@ namespace LorriFen.Galdano
                 case WordEntity.Element.ICE:
                     Debug.Log("Ataco con ICE a los perros.");
                     _isFrozen = true;
+                    _isAttacking = false;
                     // Frozen dogs lose their blockers and defences, and sensor events stop
                     // triggering attacks.
                     _entity.enableBlokers(false);
@@ -149,7 +150,7 @@ namespace LorriFen.Galdano
 
         public override void validateAttackConditions()
         {
-            if (_detectedPlayers.Count > 0 && player.isLive == true && _isAttacking == false)
+            if (_detectedPlayers.Count > 0 && player.isLive == true && _isFrozen == false && _isAttacking == false)
             {
                 if (proposeNextState(WordEntityState.ATTACK))
                 {
