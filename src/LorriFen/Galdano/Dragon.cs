@@ -355,6 +355,7 @@ namespace LorriFen.Galdano
             // an old phase cannot keep running alongside the new one.
             CancelInvoke();
             StopAllCoroutines();
+            _beginTuto = false;
             foreach (GameObject line in _fireLines)
             {
                 line.GetComponent<FireLine>().deactiveFire();
