@@ -201,7 +201,7 @@ namespace LorriFen.Galdano
         {
             // Input is dropped while the application has lost focus so a focus-return press does
             // not trigger a menu action.
-            if (GameController.instance.isLostFocus)
+            if (GameController.instance.isLostFocus || EventSystem.current.currentSelectedGameObject == null)
             {
                 return;
             }
@@ -412,11 +412,11 @@ namespace LorriFen.Galdano
             {
                 if (panelMenu.activeSelf)
                 {
-                    EventSystem.current.SetSelectedGameObject(_buttonContinue);
+                    EventSystem.current.SetSelectedGameObject(_buttonContinue.activeSelf ? _buttonContinue : _newButton);
                 }
                 else if (panelNewGame.activeSelf)
                 {
-                    EventSystem.current.SetSelectedGameObject(_buttonContinue);
+                    panelNewGame.GetComponentInChildren<SelectOnInput>().selectFirstButton();
                 }
             }
         }
@@ -448,7 +448,7 @@ namespace LorriFen.Galdano
         {
             panelNewGame.SetActive(false);
             panelMenu.SetActive(true);
-            EventSystem.current.SetSelectedGameObject(_buttonContinue);
+            EventSystem.current.SetSelectedGameObject(_buttonContinue.activeSelf ? _buttonContinue : _newButton);
             deselectButtonOut(_newButton);
             deselectButtonOut(panelNewGame.transform.GetChild(0).GetChild(1).gameObject);
         }
