@@ -98,6 +98,7 @@ namespace LorriFen.Galdano
 				_startHandler = fadeStartHandler;
 				Debug.Log ("### Enter startFade Antes iTween ###");
 				//se lanza la animacion
+				StopAllCoroutines();
 				StartCoroutine ( fadeAlphaTransition(isFadeIn, fadeSpeed*3, blackFade ,StartDelay, fadeCompleteHandler) );
 			}	
 		}
