@@ -19,6 +19,7 @@ namespace LorriFen.Galdano
         Func<WordEntityState, int, bool> _function;
         Coroutine _coroutineShowStateWithDelay;
         Player _playerReference;
+        Player _fallingPlayer;
         WordEntity _entityReference;
         bool _fallPlayer;
         bool _fallEntity;
@@ -157,6 +158,7 @@ namespace LorriFen.Galdano
                         _playerReference.showFallingByObstacle(new Vector3(direction.x * jumpForceMultiplierPlayer.x, direction.y * jumpForceMultiplierPlayer.y));
                         // The fall pose is undone by name after 1 second; the method name must
                         // stay "resetPlayerFalling".
+                        _fallingPlayer = _playerReference;
                         Invoke("resetPlayerFalling", 1f);
                     }
                 }
@@ -207,7 +209,11 @@ namespace LorriFen.Galdano
 
         void resetPlayerFalling()
         {
-            _playerReference.resetShowFallingByObstacle();
+            if (_fallingPlayer)
+            {
+                _fallingPlayer.resetShowFallingByObstacle();
+                _fallingPlayer = null;
+            }
         }
 
 
@@ -219,12 +225,13 @@ namespace LorriFen.Galdano
             int countTicks = 0;
             // The death animation slows to 0.7 while the entity slides; finalize puts the speed
             // back to 1.
+            WordEntity entity = _entityReference;
             _entityReference.GetComponent<WordEntityAnimations>().animator.speed = .7f;
             killEntityEnemy();
             while (countTicks < 35)
             {
                 countTicks++;
-                _entityReference.transform.Translate(new Vector3(sing, 0));
+                entity.transform.Translate(new Vector3(sing, 0));
                 yield return new WaitForSeconds(.01f);
             }
         }
