@@ -36,7 +36,7 @@ public class FallPlatform : MonoBehaviour {
 
 	/// <summary>
 	/// Only the first 15 children are recorded. With fewer than 15, the unused slots stay null, and
-	/// the loops over childRocks.Length would dereference them.
+	/// the loops over childRocks.Length skip them.
 	/// </summary>
 	void Start () {
 		childRocks = new GameObject[15];
@@ -63,6 +63,8 @@ public class FallPlatform : MonoBehaviour {
 				// The short delay lets a player who lands while grabbing or hanging settle before
 				// the state is checked again in fallFirstTouch.
 				Invoke ("fallFirstTouch", 0.1f);
+			} else {
+				isEnterCollider = true;
 			}
 		}
 	}
@@ -169,6 +171,7 @@ public class FallPlatform : MonoBehaviour {
 		GetComponent<Collider2D> ().enabled = false;
 		for(int index=0; index < childRocks.Length; index++)
 		{	
+			if (childRocks[index] == null) continue;
 			childRocks[index].GetComponent<Rigidbody2D> ().gravityScale = 60f;
 			childRocks[index].GetComponent<Rigidbody2D> ().AddForce(new Vector2(Random.Range(-50, 50), -30), ForceMode2D.Impulse);
 		}
@@ -182,6 +185,7 @@ public class FallPlatform : MonoBehaviour {
 	{
 		for(int index=0; index < childRocks.Length; index++)
 		{	
+			if (childRocks[index] == null) continue;
 			childRocks[index].GetComponent<Rigidbody2D> ().gravityScale = 0;
 			childRocks[index].GetComponent<Rigidbody2D> ().isKinematic = true;
 		}
@@ -199,8 +203,9 @@ public class FallPlatform : MonoBehaviour {
 		for(int index=0; index < childRocks.Length; index++)
 		{	
 			_isEarthquateEffect = false;
-			childRocks[index].GetComponent<Rigidbody2D> ().isKinematic = false;
 			GetComponent<Collider2D> ().enabled = true;
+			if (childRocks[index] == null) continue;
+			childRocks[index].GetComponent<Rigidbody2D> ().isKinematic = false;
 			childRocks[index].GetComponent<Rigidbody2D> ().velocity = Vector2.zero;
 			childRocks[index].GetComponent<Rigidbody2D> ().gravityScale = 0;
 			childRocks[index].transform.localPosition = initPosRocks[index];
