@@ -85,12 +85,13 @@ namespace LorriFen.Galdano
             // Integer division: with valueRamdom 1..9, 100 / valueRamdom gives 100, 50, 33 ... 11,
             // so speeds fall off unevenly.
             int valueRamdom = Random.Range(1, 10);
-            _signY *= -1;
-            _signX *= -1;
+            _signY = _player.transform.position.y > transform.position.y ? -1 : 1;
+            _signX = _player.transform.position.x > transform.position.x ? -1 : 1;
             float velocityY = (100 / valueRamdom) * _signY;
             // An impulse rather than a velocity, so it adds to the current motion; it is applied
             // every frame the player keeps running within 150..500.
             _rigi.AddForce(new Vector2((distance / 50f) * _signX, velocityY), ForceMode2D.Impulse);
+            Invoke("changeSpeed", Random.Range(1, 6));
         }
 
         private void changeBeforeWall()
