@@ -39,7 +39,7 @@ namespace LorriFen.Galdano
             _entity.sensor[2].triggerEventHandler = catchWord;
             // The first ScenaryEntity under the main camera is used as the explosion object; it
             // stays hidden until the goblin reaches the word.
-            _cameraBomb = Camera.main.GetComponentInChildren<ScenaryEntity>().gameObject;
+            _cameraBomb = Camera.main.GetComponentInChildren<ScenaryEntity>(true).gameObject;
             _cameraBomb.SetActive(false);
         }
 
