@@ -117,6 +117,7 @@ namespace LorriFen.Galdano {
 
             // This shows the first items of the whole list, not the page returned by getPageItems,
             // whose result is discarded.
+            clear();
             foreach (Cell cell in _listGrid) {
                 if (index <= list.Count - 1) {
                     cell.setItem(list[index]);
@@ -230,7 +231,7 @@ namespace LorriFen.Galdano {
             // The page index is clamped back so it never passes the last page; fillGrid is not
             // called.
             if (_indexPage >= _maxPage) {
-                _indexPage = _maxPage - 1;
+                _indexPage = Mathf.Max(_maxPage - 1, 0);
                 return;
             }
             
