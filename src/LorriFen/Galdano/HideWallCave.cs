@@ -58,7 +58,7 @@ public class HideWallCave : MonoBehaviour {
 			} else {
 				tempAlpha = _objectHide.material.color.a + (speedFade * Time.deltaTime);
 			}
-			tempColor.a = tempAlpha;
+			tempColor.a = Mathf.Clamp01(tempAlpha);
 			_objectHide.material.color = tempColor;
 			yield return waitForEndOfFrame;
 		}
