@@ -156,7 +156,7 @@ namespace LorriFen.Galdano
 
             // The camera is still a child of the carriage here, so (0,0) is local to the carriage
             // and centres the view on it before it is detached.
-            _camera.transform.position = new Vector3(0.0f, 0.0f, _camera.transform.position.z);
+            _camera.transform.localPosition = new Vector3(0.0f, 0.0f, _camera.transform.localPosition.z);
 
             eventsMusicController.changeMusic("JelenaBaldwinFinal");
 
@@ -326,7 +326,7 @@ namespace LorriFen.Galdano
             while (soldierMove.position.x > initPosH - 550.0f)
             {
                 distSoldier = soldierMove.position.x - 500.0f * Time.deltaTime;
-                soldierMove.localPosition = new Vector3(distSoldier, 30.0f, 0.0f);
+                soldierMove.localPosition = new Vector3(distSoldier, 0.0f, 0.0f);
 
                 yield return new WaitForEndOfFrame();
             }
