@@ -85,6 +85,10 @@ namespace LorriFen.Galdano
             }
             finishCorrutine = true;
             toActiveJester.SetActive(true);
+            if (_jesterCircusAnim == null)
+            {
+                _jesterCircusAnim = toActiveJester.GetComponentInChildren<Animator>();
+            }
             _jesterParent.SetActive(false);
             _jesterCircusAnim.Play("JesterJuggler");
 
