@@ -147,6 +147,9 @@ namespace LorriFen.Galdano
 			CancelInvoke();
 			_animEffect.gameObject.SetActive(false);
 			transform.SetParent(_parent);
+			_rigi.isKinematic = true;
+			_rigi.velocity = Vector2.zero;
+			_rigi.angularVelocity = 0f;
 			gameObject.SetActive(false);
 			_subState = 1; 
 			_state = IDLE;
