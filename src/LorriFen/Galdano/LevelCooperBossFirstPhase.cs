@@ -72,8 +72,8 @@ namespace LorriFen.Galdano
             // portal 1 and portal 3. This needs at least four portal words.
             _portals[0].init(portalsWords[2], actionAfterPortal);
             _portals[1].init(portalsWords[3], actionAfterPortal);
-            _portals[2].init(portalsWords[1], actionAfterPortal);
-            _portals[3].init(portalsWords[0], actionAfterPortal);        
+            _portals[2].init(portalsWords[0], actionAfterPortal);
+            _portals[3].init(portalsWords[1], actionAfterPortal);        
         }
 
         private void resetLevel(WordsLevel level)
