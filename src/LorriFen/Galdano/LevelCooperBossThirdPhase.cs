@@ -170,6 +170,7 @@ namespace LorriFen.Galdano
                 if (platforms[i].line.position.x > startInidicador.position.x && _inSecondLineLoop)
                 {
                     Vector3 posRepeatPlatform = (i == 0) ? platforms[1].startLineIndicator.position : platforms[0].startLineIndicator.position;
+                    posRepeatPlatform.x -= platforms[i].endLineIndicator.position.x - platforms[i].line.position.x;
                     posRepeatPlatform.y = platforms[i].line.transform.position.y;
                     posRepeatPlatform.z = platforms[i].line.transform.position.z;
                     platforms[i].line.transform.position = posRepeatPlatform;
@@ -208,6 +209,7 @@ namespace LorriFen.Galdano
                 if (secondLines[i].line.position.x > startInidicador.position.x && _inSecondLineLoop)
                 {
                     Vector3 posRepeatLine = (i == 0) ? secondLines[1].startLineIndicator.position : secondLines[0].startLineIndicator.position;
+                    posRepeatLine.x -= secondLines[i].endLineIndicator.position.x - secondLines[i].line.position.x;
                     posRepeatLine.y = secondLines[i].line.transform.position.y;
                     posRepeatLine.z = secondLines[i].line.transform.position.z;
                     secondLines[i].line.transform.position = posRepeatLine;
