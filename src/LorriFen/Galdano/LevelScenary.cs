@@ -162,26 +162,30 @@ namespace LorriFen.Galdano
         /// </summary>
         public void deleteScenaryObjectsInEditorMode()
         {
-            // Nothing has been placed yet, so the spots are not cleaned either.
-            if (_placedObjects == null) return;
-
-            for (int i = 0; i < _placedObjects.Length; i++)
+            // When nothing has been tracked yet, only the spots are cleaned.
+            if (_placedObjects != null)
             {
-                if (_placedObjects[i] == null) continue;
+                for (int i = 0; i < _placedObjects.Length; i++)
+                {
+                    if (_placedObjects[i] == null) continue;
 
-                DestroyImmediate(_placedObjects[i].gameObject);
+                    DestroyImmediate(_placedObjects[i].gameObject);
+                }
             }
 
             _objectsLoaded = false;
 
-            // Uses the objectSpots property, so _objectSpots must already be filled at this point.
-            for (int i = 0; i < objectSpots.Length; i++)
+            // Uses the objectSpots property; nothing is cleaned if _objectSpots is not filled yet.
+            if (objectSpots != null)
             {
-                if (objectSpots[i] == null) continue;
+                for (int i = 0; i < objectSpots.Length; i++)
+                {
+                    if (objectSpots[i] == null) continue;
 
-                // Also removes leftover children under the spots that were not tracked in
-                // _placedObjects.
-                objectSpots[i].destroyChilds();
+                    // Also removes leftover children under the spots that were not tracked in
+                    // _placedObjects.
+                    objectSpots[i].destroyChilds();
+                }
             }
         }
     }
