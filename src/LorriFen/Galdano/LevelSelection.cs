@@ -17,6 +17,7 @@ namespace LorriFen.Galdano
 		public GameObject mainPanel;
 
 		private bool _isInit = false;
+		private bool _hasStarted = false;
 
 		void Awake () {
 			_control = new Control ();
@@ -29,6 +30,7 @@ namespace LorriFen.Galdano
 		/// </summary>
 		void Start () {
 			_isInit = true;
+			_hasStarted = true;
 			int scenesCount = SceneManager.sceneCountInBuildSettings;
 			ButtonLevel[] buttons = GetComponentsInChildren<ButtonLevel> ();
 
@@ -45,7 +47,7 @@ namespace LorriFen.Galdano
 				GameObject tempButton = buttons[i].gameObject;
 				tempButton.transform.parent = transform;
 				tempButton.transform.localScale = Vector3.one;
-				buttons[i].init (i, SceneManager.GetSceneByBuildIndex (i).name, true);
+				buttons[i].init (i, System.IO.Path.GetFileNameWithoutExtension (SceneUtility.GetScenePathByBuildIndex (i)), true);
 
 				buttons [i].gameObject.SetActive (true);
 			}
@@ -57,11 +59,11 @@ namespace LorriFen.Galdano
 		}
 
 		/// <summary>
-		/// The first OnEnable comes before Start while _isInit is still false, so the setup does
+		/// The first OnEnable comes before Start while _hasStarted is still false, so the setup does
 		/// not run twice.
 		/// </summary>
 		void OnEnable(){
-			if (_isInit) {
+			if (_hasStarted) {
 				Start ();
 			}
 		}

@@ -69,5 +69,11 @@ namespace UnityEngine.SceneManagement
 		{
 			return SceneManager.Build.IndexOf(Path.GetFileNameWithoutExtension(scenePath ?? ""));
 		}
+
+		/// <summary>The path of the scene at a build index ("Assets/Scenes/Name.unity"), empty when out of range.</summary>
+		public static string GetScenePathByBuildIndex(int buildIndex)
+		{
+			return buildIndex >= 0 && buildIndex < SceneManager.Build.Count ? "Assets/Scenes/" + SceneManager.Build[buildIndex] + ".unity" : "";
+		}
 	}
 }
