@@ -68,7 +68,10 @@ public class LeverageAI : ArtifactAI
 		_currentLeverageState = StateLeverage.LEVERAGE;
 		listObjectInLeverage[1].transform.position = _initPosBarrel;
 		_barrelRigi.isKinematic = true;
-		_anvil.GetComponent<Artifact>().enableAllColliders (true);
+		if(_anvil != null)
+		{
+			_anvil.GetComponent<Artifact>().enableAllColliders (true);
+		}
 
 
 	}
