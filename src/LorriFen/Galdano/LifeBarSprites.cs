@@ -74,6 +74,7 @@ namespace LorriFen.Galdano
 			// At zero hits the bar is not shown, even when called directly.
 			if(hit > 0)
 			{
+				StopAllCoroutines();
 				Color barCol = _sprite.color;
 				Color frameCol = _frame.color;
 				barCol.a = 1;
