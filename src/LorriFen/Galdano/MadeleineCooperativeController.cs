@@ -24,6 +24,7 @@ namespace LorriFen.Galdano
 		private Rigidbody2D _rigidBodyPota;
 		private bool _canTakeReceived;
 		private Vector3 _initPosition = Vector3.zero;
+		private Vector3 _initScale = Vector3.one;
 		private float _singToWalk = 1.0f;
 
 		public bool canTakeReceived { get { return _canTakeReceived; } }
@@ -31,12 +32,15 @@ namespace LorriFen.Galdano
 		private void Awake()
 		{
 			_initPosition = transform.position;
+			_initScale = transform.localScale;
 		}
 
 		public void init()
 		{
 			Debug.Log("<color=blue> Awake MadeleineCooperativeController </color>");	
 			transform.position = _initPosition;
+			transform.localScale = _initScale;
+			_singToWalk = 1.0f;
 			moveLineMadeleine.setEntity(gameObject);
 			moveLineMadeleine.setMoveLine(true);
 			_animMadeleine = GetComponentInChildren<Animator>();
@@ -67,7 +71,7 @@ namespace LorriFen.Galdano
 			// direction is not derived from the target, so a target behind her is never reached.
 			while (_distanceToDestination > 5.0f) 
 			{
-				float _dis = transform.position.x + 300.0f* _singToWalk * Time.deltaTime;
+				float _dis = transform.position.x + Mathf.Min(300.0f * Time.deltaTime, _distanceToDestination) * _singToWalk;
 				transform.position = new Vector3(_dis, transform.position.y,transform.position.z);
 				_distanceToDestination = Mathf.Abs(_currentWord.position.x - transform.position.x);
 				yield return new WaitForEndOfFrame();

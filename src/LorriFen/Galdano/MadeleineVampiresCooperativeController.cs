@@ -141,7 +141,7 @@ namespace LorriFen.Galdano
 			
 			while (_distanceToDestination > 5.0f) 
 			{
-				float _dis = transform.position.x + 300.0f* _singToWalk * Time.deltaTime;
+				float _dis = transform.position.x + Mathf.Min(300.0f * Time.deltaTime, _distanceToDestination) * _singToWalk;
 				transform.position = new Vector3(_dis, transform.position.y,transform.position.z);
 				_distanceToDestination = Mathf.Abs(_currentWord.position.x - transform.position.x);
 				yield return new WaitForEndOfFrame();
