@@ -178,7 +178,14 @@ public class MasambaRunner : MonoBehaviour
         // rejects the attack because the state is already JUMP.
         if (_control.detectButtonDown(6))
         {            
-            startJump();
+            if (_jumpEnabled && _masambaStates == MasambaStates.JUMP)
+            {
+                startDoubleJump();
+            }
+            else
+            {
+                startJump();
+            }
         }
         if (_canAttack && _control.detectButtonDown(3))
         {
