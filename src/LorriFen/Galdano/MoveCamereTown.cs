@@ -203,8 +203,9 @@ namespace LorriFen.Galdano
         {
             WaitForFixedUpdate waitFixedUpdate = new WaitForFixedUpdate();
             Vector3 startPosition = transform.position;
-            // Stored in a field, so a second zoom started before this one finishes replaces the
-            // callback.
+            float startSize = _componentCamera.orthographicSize;
+            // Also stored in a field; each zoom still calls the callback it was given when it
+            // ends.
             _actionFinalZoom = actionFunction;
             int count = 0;
 
@@ -222,8 +223,8 @@ namespace LorriFen.Galdano
                 // the camera arrives after 50 ticks. Past 1 the blend clamps at the target, so the
                 // loop always ends.
                 transform.position = Vector3.Lerp(startPosition, targetPosition, count * speedIn * Time.deltaTime);
-                // Shrinks the view size by a fixed amount every tick; it only comes back to where
-                // it was if the return leg takes the same number of ticks.
+                // Shrinks the view size by a fixed amount every tick; it is set back to where it
+                // was when the return leg ends.
                 if (zoomIn) _componentCamera.orthographicSize -= velOrtChange;
                 yield return waitFixedUpdate;
             }
@@ -240,6 +241,7 @@ namespace LorriFen.Galdano
                 if (zoomIn) _componentCamera.orthographicSize += velOrtChange;
                 yield return waitFixedUpdate;
             }
+            if (zoomIn) _componentCamera.orthographicSize = startSize;
 
             _player.setCanMove(true);
             _movementEnabled = true;
@@ -247,7 +249,7 @@ namespace LorriFen.Galdano
             isHorizontal = horizontal;
             isVertical = vertical;
 
-            if (actionFunction != null)  _actionFinalZoom();
+            if (actionFunction != null)  actionFunction();
 
         }
 
