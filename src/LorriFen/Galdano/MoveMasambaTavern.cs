@@ -18,8 +18,9 @@ namespace LorriFen.Galdano
 
         public void beganCorrutine()
         {
-            // Only stores the end x. The movement coroutine has to be started separately.
+            // Stores the end x and starts the movement coroutine.
             _initPosX = transform.position.x + 1380;
+            StartCoroutine(moveMasamba());
         }
 
         private IEnumerator moveMasamba()
