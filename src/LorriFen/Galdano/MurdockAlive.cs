@@ -107,14 +107,14 @@ namespace LorriFen.Galdano
             // horizontal one at most once per full period.
             WaitForSeconds waitForSeconds = new WaitForSeconds(shakePeriod / 2);
             
-            // The shake is centred on the parent of this object, not on the camera's own position.
-            Vector3 initialPosition = transform.parent.transform.position;        
+            // The shake is centred on the camera's own position.
+            Vector3 initialPosition = Camera.main.transform.position;        
           
             float endTime = Time.time + duration;
             int directionX = 1;
             int directionY = 1;
             Vector3 translation = Vector3.zero;
-            // z is taken from the parent, so the camera is moved onto the parent's z.
+            // z is taken from the camera, so the camera keeps its own depth.
             translation.z = initialPosition.z;
             // Starting at 0 means the first step always sets a horizontal offset.
             float nextHorizontalShakeTime = 0;
@@ -131,10 +131,11 @@ namespace LorriFen.Galdano
 
                     
                 }
-                // The camera is left at the last offset. It is not put back when the quake ends.
+                // The camera is put back at its starting position when the quake ends.
                 Camera.main.transform.position = translation;
                 yield return waitForSeconds;
             }
+            Camera.main.transform.position = initialPosition;
         }
 
         private class EarthquakeInfo
