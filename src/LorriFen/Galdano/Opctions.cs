@@ -77,6 +77,7 @@ namespace LorriFen.Galdano
 		private void processingText(string message1, string message2)
 		{
 			_componentTextMesh1.text = string.Empty;
+			_tempComponetTextMesh1.gameObject.SetActive(true);
 			_tempComponetTextMesh1.text = string.Empty;
 			_tempMessage = message1.Split(" "[0]);
 			for (int i = 0; i < _tempMessage.Length; i++)
@@ -91,6 +92,7 @@ namespace LorriFen.Galdano
 			}
 			_tempComponetTextMesh1.gameObject.SetActive(false);
 			_componentTextMesh2.text = string.Empty;
+			_tempComponetTextMesh2.gameObject.SetActive(true);
 			_tempComponetTextMesh2.text = string.Empty;
 			_tempMessage = message2.Split(" "[0]);
 			for (int i = 0; i < _tempMessage.Length; i++)
