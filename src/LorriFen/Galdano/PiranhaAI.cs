@@ -80,9 +80,14 @@ namespace LorriFen.Galdano
 				break;
 
 			case WordEntityState.ATTACK:
-				// HURT is only reachable from ATTACK, and no HURT case exists here, so a hurt
-				// piranha has no accepted way out.
+				// HURT is only reachable from ATTACK.
 				if (newState == WordEntityState.IDLE || newState == WordEntityState.HURT || newState == WordEntityState.DYING) {
+					return true;
+				}
+				break;
+
+			case WordEntityState.HURT:
+				if (newState == WordEntityState.IDLE || newState == WordEntityState.DYING) {
 					return true;
 				}
 				break;
