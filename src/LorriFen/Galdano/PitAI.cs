@@ -139,8 +139,9 @@ namespace LorriFen.Galdano {
 		private void goblinInBottom (bool isTrigger, bool onEnter, GameObject hitObject, int colliderIndex) {
 
 			if (hitObject.tag == "WordEntity"){
-				this._goblinReference = hitObject.GetComponentInParent<HobgoblinAI> ();
-				if (!!this._goblinReference) {
+				HobgoblinAI goblin = hitObject.GetComponentInParent<HobgoblinAI> ();
+				if (!!goblin) {
+					this._goblinReference = goblin;
 					Debug.Log ("<color=red>goblinInBottom</color>");
 					this._goblinReference.fallInBottom ();
 					this._goblinInBottom = true;
