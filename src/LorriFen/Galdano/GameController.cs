@@ -611,7 +611,7 @@ namespace LorriFen.Galdano {
         /// Returns bare members with no braces; the caller must wrap them in an object.
         /// </summary>
         public string dataSettings() {
-            return string.Format( "\"MusicVol\": {0}, \"EffectVol\": {1}, \"MusicLevel\": {2}, \"EffectLevel\": {3}, \"InvertY\": {4}",
+            return string.Format( System.Globalization.CultureInfo.InvariantCulture, "\"MusicVol\": {0}, \"EffectVol\": {1}, \"MusicLevel\": {2}, \"EffectLevel\": {3}, \"InvertY\": {4}",
                 SoundController.Instance.volMusic, SoundController.Instance.volEffect, SoundController.Instance.musicLevel, SoundController.Instance.effectLevel, instance.axisInverted.ToString().ToLower() );
         }
 

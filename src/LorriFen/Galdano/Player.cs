@@ -518,8 +518,8 @@ namespace LorriFen.Galdano
             string canShowQuest = GlobalValues.getBool(ConstValues.CAN_SHOW_QUEST).ToString().ToLower();
             // Placeholders 6 and 7 are swapped relative to the argument order: {7} is canShowQuest
             // and {6} is modeTown. Booleans are lowercased to be valid JSON. Floats are written
-            // with the current culture, so a comma decimal separator would produce invalid JSON.
-            return string.Format("\"Player\": {{\"health\": {0}, \"speed\": {1}, \"JUMP_POWER\": {2}, \"positionX\": {3}, \"positionY\": {4} , \"positionZ\": {5}, \"canShowQuest\": {7}, \"modeTown\": {6}}}",
+            // with the invariant culture, so the decimal separator is always a dot.
+            return string.Format(System.Globalization.CultureInfo.InvariantCulture, "\"Player\": {{\"health\": {0}, \"speed\": {1}, \"JUMP_POWER\": {2}, \"positionX\": {3}, \"positionY\": {4} , \"positionZ\": {5}, \"canShowQuest\": {7}, \"modeTown\": {6}}}",
                 _health, _speed, JUMP_POWER, transform.position.x, transform.position.y, transform.position.z, _modeTown.ToString().ToLower(), canShowQuest);
         }
 

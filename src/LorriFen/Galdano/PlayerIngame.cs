@@ -2066,7 +2066,7 @@ namespace  LorriFen.Galdano
 		public string data(){
 			// Builds a name-keyed record with health, speed, jump power, position and town mode;
 			// modeTown is lowercased to read as a boolean literal.
-			return string.Format("\"{0}\": {{\"health\": {1}, \"speed\": {2}, \"JUMP_POWER\": {3}, \"positionX\": {4}, \"positionY\": {5}, \"modeTown\": {6}}}", this.name, _health, _speed, JUMP_POWER, transform.position.x, transform.position.y, _modeTown.ToString().ToLower());
+			return string.Format(System.Globalization.CultureInfo.InvariantCulture, "\"{0}\": {{\"health\": {1}, \"speed\": {2}, \"JUMP_POWER\": {3}, \"positionX\": {4}, \"positionY\": {5}, \"modeTown\": {6}}}", this.name, _health, _speed, JUMP_POWER, transform.position.x, transform.position.y, _modeTown.ToString().ToLower());
 		}
 
 		public override bool canStartSniperMode(){

@@ -143,10 +143,10 @@ namespace LorriFen.Galdano{
 		public string data(){
 			string data;
 			if (_ambientAudioS.clip != null) {
-				data = string.Format ("\"{0}\": {{\"currentRoom\": \"{1}\", \"cameraHorizontal\": {2}, \"cameraVertical\": {3} , \"cameraPosX\": {4} , \"cameraPosY\": {5}, \"music\": \"{6}\" , \"ambientSound\": \"{7}\" ,", 
+				data = string.Format (System.Globalization.CultureInfo.InvariantCulture, "\"{0}\": {{\"currentRoom\": \"{1}\", \"cameraHorizontal\": {2}, \"cameraVertical\": {3} , \"cameraPosX\": {4} , \"cameraPosY\": {5}, \"music\": \"{6}\" , \"ambientSound\": \"{7}\" ,", 
 					name, currentRoom.name, _moveCameraTown.isHorizontal.ToString().ToLower(), _moveCameraTown.isVertical.ToString().ToLower(), _gameController.mainCamera.transform.position.x, _gameController.mainCamera.transform.position.y, _musicAudioS.clip ==  null ? "null" : _musicAudioS.clip.name, _ambientAudioS.clip.name);
 			} else {
-				data = string.Format ("\"{0}\": {{\"currentRoom\": \"{1}\", \"cameraHorizontal\": {2}, \"cameraVertical\": {3} , \"cameraPosX\": {4} , \"cameraPosY\": {5}, \"music\": \"{6}\" , \"ambientSound\": \"{7}\" ,", 
+				data = string.Format (System.Globalization.CultureInfo.InvariantCulture, "\"{0}\": {{\"currentRoom\": \"{1}\", \"cameraHorizontal\": {2}, \"cameraVertical\": {3} , \"cameraPosX\": {4} , \"cameraPosY\": {5}, \"music\": \"{6}\" , \"ambientSound\": \"{7}\" ,", 
 					name, currentRoom.name, _moveCameraTown.isHorizontal.ToString().ToLower(), _moveCameraTown.isVertical.ToString().ToLower(), _gameController.mainCamera.transform.position.x, _gameController.mainCamera.transform.position.y, _musicAudioS.clip ==  null ? "null" : _musicAudioS.clip.name, "null");
 			}
 
@@ -165,12 +165,12 @@ namespace LorriFen.Galdano{
 			// ItemsReferencia is written only when items exist. Each item holds its parent's name
 			// and its local position.
 			if(_itemsWorld != null && _itemsWorld.Length != 0){
-				data += string.Format(", \"ItemsReferencia\": {{ \"{0}\": {{ \"parent\": \"{1}\", \"positionX\": {2}, \"positionY\": {3}}}",
+				data += string.Format(System.Globalization.CultureInfo.InvariantCulture, ", \"ItemsReferencia\": {{ \"{0}\": {{ \"parent\": \"{1}\", \"positionX\": {2}, \"positionY\": {3}}}",
 					_itemsWorld[0].name, _itemsWorld[0].transform.parent.name, _itemsWorld[0].transform.localPosition.x, _itemsWorld[0].transform.localPosition.y);
 				if (_itemsWorld.Length > 1) {
 					for (int a = 1; a < _itemsWorld.Length; a++) {
 						data += ",";
-						data += string.Format("\"{0}\": {{ \"parent\": \"{1}\", \"positionX\": {2}, \"positionY\": {3}}}",
+						data += string.Format(System.Globalization.CultureInfo.InvariantCulture, "\"{0}\": {{ \"parent\": \"{1}\", \"positionX\": {2}, \"positionY\": {3}}}",
 					_itemsWorld[a].name, _itemsWorld[a].transform.parent.name, _itemsWorld[a].transform.localPosition.x, _itemsWorld[a].transform.localPosition.y);
 					}
 				}
