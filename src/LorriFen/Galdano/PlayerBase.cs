@@ -1080,8 +1080,7 @@ namespace LorriFen.Galdano
         {
 
             Debug.Log("mover al player inhabilitado corriendo");
-            // The player is turned to face the target first, because the coroutine moves it in the
-            // facing direction.
+            // The player is turned to face the target first, so it runs facing the way it moves.
             if (((this.transform.position.x > pos.x) && !_isLeft) || ((this.transform.position.x < pos.x) && _isLeft))
             {
                 this.setFlip();
@@ -1092,17 +1091,16 @@ namespace LorriFen.Galdano
 
         private IEnumerator startMovingToPoint(Vector3 pos)
         {
-            // The short wait lets the flip take effect before the direction is read.
+            // The short wait lets the flip take effect before the run starts.
             yield return new WaitForSeconds(0.1f);
             this.showRunAnimInCoroutine();
 
             float deltaDistance = this.transform.position.x - pos.x;
-            int direction = this._isLeft ? -1 : 1;
+            int direction = deltaDistance > 0 ? -1 : 1;
 
-            // The loop runs while the player is left of the target and stops once it passes it,
-            // moving 200 units per second; for example, 60 fps gives about 3.3 units per frame. If
-            // the player starts to the right of the target, the loop never runs.
-            while (deltaDistance <= 0)
+            // The loop moves the player toward the target and stops once it passes it,
+            // moving 200 units per second; for example, 60 fps gives about 3.3 units per frame.
+            while (deltaDistance * direction <= 0)
             {
                 if (this._isDying)
                 {
