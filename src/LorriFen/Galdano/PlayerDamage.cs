@@ -139,6 +139,7 @@ public class PlayerDamage : MonoBehaviour
 				
 				SystemEffects.instance.showEffect(transform, damageType, _soundController.volEffect);
 				_player.sniperMode.enabled = false;
+				Invoke("stopVibration",.5f);
 				
 				this.enabled = false;
 			}
@@ -257,6 +258,7 @@ public class PlayerDamage : MonoBehaviour
 		
 		this.enabled = false;
 		_control.setVibration(0.5f);
+		Invoke("stopVibration",.5f);
 	}
 	
 	protected void damageWithoutAnimation()

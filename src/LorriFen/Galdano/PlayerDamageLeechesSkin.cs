@@ -196,8 +196,9 @@ namespace LorriFen.Galdano
 				}
 			}
 			// Vibration runs on every path that reaches the end, including a death; the early
-			// returns skip it.
+			// returns skip it. After a death no damage animation stops it, so it is stopped here.
 			_control.setVibration(0.5f);
+			if(_player.health < 1) Invoke("stopVibration", .5f);
 		}
 
 		public WordEntity.Element lastDamageType
