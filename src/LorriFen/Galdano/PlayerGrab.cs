@@ -142,6 +142,12 @@ namespace LorriFen.Galdano
 		public void resetToChangeRoom ()
 		{
 			_player.transform.parent = null;
+			if (_isHanging) {
+				_canImpulse = false;
+				_isHanging = false;
+				_direction = 1;
+				_player.canJump = true;
+			}
 			fallPlatform (string.Empty);
 			// The player is moved to y = -400, keeping x, and is released from any parent so
 			// gravity acts again.
@@ -191,6 +197,7 @@ namespace LorriFen.Galdano
 						float distanceRight = 	Vector3.Distance (transform.position, originRight.position);
 						if (distanceLeft > distanceRight) {
 							_pointGrab = originRight;
+							_direction = 1;
 						} else {
 							_pointGrab = originLeft;
 							_direction = -1;
