@@ -340,6 +340,7 @@ namespace LorriFen.Galdano
 
 		private void activateActionZone() {
 			_currentActionZone.activateActionZone(true);
+			_processFinalized = true;
 			_process.cancelAnimations();
 		}
 
@@ -502,8 +503,10 @@ namespace LorriFen.Galdano
 			// _processFinalized is true only if the hold process completed before the animation
 			// ended, so an interrupted use keeps the item.
 			if(_processFinalized) {
-				_currentHandEquipment.activateUse(_wordDetected);
-				discardHandEquipment();
+				if(_currentActionZone == null) {
+					_currentHandEquipment.activateUse(_wordDetected);
+					discardHandEquipment();
+				}
 
 				_processFinalized = false;
 			}
