@@ -529,6 +529,10 @@ namespace LorriFen.Galdano
             // Restores the fixed 315 degree slide angle that the final jump's spin changed.
             transform.eulerAngles = new Vector3(0, 0, 315);
             _finalJumpEnabled = false;
+            if (_winTower) {
+                _winTower = false;
+                GlobalValues.set(ConstValues.CAN_PAUSE, true);
+            }
             _tutorialSpot.enabled = false;
             _tutorialSpotBig.enabled = false;
             _tutorialSpotBig.transform.localScale = _initTutorialSize;
