@@ -104,7 +104,7 @@ namespace LorriFen.Galdano
 		{
 			if (tuto == "dash")
 			{
-				_tutorialCreator.createTutorial(_atlasController.getKeySprite("Dash"), " = Dash", null, -50, 0, 0);
+				_tutorialCreator.createTutorial(AtlasController.instance.getKeySprite("Dash"), " = Dash", null, -50, 0, 0);
 				// Starts at full alpha, waits 5 seconds, then fades to zero and hides the tutorial
 				// object.
 				StartCoroutine(fadeAlphaTransition(true, 2, _rendererTutorial, 5));
@@ -259,7 +259,7 @@ namespace LorriFen.Galdano
 						    _tutoUse = true;
 							_useIsAction = true;
                         }
-                        else
+                        else if (!_tutoJump)
                         {
                             // Clears the Use hint before adding Jump, so both are not shown
                             // together.
@@ -410,6 +410,7 @@ namespace LorriFen.Galdano
                     _tutorialCreator.removeTutorials();
 					_useIsAction = false;
                     _tutoUse = false;
+                    _tutoJump = false;
                 break;
 
                 case "TutorialDrop":
@@ -506,6 +507,7 @@ namespace LorriFen.Galdano
 				tutorial.SetActive(false);
 				_tutorialCreator.removeTutorials();
 				_tutoCrossbow = false;
+				_crossbowOnce = false;
 			}
 		}
 
