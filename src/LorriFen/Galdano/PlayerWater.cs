@@ -40,8 +40,8 @@ namespace LorriFen.Galdano{
 			_rigi = GetComponent<Rigidbody2D> ();
 			// AddComponent runs each component's Awake immediately, so these come after _rigi and
 			// _animator are assigned.
-			_flip = gameObject.AddComponent<Flip> ();
 			_animator = GetComponentInChildren<Animator> ();
+			_flip = gameObject.AddComponent<Flip> ();
 
 			_playerDash = gameObject.AddComponent<PlayerDash> ();
 			_playerAppear = gameObject.AddComponent<PlayerAppear> ();
@@ -75,7 +75,7 @@ namespace LorriFen.Galdano{
 
 		void Start () {
 			_processButtons.initialize ();
-			// Subscribes to a static event; nothing here unsubscribes it.
+			// Subscribes to a static event; Player.OnDestroy unsubscribes it.
 			MenuActions.PauseEvent += pauseActivated;
 		}
 
