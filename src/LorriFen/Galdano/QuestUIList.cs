@@ -91,9 +91,12 @@ namespace LorriFen.Galdano
                 // Moves the highlight to a row that will stay before this one is destroyed.
                 if (transform.childCount > 1)
                 {
+                    unSelectQuest(_selectQuest);
                     if (_questUIObj.transform.GetSiblingIndex() == 0)
                     {
                         selectQuest(1);
+                        // Row 1 moves up to index 0 once the removed row is gone.
+                        _selectQuest = 0;
                     }
                     else
                     {
