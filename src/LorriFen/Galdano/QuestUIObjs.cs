@@ -451,9 +451,12 @@ namespace LorriFen.Galdano
                     if (questGO.transform.GetSiblingIndex() == 0)
                     {
                         setCurretnTextObjective(transform.GetChild(1));
+                        // The selected quest 1 moves up to index 0 once this one is gone.
+                        _selectQuest = 0;
                     }
                     else
                     {
+                        questGO.transform.SetParent(null);
                         setCurretnTextObjective(transform.GetChild(0));
                     }
                 }
