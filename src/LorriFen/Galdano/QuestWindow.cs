@@ -122,6 +122,13 @@ namespace LorriFen.Galdano
                 index++;
             }
 
+            // With no row shown the window closes, as it does when no quest is available.
+            if (_listItems.Count == 0)
+            {
+                close(string.Empty);
+                return;
+            }
+
             if (!onSelectDefault)
             {
                 // Without a preselected quest the first row is turned on; this is pool row 0,
