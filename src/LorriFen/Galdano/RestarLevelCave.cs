@@ -26,7 +26,7 @@ public class RestarLevelCave : MonoBehaviour
 	// Use this for initialization
 	void Start () {
         // Fixed size 8: a skeleton with more than 8 children overflows the array. With fewer,
-        // restarLevel hits null entries, because it loops over the full length.
+        // restarLevel skips the empty entries.
         _childSkeleton = new GameObject[8];
         _transformChild = new Vector2[8];
         int index = 0;
@@ -111,6 +111,7 @@ public class RestarLevelCave : MonoBehaviour
 
         for (int i = 0; i < _transformChild.Length; i++)
         {
+            if (_childSkeleton[i] == null) continue;
             _childSkeleton[i].transform.localPosition = _transformChild[i];
             _childSkeleton[i].GetComponent<Rigidbody2D>().velocity = Vector2.zero;
         }
