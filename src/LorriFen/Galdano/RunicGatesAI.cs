@@ -86,7 +86,7 @@ namespace LorriFen.Galdano {
 				Debug.LogError ("No se puede abrir un rune locks con indice mayor a los inicializados.");
 				return;
 			}
-			if (!this._runeLocks [index].activeSelf) {
+			if (!this._runeLocks [index].activeSelf || this._disableList.Contains (index)) {
 				return;
 			}
 
