@@ -244,7 +244,7 @@ namespace LorriFen.Galdano
 		
 		public void enablePlayerSniperMode(bool enable)
 		{
-			_playerRunner.enableSniperMode(true);
+			_playerRunner.enableSniperMode(enable);
 		}
 		public virtual void restartLevelByFalling()
 		{
