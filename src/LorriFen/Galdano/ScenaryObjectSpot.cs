@@ -63,8 +63,8 @@ namespace LorriFen.Galdano
                 _indicator.initialize(ScenePositionIndicator.SymbolColor.Yellow,false);
             }
 
-            // Every component except Transform and this script is destroyed, so the prefab's
-            // visuals stay only as the placed object.
+            // Every component except Transform, the position indicator and this script is destroyed,
+            // so the prefab's visuals stay only as the placed object.
             Component[] components = GetComponents<Component>();
             
             for (int i = 0; i < components.Length; i++)
@@ -74,6 +74,7 @@ namespace LorriFen.Galdano
                 if (components[i] == null) continue;
 
                 if (!(components[i] is Transform) &&
+                    !(components[i] is ScenePositionIndicator) &&
                     !(components[i] is ScenaryObjectSpot))
                 {
                     DestroyImmediate(components[i]);
