@@ -7,18 +7,19 @@ namespace LorriFen.Galdano
     {
 
         AudioSource _audioSource;
+        float _baseVolume;
         
         // Use this for initialization
         void Awake()
         {
             _audioSource = GetComponent<AudioSource>();            
+            _baseVolume = _audioSource.volume;
         }
 
         void OnEnable()
         {
-            // This multiplies, so each enable scales the volume down again; with volEffect at 0.5,
-            // two enables leave a quarter of the volume.
-            _audioSource.volume *= SoundController.Instance.volEffect;
+            // Scale the volume from its initial value, so repeated enables give the same result.
+            _audioSource.volume = _baseVolume * SoundController.Instance.volEffect;
         }
     }
 }
