@@ -127,9 +127,11 @@ public class Sheryan2Controller : MonoBehaviour
         activateRain(false);
 
         // We detect the Murdock`s anthem statement
+        aqueductCol.triggerEventHandler -= collidedWithBall;
         aqueductCol.triggerEventHandler += collidedWithBall;
-        // Both handlers are added on each initialize and never removed in finalice, so repeated
-        // initializations stack duplicate calls.
+        // Both handlers are removed before being added on each initialize, so repeated
+        // initializations keep a single binding.
+        beamMurdock.triggerEventHandler -= beamDetectEnemy;
         beamMurdock.triggerEventHandler += beamDetectEnemy;
 
         _listSoldier = new List<AutonomousEntity>();
@@ -147,6 +149,7 @@ public class Sheryan2Controller : MonoBehaviour
         for (int i = 0; i < _listSoldier.Count; i++)
         {
             // Each death respawns the soldier through setMonsterPosition while rebirth is allowed.
+            _listSoldier[i].deadEvent -= setMonsterPosition;
             _listSoldier[i].deadEvent += setMonsterPosition;
         }
     }
