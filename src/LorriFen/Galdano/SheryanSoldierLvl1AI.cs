@@ -45,6 +45,8 @@ namespace LorriFen.Galdano
 			// The teleporter sensor stays active only when instanceParameters is exactly "enable".
 			if (this._entity.instanceParameters != "enable") {
 				this._teleporterSensor.SetActive (false);
+			} else {
+				this._teleporterSensor.SetActive (true);
 			}
 		}
 
