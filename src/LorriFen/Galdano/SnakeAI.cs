@@ -25,9 +25,9 @@ namespace LorriFen.Galdano
 				if( proposeNextState ( WordEntityState.DYING , 1 ) )
 				{
 					_entity.setHitPointsToZero();
-					// hitEntity defaults to null, so an earth hit passed without a hitEntity
-					// reaches finalize on null.
-					hitEntity.finalize();
+					// hitEntity defaults to null, so it is only finalized when one is supplied.
+					if ( hitEntity != null )
+						hitEntity.finalize();
 				}
 		}
 		
