@@ -154,6 +154,7 @@ namespace LorriFen.Galdano
 				_rainSoil		 = false;
 				_sunSoil		 = false;
 				_canDoDamage	 = false;
+				_finalStep       = false;
 			}
 			else if (_entity.word.level.currentEnvironment.elementalAttackStrength[0] == WordEntity.Element.WATER && _normalSoil )
 			{
