@@ -158,9 +158,7 @@ namespace LorriFen.Galdano
         /// </summary>
         static public void init()
         {
-            // Only the constants added below can be looked up. Others, such as COUNTER,
-            // ATTACK_HAND, TORCH_USING, HAIMRIK_HANGING_IDLE, SWIN_IDLE_ITEM and SWIN_SLOW_ITEM,
-            // resolve to null.
+            // Only the constants added below can be looked up. Any other hash resolves to null.
             _listNames = new Dictionary<int, string>();
             _listNames.Add(getHash(USE), USE); 
             _listNames.Add(getHash(RUN), RUN); 
@@ -263,6 +261,12 @@ namespace LorriFen.Galdano
             _listNames.Add(getHash(DEAD_3), DEAD_3);
             _listNames.Add(getHash(OPEN_PAUSE), OPEN_PAUSE); 
             _listNames.Add(getHash(OPEN_SETTING), OPEN_SETTING); 
+            _listNames.Add(getHash(COUNTER), COUNTER);
+            _listNames.Add(getHash(ATTACK_HAND), ATTACK_HAND);
+            _listNames.Add(getHash(TORCH_USING), TORCH_USING);
+            _listNames.Add(getHash(HAIMRIK_HANGING_IDLE), HAIMRIK_HANGING_IDLE);
+            _listNames.Add(getHash(SWIN_IDLE_ITEM), SWIN_IDLE_ITEM);
+            _listNames.Add(getHash(SWIN_SLOW_ITEM), SWIN_SLOW_ITEM);
         }
     }
 }
