@@ -335,7 +335,7 @@ namespace LorriFen.Galdano
 		}
 
 		/// <summary>
-		/// Torch or lamp only burns Witter if oil was stained first; otherwise he laughs.
+		/// The torch only burns Witter if oil was stained first; otherwise he laughs.
 		/// </summary>
 		public void burnOil()
 		{

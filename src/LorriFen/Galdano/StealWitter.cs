@@ -123,7 +123,7 @@ namespace LorriFen.Galdano
 			}
 			else if(_entity == lamp.entitiesData[0].entity) //tirar aceite de lampara 
 			{
-				_levelWitter.burnOil();
+				_levelWitter.stainOil();
 				_sound.play(WordEntityState.APPEAR);
 			}
 			else
