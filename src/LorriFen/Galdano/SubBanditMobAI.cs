@@ -32,7 +32,7 @@ namespace LorriFen.Galdano
 
             // Only entities with at least four sensors get the coin handler on sensor 2 and the
             // chase limit on sensor 3.
-            if (_entity.sensor.Length > 2)
+            if (_entity.sensor.Length > 3)
             {
                 _entity.sensor[2].triggerEventHandler = triggerWithCoin;
                 _entity.sensor[3].triggerEventHandler = finishChase;
