@@ -53,9 +53,9 @@ namespace LorriFen.Galdano
 				mainPlayer.activeDown(false);
 				mainPlayer.activeAttack(false);
 				mainPlayer.activeFlip(false);
-				// The sniper state is saved before it is turned off, so switching back to the main
-				// hero can bring it back.
-				_sniperModeEnabled = mainPlayer.sniperMode.enabled;
+				// The sniper state saved at the switch is kept before it is turned off, so switching
+				// back to the main hero can bring it back.
+				_sniperModeEnabled = _sniperModeEnabled || mainPlayer.sniperMode.enabled;
 				mainPlayer.activeSniperMode(false);
 				mainPlayer.activeThrow(false);
 
