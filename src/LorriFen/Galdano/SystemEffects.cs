@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 
 using UnityEngine;
@@ -120,9 +121,8 @@ public class SystemEffects : MonoBehaviour {
 
         _currentEffect.GetComponent<Animator>().Play(elementType.ToString(), 0, 0);
 
-        // After 0.5 s only the latest effect is hidden; an earlier effect still active stays
-        // visible.
-        Invoke("resetEffect", 0.5f);
+        // After 0.5 s the effect shown by this call is hidden.
+        StartCoroutine(resetEffectLater(_currentEffect));
 
 
         return true;
@@ -131,6 +131,11 @@ public class SystemEffects : MonoBehaviour {
 
     private void resetEffect(){
         if(_currentEffect != null) _currentEffect.SetActive(false);
+    }
+
+    private IEnumerator resetEffectLater(GameObject effect){
+        yield return new WaitForSeconds(0.5f);
+        if(effect != null) effect.SetActive(false);
     }
 
 
