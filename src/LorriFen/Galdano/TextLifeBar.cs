@@ -110,7 +110,7 @@ namespace LorriFen.Galdano{
 		/// </summary>
 		/// <param name="currentHealth">Current health.</param>
 		private void updateWord (float currentHealth) {
-			// Exact float comparison: only exactly full health skips the color markup.
+			// Exact float comparison: exactly full health skips the color markup here.
 			if (currentHealth == _initialHealth) {
 				_textWord.text = _initialWord;
 				_text1 = _text2 = null;
@@ -121,6 +121,11 @@ namespace LorriFen.Galdano{
 			// letters 4–7 are faded. When health is 0 the index is 0 and the whole word is faded.
 			float indiceOfWord = (_numberLetters * currentHealth) / _initialHealth;
 			indiceOfWord = Mathf.RoundToInt(indiceOfWord);
+			if (indiceOfWord >= _numberLetters) {
+				_textWord.text = _initialWord;
+				_text1 = _text2 = null;
+				return;
+			}
 			
 			_textWord.text = "";
 			// Builds the string from right to left by prepending, so the color tag lands just
@@ -132,9 +137,8 @@ namespace LorriFen.Galdano{
 					_textWord.text = _initialWord[i] + _textWord.text;
 				}
 			}
-			// The closing tag is always appended, even if no opening tag was written. When the
-			// index equals _numberLetters, the split below finds no '&' and indexing texts[1]
-			// throws.
+			// The closing tag is always appended. The index is below _numberLetters here, so an
+			// opening tag was written and the split below finds the '&' markers.
 			_textWord.text += "</color>";
 
 			// ColorToHex wraps the alpha byte in '&' markers. The split separates text before
