@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.Events;
 
@@ -82,7 +83,7 @@ namespace LorriFen.Galdano
         void Update()
         {
             // Static NPCs never move, and walkers stop while a conversation can be shown.
-            if (_type == TypeNPC.STATIC || _conversationController.canShowConversation)
+            if (_type == TypeNPC.STATIC || (_conversationController != null && _conversationController.canShowConversation))
                 return;
 
             // Moves along local x each frame; a negative speed walks left.
@@ -210,7 +211,7 @@ namespace LorriFen.Galdano
         {
             // Builds a "name": {...} fragment for a parent object; the closing brace comes last,
             // after any conversations.
-            string json = string.Format("\"{0}\": {{\"type\": \"{1}\", \"lockWay\": {2}, \"speedToWalk\": {3}, \"active\": {4}, \"positionX\": {5}, \"positionY\": {6}, \"positionZ\": {7}",
+            string json = string.Format(CultureInfo.InvariantCulture, "\"{0}\": {{\"type\": \"{1}\", \"lockWay\": {2}, \"speedToWalk\": {3}, \"active\": {4}, \"positionX\": {5}, \"positionY\": {6}, \"positionZ\": {7}",
         name, _type, lockWay.ToString().ToLower(), speedToWalk, gameObject.activeSelf.ToString().ToLower(), transform.localPosition.x, transform.localPosition.y, transform.localPosition.z);
 
             if (_conversationController != null && _conversationController._listConversation.Count != 0)
