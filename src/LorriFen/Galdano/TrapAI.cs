@@ -16,6 +16,7 @@ namespace LorriFen.Galdano
         /// </summary>
         protected List<Player> _detectedPlayers;
         protected Player _playerComponent;
+        private Dictionary<Player, int> _effectorOverlaps = new Dictionary<Player, int>();
 
         protected float _attackRestTime = 1.0f;
 
@@ -58,6 +59,7 @@ namespace LorriFen.Galdano
             base.finalize();
 
             _detectedPlayers.Clear();
+            _effectorOverlaps.Clear();
             _playerComponent = null;
         }
 
@@ -85,6 +87,10 @@ namespace LorriFen.Galdano
 
                     if (onEnter)
                     {
+                        int count;
+                        _effectorOverlaps.TryGetValue(_playerComponent, out count);
+                        _effectorOverlaps[_playerComponent] = count + 1;
+
                         // The Contains check prevents counting a player twice, which would apply
                         // damage twice, when several effector colliders report the same player.
                         if (!_detectedPlayers.Contains(_playerComponent))
@@ -94,8 +100,18 @@ namespace LorriFen.Galdano
                     }
                     else
                     {
-                        // One exit removes the player even if another effector still overlaps it.
-                        _detectedPlayers.Remove(_playerComponent);
+                        // The player is removed only when no effector overlaps it any more.
+                        int count;
+                        _effectorOverlaps.TryGetValue(_playerComponent, out count);
+                        if (count > 1)
+                        {
+                            _effectorOverlaps[_playerComponent] = count - 1;
+                        }
+                        else
+                        {
+                            _effectorOverlaps.Remove(_playerComponent);
+                            _detectedPlayers.Remove(_playerComponent);
+                        }
                     }
                     break;
 
