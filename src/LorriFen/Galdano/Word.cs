@@ -199,7 +199,7 @@ namespace LorriFen.Galdano
 			
 			updateFontAttributes(
 				font, fontSize, fontQualityRatio, color,
-				layerName, layerOrder
+				layerName, layerOrder, false
 			);
 			
 			// Sized from renderer bounds, so this has to come after the text and font are applied;
