@@ -29,8 +29,8 @@ namespace LorriFen.Galdano
                 eventsController = _animators[0].GetComponent<AnimationEventsController>();
             }
 
-            // Needs the first Animator to have a parent transform, or this throws.
-            Debug.Log("_animators[0]: " + _animators[0].transform.parent.name);
+            // Logs the parent of the first Animator, or the Animator's own object when it has no parent.
+            Debug.Log("_animators[0]: " + (_animators[0].transform.parent != null ? _animators[0].transform.parent.name : _animators[0].name));
             // The controller that gets the handlers is searched again under the first Animator,
             // which can differ from eventsController found above.
             AnimationEventsController aec = _animators[0].GetComponentInChildren<AnimationEventsController>();
