@@ -465,7 +465,7 @@ namespace LorriFen.Galdano {
 			}
 
 			// Needs setManagerReference to have been called with a manager whose player exists.
-			levelsManager.player.isCutScene = false;
+			levelsManager.player.isCutScene = isCutScene;
 
 
 			if (initializeEvent != null) {
