@@ -522,9 +522,9 @@ public class TranslatorWriterUtility : TranslatorUtility
             newWord = createWord(wordTextArray[i], Word.Type.NONE, i, _font, _fontSize, _fontQualityRatio, _fontColor);
             
             // A word wider than the remaining space closes the current line first; the word then
-            // starts the next line at x = 0. With an empty current line (first word wider than
-            // _maxLineWidth) an empty Wordline is still created.
-            if (x + newWord.width > _maxLineWidth)
+            // starts the next line at x = 0. A word wider than _maxLineWidth on an empty line
+            // stays there, so no empty Wordline is created.
+            if (wordLineList.Count > 0 && x + newWord.width > _maxLineWidth)
             {
                 newWordline = createWordline(lineIndex, wordLineList, _maxLineWidth, _wordSpacing, _justifyText);
                 wordLineList = new List<Word>();
@@ -648,7 +648,7 @@ public class TranslatorWriterUtility : TranslatorUtility
 
             // Same wrapping rule as createParagraph, so the two layouts must be kept in step or an
             // update would wrap differently from creation.
-            if (x + newWord.width > _maxLineWidth)
+            if (wordLineList.Count > 0 && x + newWord.width > _maxLineWidth)
             {
                 if (lineIndex <= lastLineIndex)
                 {

@@ -60,6 +60,12 @@ namespace LorriFen.Galdano
             if (!validateWordsLevelCreation())
                 return;
 
+            if (levelArchitecture == LevelArchitecture.ROWS && textByLines.Length == 0)
+            {
+                Debug.Log("<color=red>Error: no se puede crear un Words Level por renglones sin lineas.</color>");
+                return;
+            }
+
             _wordsLevelContainer = new GameObject(levelName);
             _levelController = _wordsLevelContainer.AddComponent<WordsLevel>();
 
@@ -145,7 +151,7 @@ namespace LorriFen.Galdano
                 newWord = createWord(wordTextArray[i], Word.Type.NONE, i, textSetup.font, textSetup.fontSize, textSetup.fontQualityRatio, textSetup.fontColor);
 
                 //--Si al añadir la palabra me paso del limite creamos un renglon con las palabra hasta ese momento--
-                if (lineWidth + newWord.width > textSetup.maxLineWidth)
+                if (newWordsline.Count > 0 && lineWidth + newWord.width > textSetup.maxLineWidth)
                 {
                     // A full line is passed maxLineWidth rather than its summed width, so
                     // justification can spread its words across the whole line.
@@ -522,8 +528,8 @@ namespace LorriFen.Galdano
 
 
             adjustWordlinesPosition();
-            // Colliders and teleporters are rebuilt each update; updateParagraph removes the old
-            // non-word children first.
+            // Colliders and teleporters are rebuilt each update; updateParagraph and updateTextRows
+            // remove the old non-word children first.
             createLevelColliders();
             createLineTeleporters();
 
@@ -562,7 +568,7 @@ namespace LorriFen.Galdano
                 newWord.updateFontAttributes(textSetup.font, textSetup.fontSize, textSetup.fontQualityRatio, textSetup.fontColor, textSetup.layerName, textSetup.layerOrder, true);
 
                 //--Si al añadir la palabra me paso del limite creamos un renglon con las palabra hasta ese momento--
-                if (lineWidth + newWord.width > textSetup.maxLineWidth)
+                if (newWordsline.Count > 0 && lineWidth + newWord.width > textSetup.maxLineWidth)
                 {
                     Wordline newWordLine;
                     // A line index within the old count reuses that Wordline; beyond it, a new one
@@ -686,6 +692,19 @@ namespace LorriFen.Galdano
                 _wordlines[i].setConstructionData(numLines, newWordsline, lineWidth, textSetup.wordSpacing, false);
 
                 numLines++;
+            }
+
+            //--Recorremos los wordlines destruyendo los hijos que no son palabras.--
+            for (int i = 0; i < _wordlines.Count; i++)
+            {
+                for (int j = _wordlines[i].transform.childCount - 1; j >= 0; j--)
+                {
+                    //Si el objeto no es una palabra, lo destruimos.
+                    if (_wordlines[i].transform.GetChild(j).tag != "Word")
+                    {
+                        DestroyImmediate(_wordlines[i].transform.GetChild(j).gameObject);
+                    }
+                }
             }
         }
 
