@@ -86,12 +86,14 @@ namespace LorriFen.Galdano{
 		/// </summary>
 		public void completeLoadedWorld(){
 			Debug.Log("<color=yellow>COMPLETED WORLD FUNCTION</color>");
+			bool roomForbidsJump = false;
 			if (_gameController.isTown) {
 				foreach (Room1 itemRoom in _rooms) {
 					if (currentRoomName == itemRoom.name) {
 						currentRoom = itemRoom;
 						if (currentRoom.playerCanJump == false) {
 							_player.canJump = false;
+							roomForbidsJump = true;
 						}
 
 						break;
@@ -107,7 +109,7 @@ namespace LorriFen.Galdano{
 				_player.setFlip ();
 			}
 			_player.setCanMove (activePlayerMovement);
-			_player.canJump = activePlayerJump;
+			_player.canJump = activePlayerJump && !roomForbidsJump;
 			_player.rigibody.bodyType = RigidbodyType2D.Dynamic;
 
 			GetComponent<StartTown> ().init (); 
