@@ -156,6 +156,10 @@ public class JoistsRunner : AutonomousEntity
 		_body.isKinematic = true;
 	}
 
+	private void OnCollisionEnter2D (Collision2D collision) {
+		OnCollisionEnter();
+	}
+
 	private void defenseColliderHit(bool isTrigger, bool onEnter, GameObject hitObject, int colliderId) 
 	{
 		if (!onEnter) return;

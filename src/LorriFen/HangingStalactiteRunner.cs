@@ -214,6 +214,11 @@ namespace LorriFen
 				_body.isKinematic = true;
 			} // End of OnCollisionEnter
 
+			private void OnCollisionEnter2D(Collision2D collision)
+			{
+				OnCollisionEnter();
+			}
+
 			// Method Name: defenseColliderHit
 			/**
 			 * Brief Description: When the serach fireball hits the defense colldier, disable it and enable the smoke effect.  Activate the stalactite falling
