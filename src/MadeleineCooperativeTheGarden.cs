@@ -37,6 +37,7 @@ public class MadeleineCooperativeTheGarden : MonoBehaviour {
 	bool _blockedByObstacle;
 	bool _waitingToTowerDestruction;
 	int _halberdierCounter;
+	bool _wasChasingBeforeDamage;
 	
 	private void Awake(){
 		_animator = GetComponentInChildren<Animator>();
@@ -309,6 +310,7 @@ public class MadeleineCooperativeTheGarden : MonoBehaviour {
 		if(!_isLive){
 			return;
 		}
+		_wasChasingBeforeDamage = _isChasingWords || (IsInvoking("checkForStateAfterDamage") && _wasChasingBeforeDamage);
 		_isChasingWords = false;
 		_animator.Play("MomWarrior_damage");
 		Invoke ("checkForStateAfterDamage", .5f);
@@ -326,6 +328,9 @@ public class MadeleineCooperativeTheGarden : MonoBehaviour {
 
 	private void checkForStateAfterDamage(){
 		if(_blockedByObstacle){
+			startIdle();
+		}
+		else if(!_wasChasingBeforeDamage && !_isChasingWords){
 			startIdle();
 		}
 		else if(!_walkToEndOfLevel){

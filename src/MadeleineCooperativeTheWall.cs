@@ -33,6 +33,7 @@ public class MadeleineCooperativeTheWall : MonoBehaviour {
 	bool _isLive = true;
 	bool _blockedByObstacle;
 	bool _waitingToActivateLever;
+	bool _wasChasingBeforeDamage;
 	
 	private void Awake(){
 		_animator = GetComponentInChildren<Animator>();
@@ -307,6 +308,7 @@ public class MadeleineCooperativeTheWall : MonoBehaviour {
 		if(!_isLive){
 			return;
 		}
+		_wasChasingBeforeDamage = _isChasingWords || (IsInvoking("checkForStateAfterDamage") && _wasChasingBeforeDamage);
 		_isChasingWords = false;
 		_animator.Play("MomWarrior_damage");
 		Invoke ("checkForStateAfterDamage", .5f);
@@ -321,6 +323,9 @@ public class MadeleineCooperativeTheWall : MonoBehaviour {
 	private void checkForStateAfterDamage(){
 		// While waiting for the lever or blocked she stays idle after damage instead of running.
 		if(_waitingToActivateLever || _blockedByObstacle){
+			startIdle();
+		}
+		else if(!_wasChasingBeforeDamage && !_isChasingWords){
 			startIdle();
 		}
 		else if(!_walkToEndOfLevel){
