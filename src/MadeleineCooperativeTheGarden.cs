@@ -351,12 +351,12 @@ public class MadeleineCooperativeTheGarden : MonoBehaviour {
 	}
 
 	public bool isMovingLeft{
-		// Compares scale x with 1, not 0, so these are true only with a unit or larger scale.
+		// flip() only toggles the sign of scale x, so a unit scale reads -1 facing left, 1 right.
 		get{ return _isChasingWords && transform.localScale.x < 1f; }
 	}
 	
 	public bool isMovingRight{
-		get{ return _isChasingWords && transform.localScale.x > 1f; }
+		get{ return _isChasingWords && transform.localScale.x > 0f; }
 	}
 	public float speedMultiplier{
 		set{ _speedMutiplier = value; }

@@ -345,7 +345,7 @@ public class MadeleineCooperativeTheWall : MonoBehaviour {
 	}
 	
 	public bool isMovingRight{
-		get{ return _isChasingWords && transform.localScale.x > 1f; }
+		get{ return _isChasingWords && transform.localScale.x > 0f; }
 	}
 	public float speedMultiplier{
 		set{ _speedMutiplier = value; }
