@@ -46,8 +46,8 @@ public class MurdockLevel2Controller : MonoBehaviour
 
 	private void levelAchieved(WordsLevel level)
 	{
-		// Assumes entitiesCreated found a troll, because _ogreEntity is used here without a null
-		// check.
-		this._ogreEntity.ToAutonomousEntity().deadEvent -= ogreKilled;
+		// _ogreEntity is only set when entitiesCreated found a troll.
+		if (this._ogreEntity != null)
+			this._ogreEntity.ToAutonomousEntity().deadEvent -= ogreKilled;
 	}
 }
