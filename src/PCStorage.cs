@@ -140,8 +140,11 @@ public class PCStorage : StorageBase
     /// </summary>
     public override void delete(string slotName, string fileName, Action<string> cbOk)
     {
-        // Overwrites the shared success callback, so a pending save or load would report to this
-        // one instead.
+        // Borrows the shared success callback and temp data for its own report; a pending save
+        // or load gets its own back afterwards.
+        Action<string> pendingCbOk = this._cbOk;
+        TempData pendingData = this._tempData;
+        bool pending = this._isBussy;
         this._cbOk = cbOk;
         this._tempData.type = "delete";
         this._tempData.slot = slotName;
@@ -153,6 +156,11 @@ public class PCStorage : StorageBase
         }
 
         completeDeleted(result == true ? "1" : "0");
+        if (pending)
+        {
+            this._cbOk = pendingCbOk;
+            this._tempData = pendingData;
+        }
     }
 
     private void completeDeleted(string result)
