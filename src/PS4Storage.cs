@@ -214,10 +214,12 @@ void completedExist(string result)
 	}
 	
 	/// <summary>
-	/// Unlike save and load, delete does not check or set _isBussy and runs synchronously.
+	/// Unlike save and load, delete does not check or set _isBussy and runs synchronously; a pending
+	/// save or load gets its own callback back afterwards.
 	/// </summary>
 	public override void delete(string slotName, string fileName, Action<string> cbOk){
 		
+		Action<string> pendingCbOk = _cbOk;
 		
 		_cbOk = cbOk;
 
@@ -226,6 +228,7 @@ void completedExist(string result)
 
 		executeDeleted(string.Empty);
 
+		if(_isBussy)_cbOk = pendingCbOk;
 	}
 
 	private void executeDeleted(string result){
