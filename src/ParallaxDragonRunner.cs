@@ -50,18 +50,19 @@ public class ParallaxDragonRunner : MonoBehaviour
 
                 if (speed > 0)
                 {
-                    // Moving right, the wrap condition uses the tile's left edge, but the tile is
-                    // still placed at the previous tile's right edge.
+                    // Moving right, a tile whose left edge is past the right limit is placed right
+                    // before the next tile's left edge. The last tile chains to tile 0; a tile not yet
+                    // moved this frame is offset by this frame's step.
                     if (image[i].leftPos.position.x > limitRight.position.x)
                     {
-                        if (i == 0)
+                        if (i == image.Length - 1)
                         {
-                            image[i].leftPos.position = new Vector3(image[image.Length - 1].rightPos.position.x, image[i].leftPos.position.y,
+                            image[i].leftPos.position = new Vector3(image[0].leftPos.position.x - (image[i].rightPos.position.x - image[i].leftPos.position.x), image[i].leftPos.position.y,
                                                                     image[i].leftPos.position.z);
                         }
                         else
                         {
-                            image[i].leftPos.position = new Vector3(image[i - 1].rightPos.position.x, image[i].leftPos.position.y,
+                            image[i].leftPos.position = new Vector3(image[i + 1].leftPos.position.x - (image[i].rightPos.position.x - image[i].leftPos.position.x) + speed * timeSpeed * Time.deltaTime, image[i].leftPos.position.y,
                                                                     image[i].leftPos.position.z);
                         }
                     }
