@@ -279,10 +279,9 @@ public class PresencePS4
             // unchanged.
             request.UserId = (UserServiceUserId)userId;
 
-            // The array length is the number of areas in the table (24), not the number of
-            // languages. For the matched key, only the first six slots (one per language) are
-            // written below. The rest keep their default values.
-            Sony.NP.Presence.LocalizedGameStatus[] status = new Sony.NP.Presence.LocalizedGameStatus[_listPresence.Count];
+            // The array has one slot per language of the matched area, each written below. If
+            // key is not in the table, the array is empty.
+            Sony.NP.Presence.LocalizedGameStatus[] status = new Sony.NP.Presence.LocalizedGameStatus[_listPresence.ContainsKey(key) ? _listPresence[key].Count : 0];
 
             // Every key is visited and logged, but only the entry equal to key fills the request.
             // Because dictionary keys are unique, at most one entry matches.
@@ -318,7 +317,7 @@ public class PresencePS4
                 }
             }
 
-            // The whole array, including any unwritten slots, is attached to the request.
+            // The array, one written slot per language of the area, is attached to the request.
             request.LocalizedGameStatuses = status;
 
             // The response object is filled in later by the toolkit; it is not read here.
