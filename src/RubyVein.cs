@@ -14,6 +14,7 @@ public class RubyVein : MonoBehaviour
     {
         // The backup is taken with false as its second argument, unlike the falling rocks.
         _rockTransformBackup = new TransformBackup(transform, false);
+        _body = GetComponent<Rigidbody2D>();
     }
 
     public void resetToInitialState()
