@@ -28,12 +28,12 @@ public class SelectOnInput : MonoBehaviour
 		// disabled, which had cleared buttonSelected.
 		if (_control.detectAxis(40, false) != 0 && !buttonSelected)
 		{
-			Debug.Log("Axis Vertical: " + EventSystem.current.currentSelectedGameObject.name);
+			Debug.Log("Axis Vertical: " + (EventSystem.current.currentSelectedGameObject != null ? EventSystem.current.currentSelectedGameObject.name : "none"));
 			EventSystem.current.SetSelectedGameObject(selectedObject);
 			buttonSelected = true;
 		}
 
-        if (_control.detectAxis(40, false) != 0)
+        if (_control.detectAxis(40, false) != 0 && EventSystem.current.currentSelectedGameObject != null)
         {
             // The selected object needs a first child with a Text component. That text turns
             // yellow.
