@@ -66,6 +66,7 @@ public class SpriteDisplayController : MonoBehaviour
 
 	private void processTutorialSpotExit(SpriteDisplaySpot spot)
 	{
+		if (_tutorialSpot == null || spot != _tutorialSpot) { return; }
 		// Only STAY spots clear on exit; a CONTACT hint stays up until another spot replaces it.
 		if (_tutorialSpot.activationType == SpriteDisplaySpot.ActivationType.STAY)
 		{
