@@ -49,7 +49,7 @@ public class StateManager : MonoBehaviour
         // stateInfo.length is already adjusted by speed. For example, a 2 s clip at speed 2 gives
         // 1 s.
         _time = stateInfo.length;
-        _timeInit = Time.time;
+        _timeInit = _animator.updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledTime : Time.time;
         _currentAnimation = States.getName(stateInfo.shortNameHash);
         _isLoop = stateInfo.loop;
         // Looping states never start the timer, so callbacks and state events never fire for them.
@@ -73,6 +73,7 @@ public class StateManager : MonoBehaviour
     {
         if (_animator == null) return;
         _cb = cb;
+        _stateEvent = null;
         _animator.Play(name, 0, 0);
     }
 
@@ -83,14 +84,15 @@ public class StateManager : MonoBehaviour
         if (useTimeScale) _animator.updateMode = AnimatorUpdateMode.UnscaledTime;
         _animator.Play(name, 0, 0);
         _cb = cb;
+        _stateEvent = null;
     }
 
     void Update()
     {
         if (_init) {
-            // Uses scaled Time.time. Under unscaled mode with timeScale 0, the clip ends but this
-            // timer does not advance.
-            float time = Time.time - _timeInit;
+            // Uses the same clock as the animator, so unscaled mode keeps advancing while
+            // timeScale is 0.
+            float time = (_animator.updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledTime : Time.time) - _timeInit;
 
             // Fires strictly after the event time. An event time of 0.3 fires on the first frame
             // past 0.3 s, at most once.

@@ -20,6 +20,7 @@ namespace UnityEngine
 		public static float fixedDeltaTime { get { return _delta; } }
 		public static float unscaledDeltaTime { get { return Step; } }
 		public static float time { get { return (float)_time; } }
+		public static float unscaledTime { get { return (float)_unscaled; } }
 
 		internal static void Reset() { _time = _unscaled = 0; _delta = Step; _frame = 0; timeScale = 1f; }
 		internal static void Advance() { _frame++; _delta = Step * timeScale; _time += _delta; _unscaled += Step; }
