@@ -40,6 +40,8 @@ public class TestCrossbowSoldier : MonoBehaviour
     }
     void startAttack()
     {
+        if (!_isLive)
+            return;
         _animator.Play("Attack");
     }
     void shootArrow(string animName, int triggerId) {
