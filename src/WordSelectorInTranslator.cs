@@ -93,7 +93,10 @@ public class WordSelectorInTranslator : MonoBehaviour
             _showHooverWindow = false;
             // Uses the reference stored by an earlier interactive call, so a word first set to
             // WHITE has no reference to remove from.
-            _interactiveWordReference.removeReference(this);          
+            if (_interactiveWordReference.referencedWords != null)
+            {
+                _interactiveWordReference.removeReference(this);
+            }
         }
         else
         {//Tiene asignada una palabra > es interactiva            
