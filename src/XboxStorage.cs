@@ -70,12 +70,14 @@ public class XboxStorage : StorageBase
 			_gameStorage = storage;
 			Debug.Log("Bien cbConnectedStorage: " + _gameStorage);
 
-			// If the container cannot be created, the init callback never runs.
 			_cbInit();
         }
         else
         {
 			Debug.Log("Algo paso cbConnectedStorage: " + op.Result);
+			// The init callback also runs when the container cannot be created; load and delete
+			// then find no container.
+			_cbInit();
         }
 
 	}
@@ -86,6 +88,7 @@ public class XboxStorage : StorageBase
 
 		if(_isBussy){
 			Debug.Log("<color=red>Is bussy. I can't save it: " + fileName + "</color>");
+			if(cbError != null)cbError("Is bussy");
 			return;
 		}
 		
@@ -121,6 +124,7 @@ public class XboxStorage : StorageBase
 
 	        // The key joins the two names with no separator, so "ab"+"c" and "a"+"bc" end up at
 	        // the same entry.
+	        _dataMap = Storage.DataMap.Create();
 	        _dataMap.AddOrReplaceBuffer(slotName + fileName, buffer);
 
 			// The busy flag is cleared in OnGameSaved, or in the catch block if the submit throws.
@@ -196,7 +200,12 @@ public class XboxStorage : StorageBase
 		_tempData.slot = slotName;
 		_tempData.fileName = fileName;
 
-
+		// Without a container (its creation failed) the load reports no save, like a failed load.
+		if(_gameStorage == null){
+			_isBussy = false;
+			if(_cbOk != null)_cbOk("");
+			return;
+		}
 
         _gameStorage.GetAsync(new string[]{slotName + fileName}, loadCompleted);
 
@@ -243,6 +252,10 @@ public class XboxStorage : StorageBase
 
 		_cbOk = cbOk;
 
+		if(_gameStorage == null){
+			if(_cbOk != null)_cbOk("false");
+			return;
+		}
 
 		_gameStorage.DeleteAsync(new []{slotName + fileName}, completedDeleted);
 			
