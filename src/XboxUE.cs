@@ -167,6 +167,9 @@ public class XboxUE:UserEventBase{
 
 	public override void showPresence(string key){
 		Debug.Log ("XboxUE.ShowPresence: "+key);
+		if (_presence == null) {
+			return;
+		}
 		_presence.showPresence (key);
 	}
 	public override bool isCurrentUserLogged (){//verifica que el currentUser exista si no existe te manda al update de log
