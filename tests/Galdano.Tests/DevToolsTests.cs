@@ -117,6 +117,23 @@ public class DevToolsTests
 	}
 
 	[Fact]
+	public void AFadeStartedWhileAnotherRunsStillEndsAndRunsItsHandler()
+	{
+		World.Fresh();
+		Fade fade = null;
+		Engine.Setup(() => fade = Camera());
+		Engine.RunFrames(1);
+		bool done = false;
+		fade.startFade(false, 1f, 0.5f);
+		Engine.RunFrames(10);
+		fade.startFade(true, 1f, 0f, () => done = true);
+		Assert.True(Engine.RunUntil(() => done, 300), "the second fade never ended");
+		Assert.Equal(0f, fade.blackFade.material.color.a);
+		Assert.True(GlobalValues.getBool(ConstValues.CAN_PAUSE));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
 	public void PlayTimeOverlayAndFrameCounterShowTheirFigures()
 	{
 		World.Fresh();
@@ -167,6 +184,7 @@ public class DevToolsTests
 		World.Fresh();
 		CategoryControl.Instance.currentCategory = CategoryControl.Category.Menu;
 		Transform list = null;
+		GameObject main = null;
 		Engine.Setup(() => {
 			new GameObject("Rewired Input Manager").AddComponent<InputManager>();
 			new GameObject("EventSystem").AddComponent<EventSystem>();
@@ -179,13 +197,34 @@ public class DevToolsTests
 				button.AddComponent<Button>();
 				button.AddComponent<ButtonLevel>();
 			}
-			list.gameObject.AddComponent<LevelSelection>();
+			list.gameObject.AddComponent<LevelSelection>().mainPanel = main = new GameObject("MainPanel");
+			Panel(main.transform, "ButtonNewGame").AddComponent<Button>();
+			main.AddComponent<SelectOnInput>().selectedObject = main.transform.GetChild(0).gameObject;
+			main.SetActive(false);
 			list.gameObject.AddComponent<SelectOnInput>().selectedObject = list.GetChild(0).gameObject;
 		});
 		Engine.RunFrames(1);
 		Assert.True(list.GetChild(55).gameObject.activeSelf);
 		Assert.False(list.GetChild(56).gameObject.activeSelf);
 		Assert.Equal("55", list.GetChild(55).GetChild(0).GetComponent<Text>().text);
+
+		// Back returns to the main menu; the panel opened again still answers Back.
+		GameObject panel = list.parent.gameObject;
+		InputState.Press("BackFromMenu");
+		Engine.RunFrames(2);
+		InputState.Release("BackFromMenu");
+		Assert.False(panel.activeSelf);
+		Assert.True(main.activeSelf);
+		main.SetActive(false);
+		panel.SetActive(true);
+		Engine.RunFrames(1);
+		InputState.Press("BackFromMenu");
+		Engine.RunFrames(2);
+		InputState.Release("BackFromMenu");
+		Assert.True(main.activeSelf, "Back did nothing once the panel was opened again");
+		main.SetActive(false);
+		panel.SetActive(true);
+		Engine.RunFrames(1);
 
 		EventSystem.current.SetSelectedGameObject(list.GetChild(24).gameObject);
 		InputState.Press("Start");

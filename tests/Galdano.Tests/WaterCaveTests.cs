@@ -162,6 +162,25 @@ public class WaterCaveTests
 	}
 
 	[Fact]
+	public void AFallPlatformOfThreeRocksShakesDropsThemAndFreezesThem()
+	{
+		World.Fresh();
+		PlayerTown hero = Town();
+		FallPlatform platform = Zone<FallPlatform>(hero, false);
+		Engine.Setup(() => {
+			platform.transform.SetParent(Child(null, "Ledge").transform, true);
+			for (int i = 0; i < 3; i++) Child(platform.gameObject, "Rock" + i, typeof(Rigidbody2D));
+		});
+		platform.durationTime = 0.5f;
+		platform.frecuencyQuake = 0.1f;
+		platform.gameObject.SetActive(true);
+		Rigidbody2D rock = platform.transform.GetChild(2).GetComponent<Rigidbody2D>();
+		Assert.True(Engine.RunUntil(() => rock.gravityScale == 60, 120), "the rocks never fell");
+		Assert.True(Engine.RunUntil(() => rock.isKinematic, 240), "the rocks never stopped");
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
 	public void WorldWordCaveShowsTheMessageAndHidesTheGoblins()
 	{
 		World.Fresh();
