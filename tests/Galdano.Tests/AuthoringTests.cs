@@ -174,6 +174,23 @@ public class AuthoringTests
 		InEditor(creator.createWordsLevel);
 		Assert.False(creator.wordLevelCreated);
 		Assert.Null(Get<WordsLevel>(creator, "_levelController"));
+		creator.textByLines = new string[0];
+		InEditor(creator.createWordsLevel);
+		Assert.False(creator.wordLevelCreated);
+		Assert.Null(Get<WordsLevel>(creator, "_levelController"));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void AFirstWordWiderThanTheLineGetsALineOfItsOwn()
+	{
+		World.Fresh();
+		WordsLevelCreator creator = Creator(WordsLevelCreator.LevelArchitecture.PARAGRAPH, "incomprehensibilitiesofthewall and the sword");
+		InEditor(creator.createWordsLevel);
+		WordsLevel level = Get<WordsLevel>(creator, "_levelController");
+		Assert.Equal(new[] { "incomprehensibilitiesofthewall", "and the sword" }, Lines(level));
+		Assert.True(creator.wordLevelCreated);
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]

@@ -123,6 +123,41 @@ public class SaveTests
 		Assert.Empty(Engine.Exceptions);
 	}
 
+	/// <summary>A delete while a PC save waits on its delay: the save still ends and the next save is written.</summary>
+	[Fact]
+	public void APcSaveWaitingOnItsDelayEndsThoughAFileIsDeletedMeanwhile()
+	{
+		World.Fresh();
+		PCStorage storage = new PCStorage();
+		storage.init(null, () => { });
+		string saved = null, deleted = null;
+		storage.save("first", "slot", "a.json", d => saved = d, null);
+		storage.delete("slot", "b.json", r => deleted = r);
+		Assert.Equal("0", deleted);
+		Assert.True(Engine.RunUntil(() => { storage.update(); return saved != null; }, 120), "the save never ended");
+		Assert.Equal("first", saved);
+		storage.save("second", "slot", "a.json", d => saved = d, null);
+		Assert.True(Engine.RunUntil(() => { storage.update(); return saved == "second"; }, 120), "the next save was dropped");
+		Assert.Equal("second", File.ReadAllText(Path.Combine(Application.persistentDataPath, "slot", "a.json")));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	/// <summary>On Xbox a deleted file stays deleted when another file is saved afterwards.</summary>
+	[Fact]
+	public void AnXboxFileDeletedStaysDeletedWhenAnotherFileIsSaved()
+	{
+		World.Fresh(RuntimePlatform.XboxOne);
+		XboxStorage storage = new XboxStorage();
+		storage.init(Users.UsersManager.FindUserById(Xbox.StandIn.UserId), () => { });
+		storage.save("old", "slot", "a.json", null, null);
+		storage.delete("slot", "a.json", null);
+		Assert.False(File.Exists(Xbox.StandIn.BlobPath("MyContainer", "slota.json")));
+		storage.save("other", "slot", "b.json", null, null);
+		Assert.True(File.Exists(Xbox.StandIn.BlobPath("MyContainer", "slotb.json")));
+		Assert.False(File.Exists(Xbox.StandIn.BlobPath("MyContainer", "slota.json")));
+		Assert.Empty(Engine.Exceptions);
+	}
+
 	/// <summary>A save cut short on PS4: the player is told, the broken save is deleted and the game goes on without it.</summary>
 	[Fact]
 	public void BrokenSaveIsDeletedInsteadOfStoppingTheStart()

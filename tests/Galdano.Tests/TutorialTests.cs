@@ -178,6 +178,34 @@ public class TutorialTests
 		Assert.Empty(Engine.Exceptions);
 	}
 
+	[Fact]
+	public void OverlappingStaySpotsKeepTheLastHintUntilTheHeroLeavesIt()
+	{
+		World.Fresh();
+		WordsLevelsManager manager = Play(Level("dash across this gap now"));
+		GameObject hero = manager.player.gameObject;
+		hero.AddComponent<BoxCollider2D>().size = new Vector2(10f, 40f);
+		hero.AddComponent<SpriteDisplayController>();
+		GameObject[] spots = new GameObject[2];
+		for (int i = 0; i < 2; i++)
+		{
+			spots[i] = Child(manager.currentLevel.gameObject, "Spot" + i, typeof(BoxCollider2D), typeof(ScenePositionIndicator));
+			spots[i].GetComponent<BoxCollider2D>().size = new Vector2(40f, 100f);
+			spots[i].transform.position = manager.currentLevel.wordList[1].transform.position + Vector3.right * 20f * i;
+			SpriteDisplaySpot display = spots[i].AddComponent<SpriteDisplaySpot>();
+			Set(display, "_sprite", "Dash"); Set(display, "_text", "Dash"); Set(display, "_activationType", SpriteDisplaySpot.ActivationType.STAY);
+			display.configureProperties();
+		}
+		Transform hints = hero.GetComponentInChildren<TutorialCreator>().transform;
+		InputState.SetAxis("Horizontal", 1f);
+		// out of the first spot, still inside the second: its hint stays
+		Assert.True(Engine.RunUntil(() => hero.transform.position.x > spots[0].transform.position.x + 30f, 300), World.Errors());
+		Assert.NotNull(hints.Find("Tutorial(Clone)"));
+		Assert.True(Engine.RunUntil(() => hints.Find("Tutorial(Clone)") == null, 300), "the hint stayed");
+		Assert.True(hero.transform.position.x > spots[1].transform.position.x + 20f);
+		Assert.Empty(Engine.Exceptions);
+	}
+
 	// ---- HUD ----
 
 	[Fact]
