@@ -260,4 +260,44 @@ public class CoopTests
 		Assert.Equal(deaths + 1, GameController.instance.gameStatsGetValueDeath);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	// ---- the scripted Madeleine: she walks from word to word fetching the items; a restart sets her off again ----
+
+	[Fact]
+	public void ScriptedMadeleineRestartedDuringHerDetourWalksToTheFirstWordAgain()
+	{
+		World.Fresh();
+		MadeleineCooperativeController c = null;
+		Engine.Setup(() => {
+			GameObject m = new GameObject("MadeleineScripted");
+			m.transform.localScale = new Vector3(-3.5f, 3.5f, 3.5f);
+			Child(m, "Anim", typeof(Animator));
+			c = m.AddComponent<MadeleineCooperativeController>();
+			c.wordsToTake = new System.Collections.Generic.List<Word>();
+			foreach (float x in new[] { 100f, 200f, 300f, 150f, 500f })
+			{
+				GameObject w = Child(null, "Word" + x, typeof(BoxCollider2D));
+				w.transform.position = new Vector3(x, 0, 0);
+				c.wordsToTake.Add(w.AddComponent<Word>());
+			}
+			Rigidbody2D pot = Child(null, "Pot", typeof(Rigidbody2D)).GetComponent<Rigidbody2D>();
+			pot.isKinematic = true;
+			c.itemsToTake = new System.Collections.Generic.List<Transform> { pot.transform, Child(null, "Plank").transform };
+			c.bridge = Child(null, "Bridge");
+			c.boneItem = Child(m, "Hand").transform;
+			c.moveLineMadeleine = Child(null, "Line").AddComponent<MoveLineByEntity>();
+			c.moveLineMadeleine.spaceLeft = -10000;
+			c.moveLineMadeleine.spaceRight = 10000;
+		});
+		Transform madeleine = c.transform;
+		c.init();
+		Assert.True(Engine.RunUntil(() => c.canTakeReceived, 1200), World.Errors());
+		c.callTakeThirdWord(); // word 3 lies behind her: she turns back for it
+		Engine.RunFrames(90);
+		c.finalize();
+		c.init();
+		Assert.True(Engine.RunUntil(() => Mathf.Abs(madeleine.position.x - 100) <= 5, 300), "she walks away from the first word");
+		Assert.Equal(new Vector3(-3.5f, 3.5f, 3.5f), madeleine.localScale);
+		Assert.Empty(Engine.Exceptions);
+	}
 }

@@ -84,6 +84,25 @@ public class SaveTests
 		Assert.Empty(Engine.Exceptions);
 	}
 
+	/// <summary>The player's part of the save reads back the same where the system writes decimals with a comma.</summary>
+	[Fact]
+	public void PlayerPositionIsSavedAsValidJsonUnderACommaDecimalCulture()
+	{
+		World.Fresh();
+		Player player = null;
+		Engine.Setup(() => player = Scenes.make("Player_diffuse", null, typeof(Rigidbody2D), typeof(Player)).GetComponent<Player>());
+		player.transform.position = new Vector3(12.5f, -3.25f, 0);
+		var comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		System.Globalization.CultureInfo.CurrentCulture = comma;
+		string data = player.data();
+		System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+		SimpleJSON.JSONNode saved = SimpleJSON.JSON.Parse("{" + data + "}");
+		Assert.Equal(12.5f, saved["Player"]["positionX"].AsFloat);
+		Assert.Equal(-3.25f, saved["Player"]["positionY"].AsFloat);
+		Assert.Empty(Engine.Exceptions);
+	}
+
 	[Theory]
 	[InlineData(RuntimePlatform.WindowsPlayer)]
 	[InlineData(RuntimePlatform.PS4)]

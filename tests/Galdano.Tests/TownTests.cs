@@ -276,4 +276,28 @@ public class TownTests
 		Assert.Null(GameObject.Find("Quest_0"));
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void QuestRowsRemovedFirstToLastLeaveTheListReadyForANewQuest()
+	{
+		World.Fresh();
+		town();
+		QuestUIList list = UnityEngine.Object.FindObjectOfType<QuestUIList>();
+		Quest row(int id)
+		{
+			Quest q = quest(id, new Objective { id = 0 });
+			q.infoQuest = new QuestJson { state = "4", isInvisible = false };
+			return q;
+		}
+		list.createQuestUI(row(0));
+		list.createQuestUI(row(1));
+		list.removeQuestUI(0);
+		Engine.RunFrames(1);
+		list.removeQuestUI(1);
+		Engine.RunFrames(1);
+		list.createQuestUI(row(2));
+		Engine.RunFrames(1);
+		Assert.Equal(1, list.getChilds());
+		Assert.Empty(Engine.Exceptions);
+	}
 }

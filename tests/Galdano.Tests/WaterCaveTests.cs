@@ -108,7 +108,7 @@ public class WaterCaveTests
 		return hero;
 	}
 
-	static RestarLevelCave Cave(PlayerTown hero, bool water)
+	static RestarLevelCave Cave(PlayerTown hero, bool water, int bones = 8)
 	{
 		RestarLevelCave cave = Zone<RestarLevelCave>(hero);
 		cave.isInWater = water;
@@ -117,7 +117,7 @@ public class WaterCaveTests
 		cave.headSkeleton = Child(null, "Head", typeof(BoxCollider2D), typeof(DistanceJoint2D));
 		cave.headSkeleton.GetComponent<BoxCollider2D>().enabled = cave.headSkeleton.GetComponent<DistanceJoint2D>().enabled = false;
 		cave.parentSkeleton = Child(null, "Skeleton");
-		for (int i = 0; i < 8; i++) Child(cave.parentSkeleton, "Bone" + i, typeof(Rigidbody2D)).transform.localPosition = new Vector3(i, 0, 0);
+		for (int i = 0; i < bones; i++) Child(cave.parentSkeleton, "Bone" + i, typeof(Rigidbody2D)).transform.localPosition = new Vector3(i, 0, 0);
 		cave.waterSplash = Anim("Splash");
 		cave.waterCave = Anim("Water");
 		cave.piranha = Anim("Piranha");
@@ -137,6 +137,19 @@ public class WaterCaveTests
 		Assert.True(Engine.RunUntil(() => hero.transform.position.x == -500, 300), "the hero was not respawned");
 		Assert.Equal(new Vector3(3, 0, 0), bone.localPosition);
 		Assert.True(cave.headSkeleton.GetComponent<DistanceJoint2D>().enabled);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void CaveFallWithASmallerSkeletonStillFadesBackIn()
+	{
+		World.Fresh();
+		PlayerTown hero = Town();
+		RestarLevelCave cave = Cave(hero, false, 5);
+		cave.gameObject.SetActive(true);
+		Fade fade = Camera.main.GetComponent<Fade>();
+		Assert.True(Engine.RunUntil(() => hero.transform.position.x == -500, 300), "the hero was not respawned");
+		Assert.True(Engine.RunUntil(() => !fade.isInFade && fade.blackFade.material.color.a == 0, 300), "the screen stays black");
 		Assert.Empty(Engine.Exceptions);
 	}
 
