@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using LorriFen.Galdano;
 using Rewired;
 using UnityEngine;
@@ -212,6 +213,39 @@ public class TownTests
 		Assert.Equal(street, world.currentRoom);
 		Assert.Equal(-200, GameController.instance.player.transform.position.x, 1);
 		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void WalkingNpcWithoutAConversationWalks()
+	{
+		World.Fresh();
+		TownNPC walker = null;
+		town((house, street) => {
+			walker = make("Walker", house.transform).AddComponent<TownNPC>();
+			walker._type = TownNPC.TypeNPC.DYNAMIC;
+			walker.speedToWalk = 60;
+		});
+		float x = walker.transform.position.x;
+		Engine.RunFrames(30);
+		Assert.True(walker.transform.position.x > x);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void NpcDataWritesDecimalsWithADotInAnyCulture()
+	{
+		World.Fresh();
+		TownNPC walker = null;
+		town((house, street) => {
+			walker = make("Walker", house.transform).AddComponent<TownNPC>();
+			walker.speedToWalk = 1.5f;
+		});
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		CultureInfo.CurrentCulture = comma;
+		try { Assert.Contains("\"speedToWalk\": 1.5,", walker.data()); }
+		finally { CultureInfo.CurrentCulture = culture; }
 	}
 
 	[Fact]

@@ -115,6 +115,30 @@ public class WordEntityTests5
 		Assert.Empty(Engine.Exceptions);
 	}
 
+	[Fact]
+	public void SoilFinishedBeforeAWinterPlantingCanBePlantedAgain()
+	{
+		World.Fresh();
+		Clips("Appear");
+		AutonomousEntity seeds = Prefab<AutonomousEntity>(() => Summoned("Seeds(Clone)")), fertilizer = Prefab<AutonomousEntity>(() => Summoned("Fertilizer(Clone)"));
+		Environment winter = Prefab<Environment>(() => {
+			Environment w = Entity<Environment>("Winter", WordEntity.Type.ENVIRONMENT, 1);
+			Set(w, "_elementalAttackStrength", new System.Collections.Generic.List<E> { E.ICE });
+			return w;
+		});
+		AutonomousEntity soil = One<SoilFinalAI>("the soil waits for seeds", 1, E.WATER, E.METAL);
+		SoilFinalAI ai = soil.GetComponent<SoilFinalAI>();
+		soil.word.level.setCurrentEnvironment(winter);
+		soil.destroyWithUsing(seeds);
+		Assert.True(soil.hitWithElement(1, E.WATER));
+		soil.destroyWithUsing(fertilizer);
+		Assert.Equal(3, ai.currentSubStateId);
+		Assert.True(Engine.RunUntil(() => ai.currentSubStateId == 0, 150), "the winter never reset the soil");
+		soil.destroyWithUsing(seeds);
+		Assert.Equal(1, ai.currentSubStateId);
+		Assert.Empty(Engine.Exceptions);
+	}
+
 	// A goblin 5 points strong whose third sensor looks for the next word; the camera holds its blast.
 	static AutonomousEntity Goblin(out WordsLevelsManager manager)
 	{

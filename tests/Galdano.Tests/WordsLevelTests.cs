@@ -377,4 +377,18 @@ public class WordsLevelTests
 		Assert.EndsWith(">ior</color>", name.text);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void AShortNameStaysWholeOnASmallHit()
+	{
+		World.Fresh();
+		WordsLevelsManager manager = Play<PlayerBase>(h => h.GetComponentInChildren<TextLifeBar>().GetComponent<TextMesh>().text = "Hero", Level("a hit hurts"));
+		Player hero = manager.player;
+		TextMesh name = hero.nameLifeBar.GetComponent<TextMesh>();
+		Assert.True(Engine.RunUntil(() => PlayerMachine.instace.currentState == PlayerMachine.PlayerMachineState.IDLE, 120));
+		hero.showDamage(WordEntity.Element.FIRE, 1);
+		Assert.Equal(11, hero.health);
+		Assert.Equal("Hero", name.text);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
