@@ -272,6 +272,42 @@ public class SpecialLevelTests2
 		Assert.Empty(Engine.Exceptions);
 	}
 
+	[Fact]
+	public void DragonRunnerHeartHitDuringASwoopStillLetsTheNextWeakPointKillTheDragon()
+	{
+		AlgernonRunnerLevelController level = Dragon(out WordsLevelsManager manager);
+		DragonRunnerFirstPhase first = level.GetComponentInChildren<DragonRunnerFirstPhase>();
+		DragonRunnerSecondPhase second = level.GetComponentInChildren<DragonRunnerSecondPhase>(true);
+		Set(second, "_initialHealth", 2);
+		Assert.True(Engine.RunUntil(() => level.movementStarted, 120), World.Errors());
+		Body("Bolt", "Activator", first.transform.Find("Head").position, true, typeof(Rigidbody2D));
+		Assert.True(Engine.RunUntil(() => Get<bool>(first, "_canBeDamaged"), 120), World.Errors());
+		Body("Arrow", "Projectile", first.transform.Find("HeartHit").position, true, typeof(Rigidbody2D));
+		Assert.True(Engine.RunUntil(() => second.gameObject.activeSelf, 400), World.Errors());
+		Assert.True(Engine.RunUntil(() => level.playerRunner.handEquipment is CrossbowRunner, 400), World.Errors());
+		// the heart opens, a swoop word starts the swoop, and an arrow hits the heart during it
+		Word weak = Word(level.gameObject, "heart", second.transform.Find("WordDetector").position);
+		Get<List<Word>>(second, "_weakPointWords").Add(weak);
+		Assert.True(Engine.RunUntil(() => Get<bool>(second, "_canBeDamaged"), 120), World.Errors());
+		Word swoop = Word(level.gameObject, "swoop", second.transform.Find("WordDetector").position);
+		Get<List<Word>>(second, "_swoopWords").Add(swoop);
+		Assert.True(Engine.RunUntil(() => Get<bool>(second, "_inSwoopAttack"), 10), World.Errors());
+		GameObject arrow = Child(Child(null, "Arrow3D"), "Tip", typeof(Rigidbody), typeof(BoxCollider));
+		arrow.tag = "Projectile";
+		arrow.transform.position = second.transform.Find("Heart").position;
+		Assert.True(Engine.RunUntil(() => Get<int>(second, "_health") == 1, 10), World.Errors());
+		// the next weak-point word opens the heart again and a second arrow kills the dragon
+		Engine.RunFrames(180);
+		Word weak2 = Word(level.gameObject, "heart2", second.transform.Find("WordDetector").position);
+		Get<List<Word>>(second, "_weakPointWords").Add(weak2);
+		Assert.True(Engine.RunUntil(() => Get<bool>(second, "_canBeDamaged"), 120), World.Errors());
+		GameObject arrow2 = Child(Child(null, "Arrow3D"), "Tip", typeof(Rigidbody), typeof(BoxCollider));
+		arrow2.tag = "Projectile";
+		arrow2.transform.position = second.transform.Find("Heart").position;
+		Assert.True(Engine.RunUntil(() => GameController.instance.achievementsManager.isAchievementUnlocked(9), 10), World.Errors());
+		Assert.Empty(Engine.Exceptions);
+	}
+
 	// ---- 5. village race: a countdown, then the hero races the villager leftward to the line ----
 
 	static RaceController Race(out Player hero)

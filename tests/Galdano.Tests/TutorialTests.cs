@@ -261,4 +261,30 @@ public class TutorialTests
 		Assert.False(hud._tutorialImage.gameObject.activeSelf);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void TheAmmoHudFliesEveryGainedArrowWhenALaterPickupGainsMore()
+	{
+		World.Fresh();
+		WordsLevelsManager manager = Play(Level("shoot the arrows"));
+		GameObject go = new GameObject("HUDAmmoShoot", typeof(RectTransform));
+		Text count = Child(go, "Count", typeof(RectTransform)).AddComponent<Text>();
+		HUDAmmoRunner hud = go.AddComponent<HUDAmmoRunner>();
+		hud.targetSpot = go.transform;
+		hud._tutorialImage = Child(go, "Tutorial", typeof(RectTransform)).AddComponent<Image>();
+		hud.arrowCounterCollider = Child(go, "Counter").AddComponent<ColliderEventsController>();
+		hud.pointOverPlayerInCanvas = Child(go, "OverPlayer").AddComponent<RectTransform>();
+		hud.originWordInCanvas = Child(go, "OriginWord").AddComponent<RectTransform>();
+		hud.targetInHUD = Child(go, "Target").AddComponent<RectTransform>();
+		hud.parentArrowPool = Child(go, "Pool");
+		hud.arrowImage = Engine.Asset(() => new GameObject("Arrow", typeof(RectTransform)));
+		hud.init(manager.player.transform);
+		hud.enabledHud(true);
+		hud.setAmmo(5);
+		hud.startArrowIncrementEffect(manager.player.transform, 7); // the first pickup gains 2 arrows
+		Engine.RunFrames(30);
+		hud.startArrowIncrementEffect(manager.player.transform, 10); // a later one gains 3
+		Assert.Equal(3, hud.parentArrowPool.transform.childCount);
+		Assert.Empty(Engine.Exceptions);
+	}
 }

@@ -216,6 +216,27 @@ public class WordEntityTests
 	}
 
 	[Fact]
+	public void SoldierWithAColouredRewardButNoRewardInstanceStillDies()
+	{
+		AutonomousEntity soldier = SummonedSoldier(2000, E.FIRE);
+		Set(soldier, "_giveRewardAfterDeath", true);
+		Get<List<WordEntity>>(soldier, "_rewardEntityReferences").Add(Sword()); // no instance of it in the level
+		soldier.changeColorReward(Color.white);
+		var events = new List<string>();
+		soldier.deadEvent += e => events.Add("dead");
+		Engine.RunFrames(2);
+		ClipEnds(soldier, "Appear");
+		Engine.RunFrames(2);
+		Assert.True(soldier.hitWithElement(5, new List<E> { E.FIRE }, null));
+		Engine.RunFrames(1);
+		ClipEnds(soldier, "Dying");
+		Engine.RunFrames(1);
+		Assert.Equal(WordEntityState.DEAD, State(soldier));
+		Assert.Equal(new[] { "dead" }, events);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
 	public void SoldierChasesTheHeroInRangeAndGoesHomeOutOfRange()
 	{
 		AutonomousEntity soldier = SummonedSoldier(400, E.FIRE);
