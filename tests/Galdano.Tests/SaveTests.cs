@@ -123,6 +123,17 @@ public class SaveTests
 		Assert.Empty(Engine.Exceptions);
 	}
 
+	/// <summary>A quest whose title and description quote a name is saved as valid JSON and read back as written.</summary>
+	[Fact]
+	public void AQuestTitleWithQuotesIsSavedAsValidJson()
+	{
+		World.Fresh();
+		QuestJson quest = new QuestJson { id = "3", state = "1", order = "0", title = "Find the \"Old Sword\"", description = "Ask the smith at \"The Anvil\"", objectives = new System.Collections.Generic.List<QuestObjetivesJson>() };
+		SimpleJSON.JSONNode saved = SimpleJSON.JSON.Parse(quest.ToString());
+		Assert.Equal("Find the \"Old Sword\"", (string)saved["title"]);
+		Assert.Equal("Ask the smith at \"The Anvil\"", (string)saved["description"]);
+	}
+
 	/// <summary>Music volume and inverted axis changed in the settings window are saved on closing it.</summary>
 	[Fact]
 	public void SettingsChangedInThePauseMenuAreRestoredOnTheNextStart()

@@ -257,4 +257,38 @@ public class WordEntityTests4
 		Assert.True(Plays(d, "Attack_1"));
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void DogsFrozenInTheirWindUpBiteAgainOnceThawed()
+	{
+		World.Fresh();
+		Clips("Appear");
+		AnimatorStates.Events["Attack"] = new[] { (0.2f, "eventAnimationTrigger", (object)new AnimationEvent { stringParameter = "preAttack" }) };
+		AutonomousEntity dogs = Prefab<AutonomousEntity>(() => {
+			AutonomousEntity d = Summoned("Dogs", E.ICE, E.LIGHT, E.DARK);
+			d.sensor = new[] { Zone(d.gameObject, "near", 1) };
+			d.effector = new[] { Zone(d.gameObject, "jaws", 0.6f) };
+			d.gameObject.AddComponent<DogsAI>();
+			return d;
+		});
+		WordsLevelsManager manager = WordsLevelTests.Play(WordsLevelTests.Level("far far away the dogs guard the farm", l => Summons(l, 7, dogs)));
+		AutonomousEntity d = Instance<AutonomousEntity>(manager, dogs);
+		Player hero = manager.player;
+		Vector3 near = new Vector3(d.transform.position.x - 20, hero.transform.position.y, 0), far = near + new Vector3(-1000, 0, 0);
+		hero.transform.position = far;
+		Assert.True(Engine.RunUntil(() => State(d) == WordEntityState.IDLE, 60));
+
+		hero.transform.position = near;
+		Assert.True(Engine.RunUntil(() => State(d) == WordEntityState.ATTACK, 10));
+		Assert.True(d.hitWithElement(1, E.ICE)); // before the wind-up ends
+		hero.transform.position = far;
+		Engine.RunFrames(60);
+		Assert.True(hero.isLive);
+
+		Assert.True(d.hitWithElement(1, E.LIGHT));
+		Engine.RunFrames(2);
+		hero.transform.position = near;
+		Assert.True(Engine.RunUntil(() => !hero.isLive, 40), "the thawed dogs never bit");
+		Assert.Empty(Engine.Exceptions);
+	}
 }

@@ -339,6 +339,19 @@ public class WordsLevelTests
 		Assert.Empty(Engine.Exceptions);
 	}
 
+	[Fact]
+	public void TheStaticCameraSentWhereItStandsFinishesItsMove()
+	{
+		World.Fresh();
+		Play(Level("the camera is already where the scene wants it"));
+		CameraWordsLevel cam = Camera.main.GetComponent<CameraWordsLevel>();
+		Engine.RunFrames(30);
+		bool arrived = false;
+		cam.moveStaticCameraToPosition(cam.transform.position, 1f, () => arrived = true);
+		Assert.True(Engine.RunUntil(() => arrived, 60), "the camera move never ended");
+		Assert.Empty(Engine.Exceptions);
+	}
+
 	// ---- 5. tutorial hints ----
 
 	[Fact]
