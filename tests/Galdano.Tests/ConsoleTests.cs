@@ -7,7 +7,7 @@ using Xunit;
 using static World;
 
 /// <summary>
-/// The console paths (issues 7 and 9): sign-in, sign-out and change of user on the PS4 and Xbox
+/// The console paths: sign-in, sign-out and change of user on the PS4 and Xbox
 /// stand-ins; achievements, trophies and their popup; rich presence.
 /// </summary>
 public class ConsoleTests

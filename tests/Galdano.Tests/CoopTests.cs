@@ -6,7 +6,7 @@ using Xunit;
 using static World;
 using static SpecialLevelTests;
 
-/// <summary>Witter and Madeleine (issue 15, job 8): two heroes in one level, the switch between them, the garden and the battle.</summary>
+/// <summary>Witter and Madeleine: two heroes in one level, the switch between them, the garden and the battle.</summary>
 public class CoopTests
 {
 	/// <summary>Madeleine as the level holds her: body, animator with clip events, process buttons, life bar, word sensors and

@@ -4,7 +4,7 @@ using UnityEngine.StandIn;
 using Xunit;
 using static World;
 
-/// <summary>Boss fights (issue 14): the dragon's second fight, Algernon on its back.</summary>
+/// <summary>Boss fights: the dragon's second fight, Algernon on its back.</summary>
 public class DragonSecondFightTests
 {
 	[Fact]

@@ -7,7 +7,7 @@ using Xunit;
 using static World;
 using static WordsLevelTests;
 
-/// <summary>The hero's actions in a words level (issue 12, jobs 2, 4 and 6), driven by the stand-in input.</summary>
+/// <summary>The hero's actions in a words level, driven by the stand-in input.</summary>
 public class HeroTests
 {
 	static PlayerMachine.PlayerMachineState State => PlayerMachine.instace.currentState;

@@ -9,7 +9,7 @@ using UnityStandardAssets.ImageEffects;
 using Xunit;
 
 /// <summary>
-/// Input by category and device (issue 10), the pause and options menu that GlobalEvents opens on
+/// Input by category and device, the pause and options menu that GlobalEvents opens on
 /// the pause action, and the sounds that follow the volume and the pause.
 /// </summary>
 public class InputPauseTests

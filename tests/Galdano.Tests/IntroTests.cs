@@ -5,7 +5,7 @@ using UnityEngine.StandIn;
 using Xunit;
 using static World;
 
-/// <summary>Issue 15: the carriage rides (job 6), the snake intros and the archers and waves (job 12).</summary>
+/// <summary>The carriage rides, the snake intros and the archers and waves.</summary>
 public class IntroTests
 {
 	static T At<T>(GameObject parent, string name, float x) where T : Collider2D

@@ -6,7 +6,7 @@ using static World;
 using static WordEntityTests;
 using static WordsLevelTests;
 
-/// <summary>The mines (issue 15, job 9): the cart the hero pushes, and the mine levels' rules.</summary>
+/// <summary>The mines: the cart the hero pushes, and the mine levels' rules.</summary>
 public class MineTests
 {
 	static void Clips()
@@ -94,7 +94,7 @@ public class MineTests
 		}).GetComponent<AutonomousEntity>();
 		AutonomousEntity boss = Engine.Asset(() => Soldier(1).gameObject).GetComponent<AutonomousEntity>();
 		WordsLevelsManager manager = Play(Level("the bandits wait in the mine", l => {
-			WordEntityTests2.Summons(l, 1, bandit, bandit, bandit, boss);
+			WordEntityLevelTests.Summons(l, 1, bandit, bandit, bandit, boss);
 			Set(l.gameObject.AddComponent<MineLvl2Controller>(), "_banditsWord", l.wordList[1]);
 		}));
 		MineLvl2Controller mine = manager.currentLevel.GetComponent<MineLvl2Controller>();

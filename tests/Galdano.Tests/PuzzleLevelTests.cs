@@ -6,7 +6,7 @@ using Xunit;
 using static World;
 using static WordEntityTests;
 
-/// <summary>Puzzle levels, snake intros, waves and the minecart hero of issue 15 (jobs 9 and 12), each from its
+/// <summary>Puzzle levels, snake intros, waves and the minecart hero, each from its
 /// controller as its scene holds it.</summary>
 public class PuzzleLevelTests
 {

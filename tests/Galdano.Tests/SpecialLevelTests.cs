@@ -9,7 +9,7 @@ using UnityEngine.StandIn;
 using Xunit;
 using static World;
 
-/// <summary>Runner, ride, co-op and special levels (issue 15): each level controller as its scene holds it.</summary>
+/// <summary>Runner, ride, co-op and special levels: each level controller as its scene holds it.</summary>
 public class SpecialLevelTests
 {
 	// ---- the scene a special level sits in: main camera, levels manager with its player, the level object ----
@@ -202,7 +202,7 @@ public class SpecialLevelTests
 		Assert.Empty(Engine.Exceptions);
 	}
 
-	// ---- runner levels (jobs 1-3): the hero rides Masamba over scrolling floors ----
+	// ---- runner levels: the hero rides Masamba over scrolling floors ----
 
 	internal static ColliderEventsController Detector(GameObject parent, string name, Vector3 at)
 	{

@@ -5,7 +5,7 @@ using Xunit;
 using static World;
 using static WordEntityTests;
 
-/// <summary>The tailor (issue 16, job 6) in a words level: the hero uses the tailor and the clothes change colour behind the screen.</summary>
+/// <summary>The tailor in a words level: the hero uses the tailor and the clothes change colour behind the screen.</summary>
 public class TailorTests
 {
 	internal static ArtifactUsingData Use(WordEntity required) { return new ArtifactUsingData { required = required, playerAnimations = new PlayerCustomAnimationData { usingAnimation = "Winch_Start", failAnimation = "Failed" } }; }

@@ -5,10 +5,10 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 using static TownTests;
-using static TownTests2;
+using static TownHeroEventsAndEndingTests;
 
 /// <summary>
-/// Towns (issue 16, jobs 2, 5, 7): town events whose rules differ from TownTests2's, in the town scene TownTests builds.
+/// Towns: town events whose rules differ from those of TownHeroEventsAndEndingTests, in the town scene TownTests builds.
 /// </summary>
 public class TownEventTests
 {

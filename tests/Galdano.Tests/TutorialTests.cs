@@ -6,7 +6,7 @@ using Xunit;
 using static World;
 using static WordsLevelTests;
 
-/// <summary>Tutorial hints (issue 12, job 5): the dream levels' word highlights, hint spots; and the slide bar and ammo HUD (job 6).</summary>
+/// <summary>Tutorial hints: the dream levels' word highlights, hint spots; and the slide bar and ammo HUD.</summary>
 public class TutorialTests
 {
 	/// <summary>A creature prefab with hit points, for a danger word.</summary>

@@ -5,7 +5,7 @@ using UnityEngine.StandIn;
 using Xunit;
 using static World;
 
-/// <summary>Water and cave (issue 15, job 11): the leech and mask heroes, drowning, the cave restarts.</summary>
+/// <summary>Water and cave: the leech and mask heroes, drowning, the cave restarts.</summary>
 public class WaterCaveTests
 {
 	static bool Plays(Component c, string state) { return c.GetComponentInChildren<Animator>().GetCurrentAnimatorStateInfo(0).IsName(state); }

@@ -8,7 +8,7 @@ using static World;
 using static WordEntityTests;
 using E = LorriFen.Galdano.WordEntity.Element;
 
-/// <summary>Witter's boss fight (issue 14, job 5): the fight's scene as it holds LevelWitterBoss, Witter and the gryphowl.</summary>
+/// <summary>Witter's boss fight: the fight's scene as it holds LevelWitterBoss, Witter and the gryphowl.</summary>
 public class WitterBossTests
 {
 	static GameObject Kid(GameObject parent, string name, params System.Type[] comps) { return Child(parent, name, comps); }

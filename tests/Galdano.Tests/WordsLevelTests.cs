@@ -9,7 +9,7 @@ using UnityEngine.UI;
 using Xunit;
 using static World;
 
-/// <summary>Words levels (issue 12): the scene a words level stage holds, started by GameController.</summary>
+/// <summary>Words levels: the scene a words level stage holds, started by GameController.</summary>
 public class WordsLevelTests
 {
 	/// <summary>A level prefab as WordsLevelCreator builds it from a text; `fill` sets up the rest as the inspector would.</summary>

@@ -7,9 +7,9 @@ using Xunit;
 using static World;
 using static SpecialLevelTests;
 
-/// <summary>Runner, ride and puzzle levels of issue 15 (second part): the Dragon and Murdock runners, the village race,
+/// <summary>Runner, ride and puzzle levels: the Dragon and Murdock runners, the village race,
 /// the carriages and the puzzle levels, each from its controller as its scene holds it.</summary>
-public class SpecialLevelTests2
+public class RunnerRaceAndRideTests
 {
 	static RunnerLevelController.WordlinesRepeat Line(GameObject parent, string name)
 	{

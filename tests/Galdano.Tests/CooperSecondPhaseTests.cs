@@ -4,8 +4,8 @@ using UnityEngine.StandIn;
 using Xunit;
 using static World;
 
-/// <summary>Boss fights (issue 14), continued: Cooper's second phase.</summary>
-public class BossTests3
+/// <summary>Boss fights: Cooper's second phase.</summary>
+public class CooperSecondPhaseTests
 {
 	static GameObject Kid(GameObject parent, string name, params System.Type[] comps) { return Child(parent, name, comps); }
 

@@ -8,9 +8,9 @@ using Xunit;
 using static TownTests;
 
 /// <summary>
-/// Towns (issue 16, jobs 2, 5, 6, 7): the town hero, town events, the tailor and the ending, in the town scene TownTests builds.
+/// Towns: the town hero, town events, the tailor and the ending, in the town scene TownTests builds.
 /// </summary>
-public class TownTests2
+public class TownHeroEventsAndEndingTests
 {
 	internal static Player hero { get { return GameController.instance.playerComponent; } }
 

@@ -5,11 +5,11 @@ using UnityEngine.StandIn;
 using Xunit;
 using static World;
 using static WordEntityTests;
-using static WordEntityTests2;
+using static WordEntityLevelTests;
 using E = LorriFen.Galdano.WordEntity.Element;
 
-/// <summary>Word entities (issue 13, continued): mobs' life bars, the werewolf level's coins and bandits.</summary>
-public class WordEntityTests3
+/// <summary>Word entities: mobs' life bars, the werewolf level's coins and bandits.</summary>
+public class MobAndBanditTests
 {
 	// A life bar over the entity: a bar sprite at full scale 2.
 	static SpriteRenderer Bar(WordEntity e)

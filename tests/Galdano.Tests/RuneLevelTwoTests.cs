@@ -7,8 +7,8 @@ using static World;
 using static WordEntityTests;
 using E = LorriFen.Galdano.WordEntity.Element;
 
-/// <summary>Issue 15, job 12 (continued): rune level 2.</summary>
-public class PuzzleLevelTests2
+/// <summary>Puzzle levels: rune level 2.</summary>
+public class RuneLevelTwoTests
 {
 	static void Kill(WordEntity e)
 	{

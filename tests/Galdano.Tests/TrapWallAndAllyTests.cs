@@ -5,11 +5,11 @@ using UnityEngine.StandIn;
 using Xunit;
 using static World;
 using static WordEntityTests;
-using static WordEntityTests2;
+using static WordEntityLevelTests;
 using E = LorriFen.Galdano.WordEntity.Element;
 
-/// <summary>Word entities (issue 13, continued): traps (snake, crocodile, dogs), a wall (deep pool), an ally mob (nature guardian) and a winch, each with its own rule.</summary>
-public class WordEntityTests4
+/// <summary>Word entities: traps (snake, crocodile, dogs), a wall (deep pool), an ally mob (nature guardian) and a winch, each with its own rule.</summary>
+public class TrapWallAndAllyTests
 {
 	// The attack clip hits at 0.2 s (its "attack" trigger) and ends at 0.3 s; a hit hero shows the blood effect.
 	static void Bites()

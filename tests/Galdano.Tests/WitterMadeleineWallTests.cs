@@ -6,8 +6,8 @@ using static World;
 using static SpecialLevelTests;
 using static WordEntityTests;
 
-/// <summary>Witter and Madeleine's wall (issue 15, job 8): the portcullis, the lever and its trap, the gates' blocker.</summary>
-public class CoopTests2
+/// <summary>Witter and Madeleine's wall: the portcullis, the lever and its trap, the gates' blocker.</summary>
+public class WitterMadeleineWallTests
 {
 	/// <summary>The wall on CoopTests' battle level: a portcullis, the lever trap and its lever, the plants, a chain, both goals
 	/// and a floor per line. The first word's soldier is a lever-level soldier standing still, the second's a gate.</summary>

@@ -6,8 +6,8 @@ using Xunit;
 using static World;
 using static WordEntityTests;
 
-/// <summary>Boss fights (issue 14), continued: the dragon's cannon, Cooper's later phases.</summary>
-public class BossTests2
+/// <summary>Boss fights: the dragon's cannon, Cooper's later phases.</summary>
+public class DragonCannonAndCooperMountTests
 {
 	static GameObject Kid(GameObject parent, string name, params System.Type[] comps) { return Child(parent, name, comps); }
 

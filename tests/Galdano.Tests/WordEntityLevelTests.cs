@@ -7,8 +7,8 @@ using static World;
 using static WordEntityTests;
 using E = LorriFen.Galdano.WordEntity.Element;
 
-/// <summary>Word entities (issue 13, continued) in a words level started through GameController's own start-up.</summary>
-public class WordEntityTests2
+/// <summary>Word entities in a words level started through GameController's own start-up.</summary>
+public class WordEntityLevelTests
 {
 	// The clips' end events, as the entities' animation assets send them.
 	internal static void Clips(params string[] states)

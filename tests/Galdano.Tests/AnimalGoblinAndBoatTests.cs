@@ -4,12 +4,12 @@ using UnityEngine.StandIn;
 using Xunit;
 using static World;
 using static WordEntityTests;
-using static WordEntityTests2;
-using static WordEntityTests4;
+using static WordEntityLevelTests;
+using static TrapWallAndAllyTests;
 using E = LorriFen.Galdano.WordEntity.Element;
 
-/// <summary>Word entities (issue 13, continued): sirens, piranha, sheep, cow, goblin and the ocean's boat, each with its own rule.</summary>
-public class WordEntityTests5
+/// <summary>Word entities: sirens, piranha, sheep, cow, goblin and the ocean's boat, each with its own rule.</summary>
+public class AnimalGoblinAndBoatTests
 {
 	static AutonomousEntity One<T>(string text, int word, params E[] weakness) where T : Component
 	{
