@@ -56,8 +56,7 @@ public static class Scenes
 	/// </summary>
 	static GameController gameController(GameController.Presences presence)
 	{
-		GameObject go = make("GameController", null, typeof(DataController));
-		GameController controller = go.AddComponent<GameController>();
+		GameController controller = make("GameController", null, typeof(DataController)).AddComponent<GameController>();
 		controller.presence = presence;
 		return controller;
 	}
@@ -255,7 +254,6 @@ public static class Scenes
 
 	static TextMesh textMesh(string name, Transform parent)
 	{
-		GameObject go = make(name, parent, typeof(MeshRenderer));
-		return go.AddComponent<TextMesh>();
+		return make(name, parent, typeof(MeshRenderer)).AddComponent<TextMesh>();
 	}
 }

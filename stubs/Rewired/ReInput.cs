@@ -59,8 +59,7 @@ namespace Rewired
 
 		internal static void Raise(Controller c, bool connect)
 		{
-			var args = new ControllerStatusChangedEventArgs(c.id);
-			(connect ? ControllerConnectedEvent : ControllerDisconnectedEvent)?.Invoke(args);
+			(connect ? ControllerConnectedEvent : ControllerDisconnectedEvent)?.Invoke(new ControllerStatusChangedEventArgs(c.id));
 		}
 
 		/// <summary>The game's actions: constants marked with ActionIdFieldInfo in assemblies that use Rewired.</summary>

@@ -192,7 +192,7 @@ public class iTween : MonoBehaviour
 	static float Angle(float from, float to, float e) { return from + (((to - from) % 360f + 540f) % 360f - 180f) * e; }
 	static float Rand() { return UnityEngine.Random.Range(-1f, 1f); }
 	static float F(object o) { return o == null ? 0f : Convert.ToSingle(o); }
-	static object Num(object o) { return o is int || o is double ? (object)Convert.ToSingle(o) : o; }
+	static object Num(object o) { return o is int || o is double ? Convert.ToSingle(o) : o; }
 	static Color GetColor(Component c) { return c is Graphic g ? g.color : ((Renderer)c).material.color; }
 
 	static void SetColor(Component c, Color color)

@@ -37,7 +37,7 @@ namespace UnityEngine
 			if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0;
 			if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0;
 			if (v != Vector3.zero) transform.position = p + v * dt;
-			Vector3 w = angularVelocity * (dt * 180f / MathF.PI);
+			Vector3 w = angularVelocity * (dt * Mathf.Rad2Deg);
 			if ((constraints & RigidbodyConstraints.FreezeRotationX) != 0) w.x = 0;
 			if ((constraints & RigidbodyConstraints.FreezeRotationY) != 0) w.y = 0;
 			if ((constraints & RigidbodyConstraints.FreezeRotationZ) != 0) w.z = 0;

@@ -393,7 +393,7 @@ namespace UnityEngine.StandIn
 		static bool Doomed(Component c)
 		{
 			foreach ((Object obj, double time) in _doomed)
-				if ((obj == (Object)c || obj == (Object)c.gameObject) && time <= Time._time + 1e-6) return true;
+				if ((obj == c || obj == c.gameObject) && time <= Time._time + 1e-6) return true;
 			return false;
 		}
 
