@@ -170,14 +170,13 @@ public class AuthoringTests
 		WordsLevelCreator creator = Creator(WordsLevelCreator.LevelArchitecture.PARAGRAPH, "   ");
 		InEditor(creator.createWordsLevel);
 		creator.levelArchitecture = WordsLevelCreator.LevelArchitecture.ROWS;
-		creator.textByLines = new[] { "one", " " };
-		InEditor(creator.createWordsLevel);
-		Assert.False(creator.wordLevelCreated);
-		Assert.Null(Get<WordsLevel>(creator, "_levelController"));
-		creator.textByLines = new string[0];
-		InEditor(creator.createWordsLevel);
-		Assert.False(creator.wordLevelCreated);
-		Assert.Null(Get<WordsLevel>(creator, "_levelController"));
+		foreach (string[] lines in new[] { new[] { "one", " " }, new string[0] })
+		{
+			creator.textByLines = lines;
+			InEditor(creator.createWordsLevel);
+			Assert.False(creator.wordLevelCreated);
+			Assert.Null(Get<WordsLevel>(creator, "_levelController"));
+		}
 		Assert.Empty(Engine.Exceptions);
 	}
 

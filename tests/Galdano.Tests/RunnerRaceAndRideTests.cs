@@ -242,6 +242,29 @@ public class RunnerRaceAndRideTests
 		}, "Run", "Haimrik_upMasambaRide", "Idle");
 	}
 
+	/// <summary>A word of the given list reaching a dragon phase's word detector.</summary>
+	static void WordReaches(Component level, Component phase, string list, string name)
+	{
+		Get<List<Word>>(phase, list).Add(Word(level.gameObject, name, phase.transform.Find("WordDetector").position));
+	}
+
+	/// <summary>An arrow at the head opens the first phase's heart; one in the heart ends the phase.</summary>
+	static void EndPhaseOne(DragonRunnerFirstPhase first, DragonRunnerSecondPhase second)
+	{
+		Body("Bolt", "Activator", first.transform.Find("Head").position, true, typeof(Rigidbody2D));
+		Assert.True(Engine.RunUntil(() => Get<bool>(first, "_canBeDamaged"), 120), World.Errors());
+		Body("Arrow", "Projectile", first.transform.Find("HeartHit").position, true, typeof(Rigidbody2D));
+		Assert.True(Engine.RunUntil(() => second.gameObject.activeSelf, 400), World.Errors());
+	}
+
+	/// <summary>A crossbow arrow at the second phase's heart.</summary>
+	static void ArrowAtHeart(DragonRunnerSecondPhase second)
+	{
+		GameObject arrow = Child(Child(null, "Arrow3D"), "Tip", typeof(Rigidbody), typeof(BoxCollider));
+		arrow.tag = "Projectile";
+		arrow.transform.position = second.transform.Find("Heart").position;
+	}
+
 	[Fact]
 	public void DragonRunnerBothPhasesAndTheDragonDies()
 	{
@@ -249,24 +272,16 @@ public class RunnerRaceAndRideTests
 		DragonRunnerFirstPhase first = level.GetComponentInChildren<DragonRunnerFirstPhase>();
 		Assert.True(Engine.RunUntil(() => level.movementStarted, 120), World.Errors());
 		// a fireball word reaching the dragon: it throws a fireball that burns Masamba
-		Word fire = Word(level.gameObject, "fire", first.transform.Find("WordDetector").position);
-		Get<List<Word>>(first, "_fireballWords").Add(fire);
+		WordReaches(level, first, "_fireballWords", "fire");
 		Assert.True(Engine.RunUntil(() => Get<int>(level.masamba, "_health") == 1, 120), World.Errors());
-		// an arrow at the head opens the heart; one in the heart ends phase one
-		Body("Bolt", "Activator", first.transform.Find("Head").position, true, typeof(Rigidbody2D));
-		Assert.True(Engine.RunUntil(() => Get<bool>(first, "_canBeDamaged"), 120), World.Errors());
-		Body("Arrow", "Projectile", first.transform.Find("HeartHit").position, true, typeof(Rigidbody2D));
 		DragonRunnerSecondPhase second = level.GetComponentInChildren<DragonRunnerSecondPhase>(true);
-		Assert.True(Engine.RunUntil(() => second.gameObject.activeSelf, 400), World.Errors());
+		EndPhaseOne(first, second);
 		Assert.False(first.gameObject.activeSelf);
 		Assert.True(level.playerRunner.handEquipment is CrossbowRunner, World.Errors());
 		// phase two: a weak-point word opens the heart, an arrow there kills the dragon
-		Word weak = Word(level.gameObject, "heart", second.transform.Find("WordDetector").position);
-		Get<List<Word>>(second, "_weakPointWords").Add(weak);
+		WordReaches(level, second, "_weakPointWords", "heart");
 		Assert.True(Engine.RunUntil(() => Get<bool>(second, "_canBeDamaged"), 120), World.Errors());
-		GameObject arrow = Child(Child(null, "Arrow3D"), "Tip", typeof(Rigidbody), typeof(BoxCollider));
-		arrow.tag = "Projectile";
-		arrow.transform.position = second.transform.Find("Heart").position;
+		ArrowAtHeart(second);
 		Assert.True(Engine.RunUntil(() => GameController.instance.achievementsManager.isAchievementUnlocked(9), 10), World.Errors());
 		Assert.True(Engine.RunUntil(() => manager.indexLevel == 1, 240), World.Errors());
 		Assert.Empty(Engine.Exceptions);
@@ -280,30 +295,20 @@ public class RunnerRaceAndRideTests
 		DragonRunnerSecondPhase second = level.GetComponentInChildren<DragonRunnerSecondPhase>(true);
 		Set(second, "_initialHealth", 2);
 		Assert.True(Engine.RunUntil(() => level.movementStarted, 120), World.Errors());
-		Body("Bolt", "Activator", first.transform.Find("Head").position, true, typeof(Rigidbody2D));
-		Assert.True(Engine.RunUntil(() => Get<bool>(first, "_canBeDamaged"), 120), World.Errors());
-		Body("Arrow", "Projectile", first.transform.Find("HeartHit").position, true, typeof(Rigidbody2D));
-		Assert.True(Engine.RunUntil(() => second.gameObject.activeSelf, 400), World.Errors());
+		EndPhaseOne(first, second);
 		Assert.True(Engine.RunUntil(() => level.playerRunner.handEquipment is CrossbowRunner, 400), World.Errors());
 		// the heart opens, a swoop word starts the swoop, and an arrow hits the heart during it
-		Word weak = Word(level.gameObject, "heart", second.transform.Find("WordDetector").position);
-		Get<List<Word>>(second, "_weakPointWords").Add(weak);
+		WordReaches(level, second, "_weakPointWords", "heart");
 		Assert.True(Engine.RunUntil(() => Get<bool>(second, "_canBeDamaged"), 120), World.Errors());
-		Word swoop = Word(level.gameObject, "swoop", second.transform.Find("WordDetector").position);
-		Get<List<Word>>(second, "_swoopWords").Add(swoop);
+		WordReaches(level, second, "_swoopWords", "swoop");
 		Assert.True(Engine.RunUntil(() => Get<bool>(second, "_inSwoopAttack"), 10), World.Errors());
-		GameObject arrow = Child(Child(null, "Arrow3D"), "Tip", typeof(Rigidbody), typeof(BoxCollider));
-		arrow.tag = "Projectile";
-		arrow.transform.position = second.transform.Find("Heart").position;
+		ArrowAtHeart(second);
 		Assert.True(Engine.RunUntil(() => Get<int>(second, "_health") == 1, 10), World.Errors());
 		// the next weak-point word opens the heart again and a second arrow kills the dragon
 		Engine.RunFrames(180);
-		Word weak2 = Word(level.gameObject, "heart2", second.transform.Find("WordDetector").position);
-		Get<List<Word>>(second, "_weakPointWords").Add(weak2);
+		WordReaches(level, second, "_weakPointWords", "heart2");
 		Assert.True(Engine.RunUntil(() => Get<bool>(second, "_canBeDamaged"), 120), World.Errors());
-		GameObject arrow2 = Child(Child(null, "Arrow3D"), "Tip", typeof(Rigidbody), typeof(BoxCollider));
-		arrow2.tag = "Projectile";
-		arrow2.transform.position = second.transform.Find("Heart").position;
+		ArrowAtHeart(second);
 		Assert.True(Engine.RunUntil(() => GameController.instance.achievementsManager.isAchievementUnlocked(9), 10), World.Errors());
 		Assert.Empty(Engine.Exceptions);
 	}

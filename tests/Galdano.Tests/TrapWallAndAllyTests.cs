@@ -215,14 +215,11 @@ public class TrapWallAndAllyTests
 		Assert.Empty(Engine.Exceptions);
 	}
 
-	[Fact]
-	public void FrozenDogsLetTheHeroByAndThawedOnesKillHimAtTheirWindUp()
+	/// <summary>Dogs on the farm word, whose attack clip winds up for 0.2 s ("preAttack"); the hero stands far from them.</summary>
+	static AutonomousEntity Dogs(out Player hero, out Vector3 near, out Vector3 far)
 	{
-		World.Fresh();
 		Clips("Appear");
 		AnimatorStates.Events["Attack"] = new[] { (0.2f, "eventAnimationTrigger", (object)new AnimationEvent { stringParameter = "preAttack" }) };
-		// The missed bite (substate 2) ends as a plain attack.
-		AnimatorStates.Events["Attack_2"] = new[] { (0.3f, "eventAnimationCompleted", (object)"Attack") };
 		AutonomousEntity dogs = Prefab<AutonomousEntity>(() => {
 			AutonomousEntity d = Summoned("Dogs", E.ICE, E.LIGHT, E.DARK);
 			// The dogs' rig is scaled 100 times: these are 100 and 60 wide.
@@ -232,10 +229,21 @@ public class TrapWallAndAllyTests
 			return d;
 		});
 		WordsLevelsManager manager = WordsLevelTests.Play(WordsLevelTests.Level("far far away the dogs guard the farm", l => Summons(l, 7, dogs)));
-		AutonomousEntity d = Instance<AutonomousEntity>(manager, dogs);
-		Player hero = manager.player;
-		Vector3 near = new Vector3(d.transform.position.x - 20, hero.transform.position.y, 0), far = near + new Vector3(-1000, 0, 0);
+		AutonomousEntity found = Instance<AutonomousEntity>(manager, dogs);
+		hero = manager.player;
+		near = new Vector3(found.transform.position.x - 20, hero.transform.position.y, 0);
+		far = near + new Vector3(-1000, 0, 0);
 		hero.transform.position = far;
+		return found;
+	}
+
+	[Fact]
+	public void FrozenDogsLetTheHeroByAndThawedOnesKillHimAtTheirWindUp()
+	{
+		World.Fresh();
+		// The missed bite (substate 2) ends as a plain attack.
+		AnimatorStates.Events["Attack_2"] = new[] { (0.3f, "eventAnimationCompleted", (object)"Attack") };
+		AutonomousEntity d = Dogs(out Player hero, out Vector3 near, out Vector3 far);
 		Engine.RunFrames(60);
 		Assert.Equal(WordEntityState.IDLE, State(d));
 
@@ -262,20 +270,7 @@ public class TrapWallAndAllyTests
 	public void DogsFrozenInTheirWindUpBiteAgainOnceThawed()
 	{
 		World.Fresh();
-		Clips("Appear");
-		AnimatorStates.Events["Attack"] = new[] { (0.2f, "eventAnimationTrigger", (object)new AnimationEvent { stringParameter = "preAttack" }) };
-		AutonomousEntity dogs = Prefab<AutonomousEntity>(() => {
-			AutonomousEntity d = Summoned("Dogs", E.ICE, E.LIGHT, E.DARK);
-			d.sensor = new[] { Zone(d.gameObject, "near", 1) };
-			d.effector = new[] { Zone(d.gameObject, "jaws", 0.6f) };
-			d.gameObject.AddComponent<DogsAI>();
-			return d;
-		});
-		WordsLevelsManager manager = WordsLevelTests.Play(WordsLevelTests.Level("far far away the dogs guard the farm", l => Summons(l, 7, dogs)));
-		AutonomousEntity d = Instance<AutonomousEntity>(manager, dogs);
-		Player hero = manager.player;
-		Vector3 near = new Vector3(d.transform.position.x - 20, hero.transform.position.y, 0), far = near + new Vector3(-1000, 0, 0);
-		hero.transform.position = far;
+		AutonomousEntity d = Dogs(out Player hero, out Vector3 near, out Vector3 far);
 		Assert.True(Engine.RunUntil(() => State(d) == WordEntityState.IDLE, 60));
 
 		hero.transform.position = near;

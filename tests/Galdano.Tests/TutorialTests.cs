@@ -237,20 +237,27 @@ public class TutorialTests
 		Assert.Empty(Engine.Exceptions);
 	}
 
-	[Fact]
-	public void TheAmmoHudShowsItsCountAndAShootHintForThreeSeconds()
+	/// <summary>The ammo HUD's canvas object, its count text, shoot hint, counter and the point over the hero.</summary>
+	static HUDAmmoRunner AmmoHud(out Text count)
 	{
-		World.Fresh();
-		WordsLevelsManager manager = Play(Level("shoot the arrows"));
 		GameObject go = new GameObject("HUDAmmoShoot", typeof(RectTransform));
-		Text count = Child(go, "Count", typeof(RectTransform)).AddComponent<Text>();
+		count = Child(go, "Count", typeof(RectTransform)).AddComponent<Text>();
 		HUDAmmoRunner hud = go.AddComponent<HUDAmmoRunner>();
 		hud.targetSpot = go.transform;
 		hud._tutorialImage = Child(go, "Tutorial", typeof(RectTransform)).AddComponent<Image>();
 		hud.arrowCounterCollider = Child(go, "Counter").AddComponent<ColliderEventsController>();
 		hud.pointOverPlayerInCanvas = Child(go, "OverPlayer").AddComponent<RectTransform>();
+		return hud;
+	}
+
+	[Fact]
+	public void TheAmmoHudShowsItsCountAndAShootHintForThreeSeconds()
+	{
+		World.Fresh();
+		WordsLevelsManager manager = Play(Level("shoot the arrows"));
+		HUDAmmoRunner hud = AmmoHud(out Text count);
 		hud.init(manager.player.transform);
-		Assert.False(go.activeSelf);
+		Assert.False(hud.gameObject.activeSelf);
 		hud.enabledHud(true);
 		hud.setAmmo(5);
 		Assert.Equal("5", count.text);
@@ -267,13 +274,8 @@ public class TutorialTests
 	{
 		World.Fresh();
 		WordsLevelsManager manager = Play(Level("shoot the arrows"));
-		GameObject go = new GameObject("HUDAmmoShoot", typeof(RectTransform));
-		Text count = Child(go, "Count", typeof(RectTransform)).AddComponent<Text>();
-		HUDAmmoRunner hud = go.AddComponent<HUDAmmoRunner>();
-		hud.targetSpot = go.transform;
-		hud._tutorialImage = Child(go, "Tutorial", typeof(RectTransform)).AddComponent<Image>();
-		hud.arrowCounterCollider = Child(go, "Counter").AddComponent<ColliderEventsController>();
-		hud.pointOverPlayerInCanvas = Child(go, "OverPlayer").AddComponent<RectTransform>();
+		HUDAmmoRunner hud = AmmoHud(out _);
+		GameObject go = hud.gameObject;
 		hud.originWordInCanvas = Child(go, "OriginWord").AddComponent<RectTransform>();
 		hud.targetInHUD = Child(go, "Target").AddComponent<RectTransform>();
 		hud.parentArrowPool = Child(go, "Pool");
