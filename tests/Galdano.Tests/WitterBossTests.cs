@@ -212,6 +212,22 @@ public class WitterBossTests
 	}
 
 	[Fact]
+	public void TheCatapultThrowsTheGutsAtWitterWhereverItStands()
+	{
+		World.Fresh();
+		WordEntityLevelTests.Clips("Appear");
+		LevelWitterBoss boss = Fight(out WordsLevelsManager manager);
+		CatapultAI catapult = Object.FindObjectOfType<CatapultAI>();
+		catapult.transform.position = new Vector3(3000, 500, 0);
+		Assert.True(Engine.RunUntil(() => catapult.startUse(manager.player, 0, 0), 120), "the hero could not work the catapult");
+		catapult.transform.Find("body").SendMessage("eventAnimationTrigger", new AnimationEvent { stringParameter = "attack" });	// its attack clip's event
+		Vector3 aim = (boss.witter.transform.position - new Vector3(2900, 700, 0)).normalized;	// from its arm, 100 back and 200 up
+		Vector3 flight = catapult.guts.GetComponent<Rigidbody>().velocity.normalized;
+		Assert.True(Vector3.Distance(aim, flight) < 0.001f, flight + " does not head for Witter");
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
 	public void DyingInTheSecondPhaseRestartsAtItsSavePoint()
 	{
 		World.Fresh();

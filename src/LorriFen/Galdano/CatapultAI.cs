@@ -63,9 +63,6 @@ namespace LorriFen.Galdano
             Vector3 force = _witter.transform.position - new Vector3(gameObject.transform.position.x - 100, gameObject.transform.position.y + 200, gameObject.transform.position.z);
             force.Normalize();
             force *= 20000f;
-            // Adds the catapult's world position to the impulse, so the force depends on where the
-            // catapult stands.
-            force += transform.position;
             return force;
         }
 
