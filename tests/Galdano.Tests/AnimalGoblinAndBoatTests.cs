@@ -116,7 +116,7 @@ public class AnimalGoblinAndBoatTests
 	}
 
 	[Fact]
-	public void SoilFinishedBeforeAWinterPlantingCanBePlantedAgain()
+	public void SoilFinishedBeforeAWinterPlantingCanBePlantedAndHarvestedAgain()
 	{
 		World.Fresh();
 		Clips("Appear");
@@ -135,6 +135,35 @@ public class AnimalGoblinAndBoatTests
 		Assert.Equal(3, ai.currentSubStateId);
 		Assert.True(Engine.RunUntil(() => ai.currentSubStateId == 0, 150), "the winter never reset the soil");
 		soil.destroyWithUsing(seeds);
+		Assert.Equal(1, ai.currentSubStateId);
+		// finished and harvested, it comes back with its colliders
+		soil.defense = new[] { Zone(soil.gameObject, "defense", 40) };
+		Assert.True(soil.hitWithElement(1, E.WATER));
+		soil.destroyWithUsing(fertilizer);
+		Assert.True(soil.hitWithElement(1, E.METAL));
+		Assert.Equal(WordEntityState.IDLE, State(soil));
+		Assert.True(soil.defense[0].gameObject.activeSelf, "the harvested soil lost its colliders");
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void AHarvestedSoilComesBackReadyToBePlantedAgain()
+	{
+		World.Fresh();
+		Clips("Appear");
+		AutonomousEntity hoe = Prefab<AutonomousEntity>(() => Summoned("Hoe"));
+		AutonomousEntity soil = One<SoilAI>("the soil gives wheat", 1, E.WATER, E.LIGHT, E.METAL);
+		SoilAI ai = soil.GetComponent<SoilAI>();
+		soil.defense = new[] { Zone(soil.gameObject, "defense", 40) };
+		soil.destroyWithUsing(hoe);
+		Assert.True(soil.hitWithElement(1, E.WATER));
+		Assert.True(soil.hitWithElement(1, E.LIGHT));
+		Assert.Equal(3, ai.currentSubStateId);
+		Assert.True(soil.hitWithElement(1, E.METAL));
+		Assert.Equal(WordEntityState.IDLE, State(soil));
+		Assert.Equal(0, ai.currentSubStateId);
+		Assert.True(soil.defense[0].gameObject.activeSelf, "the harvested soil lost its colliders");
+		soil.destroyWithUsing(hoe);
 		Assert.Equal(1, ai.currentSubStateId);
 		Assert.Empty(Engine.Exceptions);
 	}

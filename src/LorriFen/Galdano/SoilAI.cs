@@ -237,19 +237,19 @@ namespace LorriFen.Galdano
 				case WordEntityState.DYING:
 					_sounds.play( currentState, currentSubStateId );
 					// Entering DYING moves straight on to DEAD, and entering DEAD straight back to
-					// IDLE substate 0, so the handlers after each call run only once the nested
-					// transitions return.
-					processNextState ( WordEntityState.DEAD , 0 );
+					// IDLE substate 0, each after its own handlers, so the revived soil keeps the
+					// colliders that IDLE turns on.
 					_entity.enableAllColliders( false );
 					_entity.ToAutonomousEntity().entityDyingHandler();
+					processNextState ( WordEntityState.DEAD , 0 );
 					break;
 				
 				case WordEntityState.DEAD:
-					processNextState ( WordEntityState.IDLE , 0 );
 					// One hit point is restored so the revived soil is alive again after
 					// setHitPointsToZero.
 					_entity.modifyHitPoints ( 1 );
 					_entity.ToAutonomousEntity().entityDeadHandler();
+					processNextState ( WordEntityState.IDLE , 0 );
 					break;
 
 				default:

@@ -250,15 +250,15 @@ namespace LorriFen.Galdano
 				
 				case WordEntityState.DYING:
 					_sounds.play( currentState, currentSubStateId );
-					processNextState ( WordEntityState.DEAD , 0 );
 					_entity.enableAllColliders( false );
 					_entity.ToAutonomousEntity().entityDyingHandler();
+					processNextState ( WordEntityState.DEAD , 0 );
 				break;
 				
 				case WordEntityState.DEAD:
-					processNextState ( WordEntityState.IDLE , 0 );
 					_entity.modifyHitPoints ( 1 );
 					_entity.ToAutonomousEntity().entityDeadHandler();
+					processNextState ( WordEntityState.IDLE , 0 );
 				break;
 					
 				default:
