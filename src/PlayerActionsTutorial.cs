@@ -79,6 +79,7 @@ public class PlayerActionsTutorial : MonoBehaviour
 	{
 		// Always uses the first display position. The array must have at least one entry.
 		_displayObject.transform.position = displayPosition[0].position;
+		_displayObject.sprite = _tutorialSpot.customSprite;
 		_displayObject.enabled = true;
 	}
 	#endregion

@@ -156,6 +156,30 @@ public class TutorialTests
 	// ---- hint spots ----
 
 	[Fact]
+	public void AnActionSpotShowsItsSpriteAtTheDisplayPosition()
+	{
+		World.Fresh();
+		Sprite jump = new Sprite();
+		PlayerActionsTutorial actions = null;
+		Engine.Setup(() => {	// the hero's action detector and a spot in the scene
+			GameObject detector = Child(null, "ActionsDetector", typeof(BoxCollider2D), typeof(Rigidbody2D));
+			actions = detector.AddComponent<PlayerActionsTutorial>();
+			Set(actions, "displayPosition", new[] { Child(detector, "Above").transform });
+			GameObject spot = Child(null, "JumpSpot", typeof(BoxCollider2D), typeof(ScenePositionIndicator));
+			spot.tag = "TutorialSpot";
+			spot.GetComponent<BoxCollider2D>().isTrigger = true;
+			TutorialSpot tutorial = spot.AddComponent<TutorialSpot>();
+			tutorial.type = TutorialSpot.Type.CUSTOM_SPRITE;
+			tutorial.customSprite = jump;
+		});
+		Engine.RunFrames(2);
+		SpriteRenderer display = actions.GetComponentInChildren<SpriteRenderer>();
+		Assert.True(display.enabled);
+		Assert.Same(jump, display.sprite);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
 	public void AStaySpotShowsItsHintOnlyWhileTheHeroIsInside()
 	{
 		World.Fresh();
