@@ -313,6 +313,32 @@ public class RunnerRaceAndRideTests
 		Assert.Empty(Engine.Exceptions);
 	}
 
+	[Fact]
+	public void APooledFireArrowThatStuckInTheGroundSpinsAgainWhenShotAgain()
+	{
+		World.Fresh();
+		Animator blast = Engine.Asset(() => new GameObject("Blast", typeof(Animator))).GetComponent<Animator>();
+		ArrowFire2D arrow = null;
+		Engine.Setup(() => {	// the runner crossbow's pooled fire arrow, as the inspector sets it up
+			GameObject a = Child(null, "ArrowFire2D", typeof(Rigidbody2D), typeof(BoxCollider2D));
+			Child(a, "Tip", typeof(BoxCollider2D), typeof(ColliderEventsController));
+			arrow = a.AddComponent<ArrowFire2D>();
+			Sets(arrow, "_collisionParticles", blast, "_collisionParticlesUp", blast, "_particleSpot", a.transform, "isInPool", true, "lifeTime", 1f);
+		});
+		Child(null, "Ground", typeof(BoxCollider2D)).GetComponent<BoxCollider2D>().size = new Vector2(500, 20);
+		arrow.init(CrossbowRunner.Direction2D.FRONT);
+		Engine.RunFrames(2);
+		Assert.True(arrow.rigidbody2D.isKinematic, "the arrow did not stick in the ground");
+		Assert.True(Engine.RunUntil(() => !arrow.gameObject.activeSelf, 120), "the arrow never went back to the pool");
+		arrow.transform.position = Far;	// shot again, away from the ground
+		arrow.gameObject.SetActive(true);
+		arrow.init(CrossbowRunner.Direction2D.FRONT);
+		Engine.RunFrames(2);
+		Assert.False(arrow.rigidbody2D.isKinematic);
+		Assert.NotEqual(0f, arrow.rigidbody2D.angularVelocity);
+		Assert.Empty(Engine.Exceptions);
+	}
+
 	// ---- 5. village race: a countdown, then the hero races the villager leftward to the line ----
 
 	static RaceController Race(out Player hero)

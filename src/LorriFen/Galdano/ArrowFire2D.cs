@@ -132,6 +132,9 @@ namespace LorriFen.Galdano
 		}
 		
 		public override void resetValue() {
+			// Arrow2D's reset also clears the spin, in-ground and shield flags, so a pooled arrow
+			// flies as a new one.
+			base.resetValue();
 			if (transform.localScale.x < 0) {
 				transform.localScale = new Vector3(-transform.localScale.x, transform.localScale.y, transform.localScale.z);
 			}
