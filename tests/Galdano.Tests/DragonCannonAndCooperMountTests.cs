@@ -116,7 +116,7 @@ public class DragonCannonAndCooperMountTests
 			c.startInidicador = c.endIndicator = c.playerPos = c.masambaPos = go.transform;
 			c.floor = Zone(go, "floor", 100);
 			WordlinesRepeat Strip() { GameObject strip = Kid(go, "Strip"); return new WordlinesRepeat { line = strip.transform, endLineIndicator = Kid(strip, "End").transform }; }
-			c.firstLine = Strip(); c.secondLines = new[] { Strip(), Strip() }; c.platforms = new WordlinesRepeat[0];
+			c.firstLine = Strip(); c.secondLines = new[] { Strip(), Strip() }; c.platforms = new[] { Strip(), Strip() };
 		}), WordsLevelTests.Level("after the chase"));
 		Kid(manager.player.gameObject, "defense").tag = "Player";
 		return manager.currentLevel.GetComponent<LevelCooperBossThirdPhase>()._cooper;
@@ -165,6 +165,28 @@ public class DragonCannonAndCooperMountTests
 		}
 		Assert.True(Engine.RunUntil(() => manager.currentLevel == next, 300), "the chase never ended");
 		Assert.Equal(1f, Time.timeScale);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void ARestartPutsTheScrolledPlatformsBackAndForgetsWhatLayOnTheFloor()
+	{
+		World.Fresh();
+		Mount(out WordsLevelsManager manager);
+		LevelCooperBossThirdPhase chase = manager.currentLevel.GetComponent<LevelCooperBossThirdPhase>();
+		foreach (WordlinesRepeat p in chase.platforms) p.endLineIndicator.localPosition = new Vector3(1000, 0, 0);
+		Vector3 platform = chase.platforms[0].line.position;
+		GameObject rock = Kid(null, "Rock");
+		chase.floor.colliderEventHandler(false, true, rock, 0);	// a rock lands on the floor
+		chase.spaceRight = manager.player.transform.position.x - 50;	// the hero passes the right bound: the world scrolls
+		Engine.RunFrames(1);
+		Assert.NotEqual(platform, chase.platforms[0].line.position);
+		manager.restartLevel();
+		Assert.Equal(platform, chase.platforms[0].line.position);
+		Vector3 at = rock.transform.position;
+		chase.spaceRight = manager.player.transform.position.x - 50;
+		Engine.RunFrames(1);
+		Assert.Equal(at, rock.transform.position);
 		Assert.Empty(Engine.Exceptions);
 	}
 }

@@ -46,6 +46,7 @@ namespace LorriFen.Galdano
 
         private bool _inSecondLineLoop;
         private List<Transform> _objectsHitFloor = new List<Transform>();
+        private Vector3[] _platformsInitPos;
 
         private float _dist;
 
@@ -64,6 +65,8 @@ namespace LorriFen.Galdano
             _level.entitiesCreatedEvent -= init;
             _level.levelsManager.levelAchievedEvent += levelAchieved;
             _player = _level.levelsManager.player;
+            // The platforms start where the scene places them; a restart puts them back there.
+            _platformsInitPos = System.Array.ConvertAll(platforms, platform => platform.line.position);
             setInitLines();
             _player.transform.position = playerPos.position;
             _cooper.transform.position = masambaPos.position;
@@ -88,6 +91,11 @@ namespace LorriFen.Galdano
             {
                 resetLine(secondLines[i]);
             }
+            for (int i = 0; i < platforms.Length; i++)
+            {
+                platforms[i].line.position = _platformsInitPos[i];
+            }
+            _objectsHitFloor.Clear();
             _player.transform.position = playerPos.position;
             _cooper.transform.position = masambaPos.position;
         }
