@@ -30,11 +30,10 @@ namespace LorriFen.Galdano
 			// first dialog.
 			if (_idTempDialog == null)
 			{
-				// This indexes element 0 before the count check, so an empty list throws here.
-				_currentDialog = _dialogList[0];
-				_lastDialog = _dialogList[0];
 				if (0 < _dialogList.Count)
 				{
+					_currentDialog = _dialogList[0];
+					_lastDialog = _dialogList[0];
 					_componetManager.callInterfaz(_dialogList[0]);
 				} else
 				{
