@@ -185,10 +185,10 @@ namespace LorriFen.Galdano
 
         public void showDisable()
         {
-            _text.color = disabled;
-            // showNormal inside this call resets the colour to white or normal, which overrides
-            // the disabled colour set just above.
+            // showNormal inside this call resets the colour to white or normal, so the disabled
+            // colour is set after it.
             isInteractButton(false);
+            _text.color = disabled;
         }
 
         public Element getButtonSelect()
