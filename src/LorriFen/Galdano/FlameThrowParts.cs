@@ -23,7 +23,9 @@ namespace LorriFen.Galdano {
 		private float _timeAttack= 0.8f;
 		private SoundControllerPlayer _soundController;
 		private float _linePosY;
+		[SerializeField]
 		private float _posEachFlame;
+		[SerializeField]
 		private float _angleEachFlame;
 		private int _lastRnd;
 
@@ -49,8 +51,8 @@ namespace LorriFen.Galdano {
 				//Onle Left Flame 
 				go = Instantiate (emitter) as GameObject;
 				go.transform.parent = _flameGroups [i].transform;
-				// _posEachFlame and _angleEachFlame are read here, so they must be set before
-				// init; left and right flames mirror each other with opposite offset and yaw.
+				// _posEachFlame and _angleEachFlame come from the inspector; left and right flames
+				// mirror each other with opposite offset and yaw.
 				go.transform.localPosition = new Vector3 (-_posEachFlame, 0, 0);
 				go.transform.rotation = Quaternion.Euler (new Vector3 (0, _angleEachFlame, 0));
 				go.transform.localScale = Vector3.one;
